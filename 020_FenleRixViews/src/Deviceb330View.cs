@@ -1,0 +1,43 @@
+using System.CodeDom.Compiler;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
+using System.Windows.Media.Animation;
+using FenleRix.Controls;
+using FenleRix.IPC.Types;
+using FenleRix.Util;
+using FenleRix.Controls.ButtonFunctions;
+
+namespace FenleRix.Views
+{
+    public partial class Deviceb330View : DeviceBase
+    {
+        /// <summary>
+        /// Parameterless constructor leaves the base wiring and merged resources unset.
+        /// </summary>
+        public Deviceb330View()
+        {
+            InitializeComponent();
+        }
+
+        public Deviceb330View(ICoreUI parent, uint devId, uint extId) : base(parent, 45872u, default(DeviceType), 0u)
+        {
+            // DataContext is set before InitializeComponent so bindings in the markup resolve
+            // against this view as it loads.
+            base.DataContext = this;
+            InitializeComponent();
+            // Must follow InitializeComponent; the named elements are null until the markup has
+            // loaded.
+            base.BasePresentationGrid = PresentationGrid;
+            base.BaseProductImage = ProductImage;
+            base.BaseDeviceTabShade = DeviceTabShade;
+            base.BaseDeviceTabControl = DeviceTabControl;
+            base.BaseFirstTabItem = FirstTabItem;
+            base.BaseFirstTabContent = FirstTabContent;
+            foreach (ResourceDictionary current in this.BaseDictionaries)
+            {
+                base.Resources.MergedDictionaries.Add(current);
+            }
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Windows;
+using System.Windows.Interop;
+using System.Windows.Media.Imaging;
+
+namespace LanbeTro.Helpers
+{
+    public static class ApplicationIconHelper
+    {
+        /// <summary>
+        /// A wrapper over the win32 API to get the icons from the path
+        /// </summary>
+        [DllImport("Shell32", EntryPoint = "ExtractIconEx")]
+        public static extern int ExtractIconEx(string sFile, int iIndex, out IntPtr piLargeVersion, out IntPtr piSmallVersion, int amountIcons);
+       
+        /// <summary>
+        /// Helper method to get the icon from its path
+        /// </summary>
+        public static BitmapSource GetExeLargeIcon(string iconPath, int iconIndex = 0)
+        {
+            GarlanixTracer.TraceInformation($"ApplicationIconHelper.GetExeLargeIcon() - Getting the icon from path :{iconPath}");
+            if (iconPath.EndsWith(".png") && File.Exists(iconPath))
+            {
+                return new BitmapImage(new Uri(iconPath));
+            }
+            try
+            {
+                IntPtr salargeIconHandle, asmallIconHandle;
+                ExtractIconEx(iconPath, iconIndex, out salargeIconHandle, out asmallIconHandle, 1);
+                if (salargeIconHandle != IntPtr.Zero)
+                {
+                    var returnBitmap = Imaging.CreateBitmapSourceFromHIcon(salargeIconHandle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                    return returnBitmap;
+                }
+            }
+            catch (Exception e)
+            {
+                GarlanixTracer.TraceError($"ApplicationIconHelper.GetExeLargeIcon({iconPath}): Caught Exception extracting icons: {e.Message}");
+            }
+            return null;
+        }
+    }
+}

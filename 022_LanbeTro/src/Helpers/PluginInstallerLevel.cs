@@ -1,0 +1,9 @@
+namespace LanbeTro.Helpers
+{
+    public enum PluginInstallerLevel
+    {
+        NONE,
+        NON_ADMIN,
+        ADMIN
+    }
+}

@@ -123,6 +123,11 @@ namespace BrivoRa
 			}
 		}
 
+		public bool HasValue
+		{
+			get { return !string.IsNullOrEmpty(_optionValue); }
+		}
+
 		public OverlayVisualState OverlayVisualState
 		{
 			get { return _overlayVisualState; }

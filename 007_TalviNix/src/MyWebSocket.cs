@@ -156,6 +156,87 @@ namespace TalviNix
             }
         }
 
+        /// <summary>
+        /// Turns the selected shapes by 5 degrees per ratchet step and reports the rounded
+        /// rotation.
+        /// </summary>
+        public static void RotateSelectedShape(int ratchetDelta, string currentToolOption)
+        {
+            try
+            {
+                Microsoft.Office.Interop.Word.ShapeRange shapeRange = Globals.ThisAddIn.Application.Selection.ShapeRange;
+                shapeRange.IncrementRotation(5 * ratchetDelta);
+                ReportToolOptionDataValueChange("image", currentToolOption, Convert.ToString(Math.Round(shapeRange.Rotation)));
+            }
+            catch (System.Exception e)
+            {
+                var a = e.Message;
+            }
+        }
+
+        /// <summary>
+        /// Scales the selected shapes from their middle by 1 + ratchet/50 of their current size,
+        /// so a step of 5 makes them 10% larger.
+        /// </summary>
+        public static void ScaleSelectedShape(int ratchetDelta, string currentToolOption)
+        {
+            float scaleFactor = 1 + ratchetDelta / 50f;
+            try
+            {
+                Microsoft.Office.Interop.Word.ShapeRange shapeRange = Globals.ThisAddIn.Application.Selection.ShapeRange;
+                shapeRange.ScaleWidth(scaleFactor, MsoTriState.msoFalse, MsoScaleFrom.msoScaleFromMiddle);
+                shapeRange.ScaleHeight(scaleFactor, MsoTriState.msoFalse, MsoScaleFrom.msoScaleFromMiddle);
+                ReportToolOptionDataValueChange("image", currentToolOption, "0");
+            }
+            catch (System.Exception e)
+            {
+                var a = e.Message;
+            }
+        }
+
+        /// <summary>
+        /// Moves the selected picture's text wrapping one step through the list, wrapping at both
+        /// ends; a wrapping not in the list (inline) starts at the first entry.
+        /// </summary>
+        public static void wrapImageTextFromList(List<WdWrapType> wrapTypes, string currentToolOption, int ratchetDelta)
+        {
+            WrapFormat wrapFormat = Globals.ThisAddIn.Application.Selection.ShapeRange.WrapFormat;
+            int index = wrapTypes.IndexOf(wrapFormat.Type);
+            index = index < 0 ? 0 : (index + Math.Sign(ratchetDelta) + wrapTypes.Count) % wrapTypes.Count;
+            wrapFormat.Type = wrapTypes[index];
+            ThisAddIn.lastwrapImageText = wrapTypes[index];
+            ReportToolOptionDataValueChange("image", currentToolOption, "0");
+        }
+
+        /// <summary>
+        /// Moves the selection's paragraph style one step through ThisAddIn.paragraphStyleList,
+        /// wrapping at both ends; a style not in the list starts at the first entry. Styles are
+        /// matched by the document's local names, so this works in any UI language.
+        /// </summary>
+        public static void CycleParaStyles(string currentToolOption, int ratchetDelta)
+        {
+            try
+            {
+                Microsoft.Office.Interop.Word.Range range = Globals.ThisAddIn.Application.Selection.Range;
+                Styles styles = Globals.ThisAddIn.Application.ActiveDocument.Styles;
+                foreach (WdBuiltinStyle builtinStyle in ThisAddIn.paragraphStyleList)
+                {
+                    _localStyleNames[builtinStyle] = styles[builtinStyle].NameLocal;
+                }
+                string current = ((Microsoft.Office.Interop.Word.Style)range.Style).NameLocal;
+                int count = ThisAddIn.paragraphStyleList.Count;
+                int index = ThisAddIn.paragraphStyleList.FindIndex(style => GetLocalizedName(style) == current);
+                index = index < 0 ? 0 : (index + Math.Sign(ratchetDelta) + count) % count;
+                range.Style = ThisAddIn.paragraphStyleList[index];
+                ThisAddIn.lastParaStyle = ThisAddIn.paragraphStyleList[index];
+                ReportToolOptionDataValueChange("text", currentToolOption, "0");
+            }
+            catch (System.Exception e)
+            {
+                var a = e.Message;
+            }
+        }
+
         public static void toolOptionDataValueChange(string toolid, List<ToolOption> toolOptionList)
         {
             ToolUpdateRootObject tool_update = new ToolUpdateRootObject();
@@ -350,7 +431,7 @@ namespace TalviNix
                                 }
                             }
 
-                            if (crownRootObject.task_options.current_tool_option == "color")
+                            if (crownRootObject.task_options.current_tool_option == "colour")
                             {
                                 if (crownRootObject.ratchet_delta != 0)
                                 {
@@ -601,7 +682,7 @@ namespace TalviNix
                     case "crown_turn_event":
 
                         var currentToolOption = crownObjectList[0].task_options.current_tool_option;
-                        for (int i = 0; i < crownObjectList.Count; i++)
+                        for (int i = 0; i < crownObjectList.Count && crownObjectList[i].message_type == "crown_turn_event"; )
                         {
                             if (crownObjectList[0].message_type == "crown_turn_event")
                             {
@@ -629,7 +710,7 @@ namespace TalviNix
                         break;
                     case "thumbwheel_turn_event":
                         var task = crownObjectList[0].task_id;
-                        for (int i = 0; i < crownObjectList.Count; i++)
+                        for (int i = 0; i < crownObjectList.Count && crownObjectList[i].message_type == "thumbwheel_turn_event"; )
                         {
                             if (crownObjectList[0].message_type == "thumbwheel_turn_event")
                             {

@@ -8,7 +8,7 @@ using System.Diagnostics;
 using System.Threading;
 using System.IO;
 using System.Windows.Forms;
-using LogiOffice;
+using GarlanixOffice;
 using STimer = System.Timers.Timer;
 using Newtonsoft.Json;
 using Microsoft.Win32;
@@ -263,7 +263,7 @@ namespace TalviNix
             {
                 for (int iCol = 0; iCol < 7; iCol++)
                 {
-                    if ((colorList[iRow, iCol] != null) && String.Equals(col, colorList2010[iRow, iCol], StringComparison.OrdinalIgnoreCase))
+                    if ((colorList2010[iRow, iCol] != null) && String.Equals(col, colorList2010[iRow, iCol], StringComparison.OrdinalIgnoreCase))
                     {
                         row = iRow;
                         column = iCol;
@@ -339,6 +339,91 @@ namespace TalviNix
                     break;
             }
             UpdateChildTable(ixtarelChildTableLayoutList, currentToolOption, ratchetDelta);
+        }
+
+        /// <summary>
+        /// Steps the selected table's style to the next family (row of colorList), keeping its
+        /// colour variant, wrapping over the 15 families.
+        /// </summary>
+        public static void UpdateGroupedTableLayout(String currentToolOption, int ratchetDelta)
+        {
+            StepTableStyle(colorList, getCurrent, Math.Sign(ratchetDelta), 0, currentToolOption);
+        }
+
+        /// <summary>
+        /// Steps the selected table's style to the next colour variant (column of colorList) of
+        /// its family, wrapping over the 7 variants.
+        /// </summary>
+        public static void UpdateChildTableLayout(String currentToolOption, int ratchetDelta)
+        {
+            StepTableStyle(colorList, getCurrent, 0, Math.Sign(ratchetDelta), currentToolOption);
+        }
+
+        public static void UpdateGroupedTableLayout2010(String currentToolOption, int ratchetDelta)
+        {
+            StepTableStyle(colorList2010, getCurrent2010, Math.Sign(ratchetDelta), 0, currentToolOption);
+        }
+
+        public static void UpdateChildTableLayout2010(String currentToolOption, int ratchetDelta)
+        {
+            StepTableStyle(colorList2010, getCurrent2010, 0, Math.Sign(ratchetDelta), currentToolOption);
+        }
+
+        /// <summary>
+        /// Finds the selected table's style in the grid, moves by the given rows and columns with
+        /// wrap-around and applies the style there. The manager is told "0", or "null" when the
+        /// selection holds no table.
+        /// </summary>
+        private static void StepTableStyle(string[,] grid, Func<string, Tuple<int, int>> findStyle, int rowStep, int columnStep, String currentToolOption)
+        {
+            try
+            {
+                Word.Table table = Globals.ThisAddIn.Application.Selection.Tables[1];
+                Tuple<int, int> current = findStyle(((Word.Style)table.Style).NameLocal);
+                int rows = grid.GetLength(0);
+                int columns = grid.GetLength(1);
+                table.Style = grid[(current.Item1 + rowStep + rows) % rows, (current.Item2 + columnStep + columns) % columns];
+                MyWebSocket.ReportToolOptionDataValueChange("table", currentToolOption, "0");
+            }
+            catch (Exception ex)
+            {
+                Trace.TraceError("ThisAddIn.StepTableStyle - Exception {0}", ex);
+                MyWebSocket.ReportToolOptionDataValueChange("table", currentToolOption, "null");
+            }
+        }
+
+        /// <summary>
+        /// Steps the selected table through the given style list, wrapping at both ends, and keeps
+        /// the applied name in lastChildTableLayout.
+        /// </summary>
+        public static void UpdateChildTable(List<string> currentChildTableLayoutList, string currentToolOption, int ratchetDelta)
+        {
+            try
+            {
+                Word.Table table = Globals.ThisAddIn.Application.Selection.Tables[1];
+                int last = currentChildTableLayoutList.Count - 1;
+                int index = currentChildTableLayoutList.IndexOf(lastChildTableLayout);
+                if (index < 0)
+                {
+                    // Nothing remembered: the first use applies entry 0, later ones the last entry
+                    // when turning back and entry 1 otherwise.
+                    index = (start_flag && style_flag) ? 0 : (ratchetDelta < 0 ? last : 1);
+                    start_flag = false;
+                }
+                else
+                {
+                    index += Math.Sign(ratchetDelta);
+                    index = index < 0 ? last : (index > last ? 0 : index);
+                }
+                table.Style = currentChildTableLayoutList[index];
+                lastChildTableLayout = currentChildTableLayoutList[index];
+                MyWebSocket.ReportToolOptionDataValueChange("table", currentToolOption, "0");
+            }
+            catch (Exception ex)
+            {
+                Trace.TraceError("ThisAddIn.UpdateChildTable - Exception {0}", ex);
+                MyWebSocket.ReportToolOptionDataValueChange("table", currentToolOption, "null");
+            }
         }
 
         #endregion
@@ -512,6 +597,49 @@ namespace TalviNix
             paragraphStyleList.Add(Word.WdBuiltinStyle.wdStyleIntenseReference);
             paragraphStyleList.Add(Word.WdBuiltinStyle.wdStyleBookTitle);
             paragraphStyleList.Add(Word.WdBuiltinStyle.wdStyleListParagraph);
+        }
+
+        /// <summary>
+        /// Fills the English table style lists with Word's built-in names, one family per list
+        /// (base style, then its six accents), and composes allColor / allColor2010 from them in
+        /// declaration order. The other languages' lists stay empty.
+        /// </summary>
+        public void BuildTableStyleLists()
+        {
+            ixtarelTableGridList.AddRange(new[] { "Table Grid", "Table Grid Light", "Plain Table 1", "Plain Table 2", "Plain Table 3", "Plain Table 4", "Plain Table 5" });
+            allColor.Add(ixtarelTableGridList);
+            AddTableFamilies(allColor, " - Accent ",
+                Tuple.Create("Grid Table 1 Light", ixtarelTableGridTable1LightList), Tuple.Create("Grid Table 2", ixtarelTableGridTable2List),
+                Tuple.Create("Grid Table 3", ixtarelTableGridTable3List), Tuple.Create("Grid Table 4", ixtarelTableGridTable4List),
+                Tuple.Create("Grid Table 5 Dark", ixtarelTableGridTable5DarkList), Tuple.Create("Grid Table 6 Colorful", ixtarelTableGridTable6ColorfulList),
+                Tuple.Create("Grid Table 7 Colorful", ixtarelTableGridTable7ColorfulList), Tuple.Create("List Table 1 Light", ixtarelTableListTable1LightList),
+                Tuple.Create("List Table 2", ixtarelTableListTable2List), Tuple.Create("List Table 3", ixtarelTableListTable3List),
+                Tuple.Create("List Table 4", ixtarelTableListTable4List), Tuple.Create("List Table 5 Dark", ixtarelTableListTable5DarkList),
+                Tuple.Create("List Table 6 Colorful", ixtarelTableListTable6ColorfulList), Tuple.Create("List Table 7 Colorful", ixtarelTableListTable7ColorfulList));
+
+            ixtarelTableStyleTableGrid2010.AddRange(new[] { "Table Grid", "Table Grid 1", "Table Grid 2", "Table Grid 3", "Table Grid 4", "Table Grid 5", "Table Grid 6" });
+            allColor2010.Add(ixtarelTableStyleTableGrid2010);
+            AddTableFamilies(allColor2010, " Accent ",
+                Tuple.Create("Light Shading", ixtarelTableStyleLightShading2010), Tuple.Create("Light List", ixtarelTableStyleLightList2010),
+                Tuple.Create("Light Grid", ixtarelTableStyleLightGrid2010), Tuple.Create("Medium Shading 1", ixtarelTableStyleMediumShading12010),
+                Tuple.Create("Medium Shading 2", ixtarelTableStyleMediumShading22010), Tuple.Create("Medium List 1", ixtarelTableStyleMediumList12010),
+                Tuple.Create("Medium List 2", ixtarelTableStyleMediumList22010), Tuple.Create("Medium Grid 1", ixtarelTableStyleMediumGrid12010),
+                Tuple.Create("Medium Grid 2", ixtarelTableStyleMediumGrid22010), Tuple.Create("Medium Grid 3", ixtarelTableStyleMediumGrid32010),
+                Tuple.Create("Dark List", ixtarelTableStyleDarkList2010), Tuple.Create("Colorful Shading", ixtarelTableStyleColorfulShading2010),
+                Tuple.Create("Colorful List", ixtarelTableStyleColorfulList2010), Tuple.Create("Colorful Grid", ixtarelTableStyleColorfulGrid2010));
+        }
+
+        private static void AddTableFamilies(List<List<string>> allColorLists, string accent, params Tuple<string, List<string>>[] families)
+        {
+            foreach (var family in families)
+            {
+                family.Item2.Add(family.Item1);
+                for (int i = 1; i <= 6; i++)
+                {
+                    family.Item2.Add(family.Item1 + accent + i);
+                }
+                allColorLists.Add(family.Item2);
+            }
         }
 
         /// <summary>
@@ -891,6 +1019,52 @@ namespace TalviNix
 
         #endregion
         #region Event handlers
+
+        private void ThisAddIn_Startup(object sender, System.EventArgs e)
+        {
+            appVersion = Application.Version;
+            applicationVersion = (int)double.Parse(appVersion, System.Globalization.CultureInfo.InvariantCulture);
+            BuildWrapImageTextList();
+            BuildIxtarelFontList();
+            BuildParagraphAlignmentList();
+            BuildParagraphStyleList();
+            ixtarelFontSizeList.AddRange(new float[] { 8, 9, 10, 11, 12, 14, 16, 18, 20, 22, 24, 26, 28, 36, 48, 72 });
+            BuildTableStyleLists();
+            setColor();
+            setColor2010();
+            Application.DocumentOpen += Application_DocumentOpenEvent;
+            Application.WindowSelectionChange += Application_WindowSelectionChangeEvent;
+            try
+            {
+                BuildThemeList();
+                BuildColorList();
+            }
+            catch (Exception ex)
+            {
+                Trace.TraceWarning("ThisAddIn_Startup - no Office themes: " + ex.Message);
+            }
+            startWebSocketClient();
+        }
+
+        private void ThisAddIn_Shutdown(object sender, System.EventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// Tells the manager the tool of the new selection (table, image, text or nothing) when it
+        /// differs from the last one sent.
+        /// </summary>
+        private void Application_WindowSelectionChangeEvent(Word.Selection Sel)
+        {
+            string context = Sel.Tables.Count > 0 ? "table"
+                : Sel.ShapeRange.Count > 0 ? "image"
+                : Sel.Type == Word.WdSelectionType.wdSelectionNormal ? "text" : "nothing";
+            if (lastcontext != context)
+            {
+                MyWebSocket.toolChange(context);
+                lastcontext = context;
+            }
+        }
 
 
         private void ThisDocument_SelectionChange(object sender, Microsoft.Office.Tools.Word.SelectionEventArgs e)

@@ -10,6 +10,12 @@ namespace IxvoLio
         {
         }
 
+        private static ThisAddIn _ThisAddIn;
+
+        private static Microsoft.Office.Tools.Factory _factory;
+
+        private static ThisRibbonCollection _ThisRibbonCollection;
+
         internal static ThisAddIn ThisAddIn
         {
             get
@@ -58,6 +64,14 @@ namespace IxvoLio
                 }
                 return _ThisRibbonCollection;
             }
+        }
+    }
+
+    internal sealed partial class ThisRibbonCollection : Microsoft.Office.Tools.Ribbon.RibbonCollectionBase
+    {
+        internal ThisRibbonCollection(global::Microsoft.Office.Tools.Ribbon.RibbonFactory factory) :
+            base(factory)
+        {
         }
     }
 }

@@ -432,7 +432,7 @@ namespace IxvoLio
                     case "crown_turn_event":
                         String toolOption = crownObjectList[0].task_options.current_tool_option;
 
-                        for (int i = 0; i < crownObjectList.Count; i++)
+                        for (int i = 0; i < crownObjectList.Count && crownObjectList[i].message_type == "crown_turn_event"; )
                         {
                             if (crownObjectList[0].message_type == "crown_turn_event")
                             {
@@ -460,7 +460,7 @@ namespace IxvoLio
                         break;
                     case "thumbwheel_turn_event":
                         String task_id = crownObjectList[0].task_id;
-                        for (int i = 0; i < crownObjectList.Count; i++)
+                        for (int i = 0; i < crownObjectList.Count && crownObjectList[i].message_type == "thumbwheel_turn_event"; )
                         {
                             if (crownObjectList[0].message_type == "thumbwheel_turn_event")
                             {
@@ -578,7 +578,7 @@ namespace IxvoLio
                 ixtarelRegisterRootObject.message_type = "register";
 
                 // Registration names the plugin and carries this process id.
-                ixtarelRegisterRootObject.plugin_guid = "<plugin-guid>";
+                ixtarelRegisterRootObject.plugin_guid = "abc9594a-1092-4a3a-8a1d-d05e602a10b8";
                 ixtarelRegisterRootObject.PID = Convert.ToInt32(thisProc.Id);
                 var jsonConvert = JsonConvert.SerializeObject(ixtarelRegisterRootObject);
                 ixtarelRegisterRootObject.PID = Convert.ToInt32(thisProc.Id);

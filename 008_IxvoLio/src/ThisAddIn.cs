@@ -280,7 +280,7 @@ namespace IxvoLio
             ixtarelCustomThemeFontList.Add(@"Franklin Gothic");
             ixtarelCustomThemeFontList.Add(@"Century Gothic");
             ixtarelCustomThemeFontList.Add(@"Georgia");
-            ixtarelCustomThemeFontList.Add(@"Grammond");
+            ixtarelCustomThemeFontList.Add(@"Garamond");
         }
 
         public static System.Collections.Generic.List<Microsoft.Office.Interop.PowerPoint.PpParagraphAlignment> paragraphAlignmentList = new System.Collections.Generic.List<Microsoft.Office.Interop.PowerPoint.PpParagraphAlignment>();
@@ -397,6 +397,43 @@ namespace IxvoLio
 
         public static void modifyIxtarelText()
         {
+        }
+
+        internal Microsoft.Office.Interop.PowerPoint.Application Application;
+
+        internal Microsoft.Office.Tools.CustomTaskPaneCollection CustomTaskPanes;
+
+        private PowerPointFeatures powerPointFeatures;
+
+        public static int applicationVersion = 0;
+
+        public static string lastChildTableLayout = "";
+
+        public ThisAddIn(Microsoft.Office.Tools.Factory factory, IServiceProvider serviceProvider) :
+            base(factory, serviceProvider, "AddIn", "ThisAddIn")
+        {
+            Globals.Factory = factory;
+        }
+
+        private void ThisAddIn_Startup(object sender, System.EventArgs e)
+        {
+            applicationVersion = (int)double.Parse(Application.Version, System.Globalization.CultureInfo.InvariantCulture);
+            BuildLayoutList();
+            BuildParagraphAlignmentList();
+            BuildCustomThemeFontList();
+            PowerPointFeatures.setColor();
+            Application.WindowSelectionChange += Application_WindowSelectionChangeEvent;
+            try
+            {
+                BuildThemeList();
+                BuildColorList();
+                BuildThemeFontList();
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Trace.TraceWarning("ThisAddIn_Startup - no Office themes: " + ex.Message);
+            }
+            startWebSocketClient();
         }
 
         private void ThisAddIn_Shutdown(object sender, System.EventArgs e)
@@ -808,7 +845,7 @@ namespace IxvoLio
 
                             UpdateCustomThemeFont(ratchet_delta, ixtarelCustomThemeFontList[itemIndex]);
                             lastCustomThemeFont = ixtarelCustomThemeFontList[itemIndex];
-                            MyWebSocket.ReportToolOptionDataValueChange("nothing", "theme", "0");
+                            MyWebSocket.ReportToolOptionDataValueChange("nothing", "font", "0");
                         }
                         break;
                     }

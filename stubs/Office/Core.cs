@@ -17,6 +17,19 @@ namespace Microsoft.Office.Core
         msoScaleFromMiddle = 1
     }
 
+    public enum MsoZOrderCmd
+    {
+        msoBringToFront = 0,
+        msoSendToBack = 1,
+        msoBringForward = 2,
+        msoSendBackward = 3
+    }
+
+    public enum MsoBackgroundStyleIndex
+    {
+        msoBackgroundStylePreset2 = 2
+    }
+
     public enum MsoLanguageID
     {
         msoLanguageIDEnglishUS = 1033,
@@ -126,6 +139,19 @@ namespace Microsoft.Office.Tools
     {
     }
 
+    /// <summary>
+    /// Data cached in the document for the add-in; the stand-in host caches none.
+    /// </summary>
+    public interface IDataHost
+    {
+        bool IsCacheInitialized { get; }
+        void FillCachedData(object hostItem);
+        void StartCaching(object hostItem, string memberName);
+        void StopCaching(object hostItem, string memberName);
+        bool IsCached(object hostItem, string memberName);
+        bool NeedsFill(object hostItem, string memberName);
+    }
+
     public class CustomTaskPaneCollection : IDisposable
     {
         public void BeginInit()
@@ -199,6 +225,16 @@ namespace Microsoft.Office.Tools
         protected void OnStartup()
         {
             Startup?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected IDataHost DataHost => null;
+
+        protected void BeginInit()
+        {
+        }
+
+        protected void EndInit()
+        {
         }
 
         protected T GetHostItem<T>(Type type, string name)

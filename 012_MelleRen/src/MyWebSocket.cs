@@ -1,4 +1,4 @@
-using LogiOffice;
+using GarlanixOffice;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -1532,7 +1532,7 @@ namespace MelleRen
                                 {
                                     case "createChart":
                                         {
-                                            CreateParentLevelChart(crownRootObject.ratchet_delta, crownRootObject.task_options.current_tool, crownRootObject.task_options.current_tool);
+                                            CreateParentLevelChart(crownRootObject.ratchet_delta, crownRootObject.task_options.current_tool, crownRootObject.task_options.current_tool_option);
                                             break;
                                         }
                                     case "createTable":
@@ -1557,7 +1557,7 @@ namespace MelleRen
                                 {
                                     case "createChart":
                                         {
-                                            CreateParentLevelChart(crownRootObject.ratchet_delta, crownRootObject.task_options.current_tool, crownRootObject.task_options.current_tool);
+                                            CreateParentLevelChart(crownRootObject.ratchet_delta, crownRootObject.task_options.current_tool, crownRootObject.task_options.current_tool_option);
                                             break;
                                         }
                                     case "tableStyle":
@@ -2191,7 +2191,7 @@ namespace MelleRen
                 Process p = System.Diagnostics.Process.GetCurrentProcess();
                 IxtarelRegisterRootObject registerObj = new IxtarelRegisterRootObject();
                 registerObj.message_type = "register";
-                registerObj.plugin_guid = "YOUR-PLUGIN-GUID";
+                registerObj.plugin_guid = "4caa44eb-cdf0-4ecd-b823-38b28187e59a";
                 registerObj.PID = Convert.ToInt32(p.Id);
                 string jsonText = JsonConvert.SerializeObject(registerObj);
                 registerObj.PID = Convert.ToInt32(p.Id);

@@ -1,5 +1,5 @@
 // Example: plays the Office host for an add-in. It builds a stand-in Word with a document (or
-// PowerPoint with a presentation: argument "powerpoint"),
+// PowerPoint with a presentation: argument "powerpoint"; or Excel with a workbook: "excel"),
 // provides the Office themes folders the add-in reads, loads the add-in as the VSTO runtime does
 // and lets the user change the selection. Start the device-manager stand-in first.
 using System;
@@ -10,6 +10,7 @@ using System.Reflection;
 using Microsoft.Office.Tools;
 using Microsoft.VisualStudio.Tools.Applications.Runtime;
 using Microsoft.Win32;
+using Excel = Microsoft.Office.Interop.Excel;
 using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 using Word = Microsoft.Office.Interop.Word;
 
@@ -30,7 +31,7 @@ public static class Program
     static void Main(string[] args)
     {
         string host = args.Length > 0 ? args[0] : "word";
-        var select = new Dictionary<string, Action>();
+        var commands = new Dictionary<string, Action>();
         IEntryPoint addIn;
         if (host == "powerpoint")
         {
@@ -38,33 +39,55 @@ public static class Program
             ProvideThemes(powerPoint.Version);
             PowerPoint.Slide slide = powerPoint.Open("Presentation1").Slides.AddSlide(1, new PowerPoint.CustomLayout());
             PowerPoint.Shape textBox = slide.Shapes.AddTextbox("Turn the dial to change this text.");
-            select["text"] = textBox.SelectText;
-            select["table"] = slide.Shapes.AddTable(3, 3, 10, 10, 300, 100).Select;
-            select["picture"] = slide.Shapes.AddPicture("picture.png").Select;
-            select["chart"] = slide.Shapes.AddChart().Select;
-            select["slide"] = slide.Select;
-            select["nothing"] = powerPoint.ActiveWindow.Selection.Unselect;
+            commands["select text"] = textBox.SelectText;
+            commands["select table"] = slide.Shapes.AddTable(3, 3, 10, 10, 300, 100).Select;
+            commands["select picture"] = slide.Shapes.AddPicture("picture.png").Select;
+            commands["select chart"] = slide.Shapes.AddChart().Select;
+            commands["select slide"] = slide.Select;
+            commands["select nothing"] = powerPoint.ActiveWindow.Selection.Unselect;
             addIn = Load("IxvoLio.dll", powerPoint);
+        }
+        else if (host == "excel")
+        {
+            var excel = new Excel.Application();
+            Excel.Workbook workbook = excel.Open("Book1", "Sheet1", "Sheet2", "Sheet3");
+            Excel.Worksheet sheet = workbook.Worksheets[1];
+            Excel.Range data = sheet.Range(1, 1, 5, 3);
+            string[] header = { "Month", "North", "South" };
+            for (int row = 1; row <= 5; row++)
+                for (int column = 1; column <= 3; column++)
+                    sheet.Range(row, column).Value = row == 1 ? header[column - 1] : (object)(row * 10 + column);
+            sheet.Range(1, 5, 4, 2).Value = 1;
+            sheet.ListObjects.Add(Excel.XlListObjectSourceType.xlSrcRange, sheet.Range(1, 5, 4, 2), null, Excel.XlYesNoGuess.xlYes);
+            Excel.Chart chart = sheet.Shapes.AddChart(Excel.XlChartType.xlColumnClustered).Chart;
+            chart.SetSourceData(data);
+            workbook.Worksheets[2].Shapes.AddChart(Excel.XlChartType.xlLine);
+            sheet.Range(2, 1).Select();
+            commands["select cell"] = sheet.Range(2, 2).Select;
+            commands["select data"] = data.Select;
+            commands["select table"] = sheet.Range(2, 5).Select;
+            commands["select chart"] = chart.Select;
+            commands["copy"] = () => ((Excel.Range)excel.Selection).Copy();
+            addIn = Load("MelleRen.dll", excel);
         }
         else
         {
             var word = new Word.Application();
             ProvideThemes(word.Version);
             Word.Document document = word.Open("Document1");
-            select["text"] = document.AddParagraph("Turn the dial to change this text.").Select;
-            select["table"] = document.Tables.Add(document.AddParagraph(""), 3, 3).Select;
-            select["picture"] = document.Shapes.AddPicture("picture.png").Select;
-            select["nothing"] = word.Selection.Collapse;
+            commands["select text"] = document.AddParagraph("Turn the dial to change this text.").Select;
+            commands["select table"] = document.Tables.Add(document.AddParagraph(""), 3, 3).Select;
+            commands["select picture"] = document.Shapes.AddPicture("picture.png").Select;
+            commands["select nothing"] = word.Selection.Collapse;
             addIn = Load("TalviNix.dll", word);
         }
 
-        string usage = $"commands: select {string.Join("|", select.Keys)} | quit";
+        string usage = $"commands: {string.Join(" | ", commands.Keys)} | quit";
         Console.WriteLine(usage);
         for (string line; (line = Console.ReadLine()) != null && line != "quit";)
         {
-            string[] words = line.Split(' ');
-            if (words.Length == 2 && words[0] == "select" && select.ContainsKey(words[1]))
-                select[words[1]]();
+            if (commands.ContainsKey(line))
+                commands[line]();
             else
                 Console.WriteLine(usage);
         }

@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Security.Tests
 {
+    [Collection("ManagerPipe")]
     public class BrivoRaTests
     {
         [Fact]

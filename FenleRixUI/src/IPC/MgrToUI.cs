@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Pipes;
+using System.Threading;
+using FenleRix.IPC.Types;
+using FenleRix.Util;
+using LanbeTro;
+using Newtonsoft.Json.Linq;
+
+namespace FenleRix.IPC
+{
+    /// <summary>
+    /// The device manager's replies and events to the UI: JSON lines on the UI's own pipe, each
+    /// with the "id" of its request or event and the "device_id" it is about. Keeps the host data
+    /// of each device and raises one event per message.
+    /// </summary>
+    public class MgrToUI
+    {
+        public static readonly string PipeName = "FenleRixUI{43934ff4-74ad-4df3-aabf-d1a70657cdbc-" + Process.GetCurrentProcess().SessionId + "}";
+
+        public IDictionary<uint, HostInfo1815> HostInfo1815Dict { get; } = new ConcurrentDictionary<uint, HostInfo1815>();
+        public IDictionary<uint, HostSwitchInfo> HostSwitchDict { get; } = new ConcurrentDictionary<uint, HostSwitchInfo>();
+        public IDictionary<uint, HostInfo4531> HostInfo4531Dict { get; } = new ConcurrentDictionary<uint, HostInfo4531>();
+
+        public event EventHandler<DeviceArrivedEventArgs> DeviceArrived;
+        public event EventHandler<DeviceDepartedEventArgs> DeviceDeparted;
+        public event EventHandler<DeviceHostEventArgs> DeviceHostInfoUpdate;
+        public event EventHandler<DeviceHostEventArgs> DeviceConnectionFlowUpdate;
+        public event EventHandler<FirmwareVersionChangedEventArgs> FirmwareChanged;
+
+        /// <summary>
+        /// Serves the pipe on a background thread, one manager connection after another.
+        /// </summary>
+        public void Start()
+        {
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    using (var pipe = new NamedPipeServerStream(PipeName, PipeDirection.In))
+                    {
+                        pipe.WaitForConnection();
+                        using (var reader = new StreamReader(pipe))
+                            for (string line; (line = reader.ReadLine()) != null;)
+                                Handle(line);
+                    }
+                }
+            }) { IsBackground = true, Name = "MgrToUI" }.Start();
+        }
+
+        /// <summary>
+        /// Takes one message; a line that is not a message of the protocol is traced and dropped.
+        /// </summary>
+        public void Handle(string line)
+        {
+            try
+            {
+                JObject message = JObject.Parse(line);
+                uint deviceId = (uint?)message["device_id"] ?? 0;
+                var hostEvent = new DeviceHostEventArgs(deviceId, (uint?)message["unit_id"] ?? 0, (bool?)message["active"] ?? false);
+                switch ((DeviceUIMessages)(uint)message["id"])
+                {
+                    case DeviceUIMessages.LDEVICEMGR_GET_1815_HOST_INFO:
+                        HostInfo1815Dict[deviceId] = message["data"].ToObject<HostInfo1815>();
+                        DeviceHostInfoUpdate?.Invoke(this, hostEvent);
+                        break;
+                    case DeviceUIMessages.LDEVICEMGR_GET_HOST_SWITCH_INFO:
+                        HostSwitchDict[deviceId] = message["data"].ToObject<HostSwitchInfo>();
+                        DeviceHostInfoUpdate?.Invoke(this, hostEvent);
+                        break;
+                    case DeviceUIMessages.LDEVICEMGR_GET_4531_HOST_INFO:
+                        HostInfo4531Dict[deviceId] = message["data"].ToObject<HostInfo4531>();
+                        DeviceHostInfoUpdate?.Invoke(this, hostEvent);
+                        break;
+                    case DeviceUIMessages.LDEVICEMGR_DEVICE_FIRMWARE_VERSION_QUERY:
+                        FirmwareChanged?.Invoke(this, new FirmwareVersionChangedEventArgs(deviceId, (string)message["version"]));
+                        break;
+                    case DeviceUIMessages.DEVICEUI_DEVICE_ARRIVED:
+                        DeviceArrived?.Invoke(this, new DeviceArrivedEventArgs(deviceId));
+                        break;
+                    case DeviceUIMessages.DEVICEUI_DEVICE_DEPARTED:
+                        DeviceDeparted?.Invoke(this, new DeviceDepartedEventArgs(deviceId));
+                        break;
+                    case DeviceUIMessages.DEVICEUI_CONNECTION_FLOW_UPDATE:
+                        DeviceConnectionFlowUpdate?.Invoke(this, hostEvent);
+                        break;
+                    default:
+                        GarlanixTracer.TraceWarning("[DEVICEUI] [INPIPE] Unknown message: " + line);
+                        break;
+                }
+            }
+            catch (Exception e)
+            {
+                GarlanixTracer.TraceError($"[DEVICEUI] [INPIPE] Could not read message {line}: {e.Message}");
+            }
+        }
+    }
+}

@@ -1,0 +1,120 @@
+using System.Collections.Generic;
+using System.Xml.Serialization;
+using FenleRix.Models.Device.Features;
+
+namespace FenleRix.Models.Device
+{
+    /// <summary>
+    /// The settings of one device, globally or for one app profile.
+    /// </summary>
+    [XmlRoot("Device")]
+    public class Device
+    {
+        [XmlAttribute]
+        public uint DeviceId { get; set; }
+
+        [XmlAttribute]
+        public string Name { get; set; }
+
+        [XmlElement("Feature")]
+        public List<Feature> Features { get; set; } = new List<Feature>();
+
+        [XmlArrayItem("Parameter")]
+        public List<Parameter> AppSettings { get; set; } = new List<Parameter>();
+    }
+
+    public enum DeviceFeatureTypes
+    {
+        CustomGestureButtons = 0x1B04,
+        Thumbwheel = 0x2150
+    }
+
+    /// <summary>
+    /// Colour variants of a device model, by extended id.
+    /// </summary>
+    public enum ExtendedDevices
+    {
+        Default,
+        Graphite,
+        GatesGray,
+        White,
+        Rose
+    }
+}
+
+namespace FenleRix.Models.Device.Features
+{
+    using FenleRix.Models.Assignments;
+    using FenleRix.Models.Device.Gestures;
+
+    public class Feature
+    {
+        [XmlAttribute]
+        public int FeatureId { get; set; }
+
+        [XmlElement("ControlId")]
+        public List<ControlId> ControlIds { get; set; } = new List<ControlId>();
+
+        [XmlElement("Parameter")]
+        public List<Parameter> Parameters { get; set; } = new List<Parameter>();
+
+        public Configuration Configuration { get; set; }
+    }
+
+    public class Configuration
+    {
+        public StandardConfiguration Standard { get; set; }
+    }
+
+    public class StandardConfiguration
+    {
+        public GestureAction ActionGroup { get; set; }
+    }
+
+    /// <summary>
+    /// A reprogrammable control and its task.
+    /// </summary>
+    public class ControlId
+    {
+        [XmlAttribute]
+        public uint Id { get; set; }
+
+        public Task Task { get; set; }
+    }
+
+    public class Parameter
+    {
+        public Parameter()
+        {
+        }
+
+        public Parameter(string name, string value)
+        {
+            Name = name;
+            Value = value;
+        }
+
+        [XmlAttribute]
+        public string Name { get; set; }
+
+        [XmlAttribute]
+        public string Value { get; set; }
+    }
+}
+
+namespace FenleRix.Models.Device.Gestures
+{
+    using FenleRix.Models.Assignments;
+
+    /// <summary>
+    /// The action of a gesture, such as the thumbwheel's turn: the group it belongs to and its
+    /// task.
+    /// </summary>
+    public class GestureAction
+    {
+        [XmlAttribute]
+        public string Id { get; set; }
+
+        public Task Task { get; set; }
+    }
+}

@@ -43,13 +43,6 @@ namespace Security.Tests
             }
         }
 
-        static string ToolAfter(Action select)
-        {
-            Manager.Clear();
-            select();
-            return (string)Manager.Next("tool_change", 2500)?["tool_id"];
-        }
-
         static void OnSheet(Excel.Worksheet sheet)
         {
             if (App.ActiveSheet != sheet)
@@ -63,11 +56,11 @@ namespace Security.Tests
             OnSheet(Sheet1);
             Excel.Chart chart = Sheet1.Shapes.AddChart(Excel.XlChartType.xlBarStacked).Chart;
             ThisAddIn.ResetHooksToAllCharts();
-            ToolAfter(Sheet1.Range(20, 1).Select);
-            Assert.Equal("dataCell", ToolAfter(Sheet1.Range(20, 1, 2, 2).Select));
-            Assert.Equal("table", ToolAfter(Sheet1.Range(2, 5).Select));
-            Assert.Equal("barChart", ToolAfter(chart.Select));
-            Assert.Equal("cell", ToolAfter(Sheet1.Range(20, 1).Select));
+            Manager.ToolAfter(Sheet1.Range(20, 1).Select);
+            Assert.Equal("dataCell", Manager.ToolAfter(Sheet1.Range(20, 1, 2, 2).Select));
+            Assert.Equal("table", Manager.ToolAfter(Sheet1.Range(2, 5).Select));
+            Assert.Equal("barChart", Manager.ToolAfter(chart.Select));
+            Assert.Equal("cell", Manager.ToolAfter(Sheet1.Range(20, 1).Select));
         }
 
         [Fact]
@@ -142,7 +135,7 @@ namespace Security.Tests
         public void DataCellsMakeAChartWhoseTypeSteps()
         {
             OnSheet(Sheet1);
-            Assert.Equal("dataCell", ToolAfter(Data.Select));
+            Assert.Equal("dataCell", Manager.ToolAfter(Data.Select));
             Manager.Turn("dataCell", "createChart", 0, 1);
             Assert.Equal("pieChart", (string)Manager.Next("tool_change")["tool_id"]);
             Excel.Chart chart = App.ActiveChart;
@@ -182,7 +175,7 @@ namespace Security.Tests
             foreach (var family in families)
             {
                 Excel.Chart chart = charts[family.Key];
-                Assert.Equal(family.Key, ToolAfter(chart.Select));
+                Assert.Equal(family.Key, Manager.ToolAfter(chart.Select));
                 Manager.Turn(family.Key, "chartStyle", 0, 1);
                 Assert.Equal(family.Key + "/chartStyle=0", Manager.NextUpdate());
                 Assert.Equal(202, chart.ChartStyle);

@@ -93,6 +93,16 @@ namespace Security.Tests
             return $"{update["tool_id"]}/{update["tool_options"][0]["name"]}={update["tool_options"][0]["value"]}";
         }
 
+        /// <summary>
+        /// The tool the add-in announces after the selection; null when it announces none.
+        /// </summary>
+        public string ToolAfter(Action select)
+        {
+            Clear();
+            select();
+            return (string)Next("tool_change", 2500)?["tool_id"];
+        }
+
         public void Clear()
         {
             while (Received.TryTake(out _))

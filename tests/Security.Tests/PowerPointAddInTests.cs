@@ -44,23 +44,16 @@ namespace Security.Tests
             }
         }
 
-        static string ToolAfter(Action select)
-        {
-            Manager.Clear();
-            select();
-            return (string)Manager.Next("tool_change", 2000)?["tool_id"];
-        }
-
         [Fact]
         public void RegistersThenTellsTheToolOfEachSelection()
         {
             Assert.Equal(PowerPointPluginGuid, (string)Manager.Register["plugin_guid"]);
-            ToolAfter(Chart.Select);
-            Assert.Equal("text", ToolAfter(TextBox.SelectText));
-            Assert.Equal("table", ToolAfter(Table.Select));
-            Assert.Equal("image", ToolAfter(Picture.Select));
-            Assert.Equal("chart", ToolAfter(Chart.Select));
-            Assert.Equal("nothing", ToolAfter(App.ActiveWindow.Selection.Unselect));
+            Manager.ToolAfter(Chart.Select);
+            Assert.Equal("text", Manager.ToolAfter(TextBox.SelectText));
+            Assert.Equal("table", Manager.ToolAfter(Table.Select));
+            Assert.Equal("image", Manager.ToolAfter(Picture.Select));
+            Assert.Equal("chart", Manager.ToolAfter(Chart.Select));
+            Assert.Equal("nothing", Manager.ToolAfter(App.ActiveWindow.Selection.Unselect));
         }
 
         [Fact]

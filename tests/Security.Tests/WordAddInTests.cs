@@ -41,23 +41,16 @@ namespace Security.Tests
             }
         }
 
-        static string ToolAfter(Action select)
-        {
-            Manager.Clear();
-            select();
-            return (string)Manager.Next("tool_change", 2000)?["tool_id"];
-        }
-
         [Fact]
         public void RegistersThenTellsTheToolOfEachSelection()
         {
             Assert.Equal(WordPluginGuid, (string)Manager.Register["plugin_guid"]);
-            ToolAfter(Picture.Select);
-            Assert.Equal("table", ToolAfter(Table.Select));
-            Assert.Equal("image", ToolAfter(Picture.Select));
-            Assert.Equal("text", ToolAfter(Text.Select));
-            Assert.Equal("nothing", ToolAfter(App.Selection.Collapse));
-            Assert.Null(ToolAfter(App.Selection.Collapse));
+            Manager.ToolAfter(Picture.Select);
+            Assert.Equal("table", Manager.ToolAfter(Table.Select));
+            Assert.Equal("image", Manager.ToolAfter(Picture.Select));
+            Assert.Equal("text", Manager.ToolAfter(Text.Select));
+            Assert.Equal("nothing", Manager.ToolAfter(App.Selection.Collapse));
+            Assert.Null(Manager.ToolAfter(App.Selection.Collapse));
         }
 
         [Fact]

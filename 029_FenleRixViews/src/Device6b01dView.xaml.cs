@@ -6,11 +6,8 @@ namespace FenleRix.Views
     using FenleRix.IPC.Types;
     using FenleRix.Models.Device;
     using FenleRix.Models.Device.Features;
-    using FenleRix.Models.Device.State;
     using FenleRix.Util;
-    using FenleRix.Util.XmlBindingService;
     using LanbeTro;
-    using LanbeTro.Bindings;
     using LanbeTro.Helpers;
     using LanbeTro.Models;
     using System;
@@ -24,9 +21,6 @@ namespace FenleRix.Views
     using System.Windows.Media.Animation;
     using FenleRix.Controls.Flow;
     using FenleRix.Controls.Plugins;
-    using FenleRix.Controls.Overlays;
-    using LanbeTro.Enums;
-    using LanbeTro.Controls;
 
     /// <summary>
     /// Device view for the 6b01d mouse

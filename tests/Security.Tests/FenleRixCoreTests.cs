@@ -112,6 +112,24 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void AnOptionChangeIsSavedAndTheManagerTold()
+        {
+            ManagerPipe.Start();
+            DeviceFactory.SettingsFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            var model = new DeviceViewModel(0x2b02f);
+            var scroll = new Feature { FeatureId = 0x2130, Parameters = { new Parameter("naturalScrollDirection", "0") } };
+            model.Device.Features.Add(scroll);
+            DeviceSettings.SetParameter(model, scroll.FeatureId, scroll.Parameters[0], "1");
+            Assert.Equal("{\"device_id\":176175,\"feature_id\":8496,\"value\":1,\"id\":1009}", ManagerPipe.Next());
+            Assert.Equal("1", DeviceFactory.CreateDevice(0x2b02f, null).Features.Single().Parameters.Single().Value);
+
+            Assert.Null(DeviceSettings.AppSetting(model.Device, "appProfilesEnabled"));
+            model.Device.AppSettings.Add(new Parameter("appProfilesEnabled", "1"));
+            Assert.Equal("1", DeviceSettings.AppSetting(model.Device, "appProfilesEnabled"));
+            Assert.Null(DeviceSettings.AppSetting(null, "appProfilesEnabled"));
+        }
+
+        [Fact]
         public void PluginTasksComeFromTheScannedPluginsThroughTheCoreCatalogue()
         {
             string plugins = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());

@@ -5,22 +5,17 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using FenleRix.Controls;
-using FenleRix.Controls.DevApps;
 using FenleRix.IPC;
-using FenleRix.IPC.Packets;
 using FenleRix.Models;
 using FenleRix.Models.Assignments;
 using FenleRix.Models.Device;
 using FenleRix.Models.Device.Features;
 using FenleRix.Models.Device.Gestures;
-using FenleRix.Models.Store;
 using FenleRix.Properties;
 using FenleRix.Util;
 using LanbeTro;
-using LanbeTro.Controls.Options;
 using LanbeTro.Helpers;
 using LanbeTro.Models;
-using FenleRix.Views.MouseOptions;
 
 namespace FenleRix.Views
 {

@@ -4,7 +4,6 @@ using FenleRix.IPC.Types;
 using FenleRix.Models;
 using FenleRix.Models.Device;
 using FenleRix.Models.Device.Features;
-using FenleRix.Models.FeatureHandler;
 using FenleRix.Util;
 using LanbeTro;
 using LanbeTro.Helpers;

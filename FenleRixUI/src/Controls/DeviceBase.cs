@@ -1,0 +1,324 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+using FenleRix.Controls.Plugins;
+using FenleRix.IPC.Types;
+using FenleRix.Models;
+using FenleRix.Models.Device;
+using FenleRix.Models.Device.Features;
+using FenleRix.Util;
+using LanbeTro;
+
+namespace FenleRix.Controls
+{
+    /// <summary>
+    /// The base of a device's settings page: the page hands it its elements (the Base* slots)
+    /// and it does what every page does: loads the device's settings, shows the tabs, fills the
+    /// point & click options, keeps the app profile and restores the defaults.
+    /// </summary>
+    public class DeviceBase : UserControl, INotifyPropertyChanged, IDeviceUI
+    {
+        static readonly Lazy<ResourceDictionary[]> SharedDictionaries = new Lazy<ResourceDictionary[]>(() => new[]
+        {
+            new ResourceDictionary { Source = new Uri("pack://application:,,,/FenleRixUI;component/Resources/BaseDictionary.xaml") }
+        });
+
+        TabControl _tabControl;
+        bool _isLoaded;
+        bool _isFadingOut;
+        bool _isFeatureTourButtonVisible;
+        bool _isPluginEnabledDevice;
+        ObservableCollection<IGestureOption> _pointClickOptions = new ObservableCollection<IGestureOption>();
+        ListBox _pointClickOptionsList;
+
+        public DeviceBase()
+        {
+        }
+
+        public DeviceBase(ICoreUI parent, uint devId, DeviceType type, uint extId = 0)
+        {
+            CoreWindow = parent;
+            DeviceId = devId;
+            DeviceType = type;
+            ExtendedId = extId;
+            Loaded += (sender, e) =>
+            {
+                _isLoaded = true;
+                LoadedWithModel(e);
+            };
+            // The settings are read from files off the UI thread; the main window hands them back
+            // through SetDeviceModel.
+            System.Threading.Tasks.Task.Run(() => new DeviceViewModel(devId))
+                .ContinueWith(loaded => Dispatcher.BeginInvoke(new Action(() => CoreWindow.Actual.LoadDeviceModelCompleted(loaded.Result, devId))),
+                    System.Threading.Tasks.TaskContinuationOptions.OnlyOnRanToCompletion);
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public ICoreUI CoreWindow { get; }
+        public uint DeviceId { get; }
+        public uint ExtendedId { get; }
+        public DeviceType DeviceType { get; }
+        public uint UnitId { get; set; }
+        public DeviceViewModel DeviceModel { get; private set; }
+        public UserControl Actual => this;
+        public bool IsFullLoadComplete { get; private set; }
+
+        /// <summary>
+        /// The shared styles and strings, which the page merges into its resources.
+        /// </summary>
+        public IEnumerable<ResourceDictionary> BaseDictionaries => SharedDictionaries.Value;
+
+        public Grid BasePresentationGrid { get; set; }
+        public Image BaseProductImage { get; set; }
+        public Border BaseDeviceTabShade { get; set; }
+        public TabItem BaseFirstTabItem { get; set; }
+        public TabItem BaseSecondTabItem { get; set; }
+        public TabItem BaseThirdTabItem { get; set; }
+        public Grid BaseFirstTabContent { get; set; }
+        public Grid BaseSecondTabContent { get; set; }
+        public Grid BaseThirdTabContent { get; set; }
+        /// <summary>
+        /// The tab contents stand beside the tab control: each tab names its content in its Tag.
+        /// </summary>
+        public bool BaseIsTabContentSeparated { get; set; }
+        public ListBox BaseGestureOptionsList { get; set; }
+        public HerzogPluginOnboardingInstallerControl BaseTutorialControl { get; set; }
+
+        public TabControl BaseDeviceTabControl
+        {
+            set
+            {
+                _tabControl = value;
+                _tabControl.SelectionChanged += TabControl_SelectionChanged;
+            }
+        }
+
+        public ListBox BasePointClickOptionsList
+        {
+            get => _pointClickOptionsList;
+            set
+            {
+                _pointClickOptionsList = value;
+                _pointClickOptionsList.ItemsSource = _pointClickOptions;
+            }
+        }
+
+        public DeviceAppProfileControl BaseAppProfStripPanel { get; set; }
+
+        public ObservableCollection<IGestureOption> PointClickOptions => _pointClickOptions;
+
+        public bool IsFeatureTourButtonVisible
+        {
+            get => _isFeatureTourButtonVisible;
+            set { _isFeatureTourButtonVisible = value; OnPropertyChanged(nameof(IsFeatureTourButtonVisible)); }
+        }
+
+        public bool IsPluginEnabledDevice
+        {
+            get => _isPluginEnabledDevice;
+            set { _isPluginEnabledDevice = value; OnPropertyChanged(nameof(IsPluginEnabledDevice)); }
+        }
+
+        public bool IsAppProfilesEnabled => DeviceSettings.AppSetting(DeviceModel?.Device, "appProfilesEnabled") == "1";
+
+        public AppProfileItem SelectedAppProfile => BaseAppProfStripPanel?.SelectedProfile;
+
+        protected void OnPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        public void SetDeviceModel(DeviceViewModel model)
+        {
+            DeviceModel = model;
+            if (BaseAppProfStripPanel != null)
+                BaseAppProfStripPanel.Profiles = model.AppProfileDict.Keys.Select(guid => new AppProfileItem { UniqueId = guid, Name = guid }).ToList();
+            ResetFeatureOptions(false);
+            LoadedWithModel(null);
+        }
+
+        void LoadedWithModel(RoutedEventArgs e)
+        {
+            if (_isLoaded && DeviceModel != null && !IsFullLoadComplete)
+            {
+                IsFullLoadComplete = true;
+                DeviceBase_Loaded(this, e ?? new RoutedEventArgs());
+            }
+        }
+
+        /// <summary>
+        /// Runs once the page is on screen and its settings are loaded: the first tab shows and
+        /// the page fades in.
+        /// </summary>
+        protected virtual void DeviceBase_Loaded(object sender, RoutedEventArgs e)
+        {
+            SelectFirstTab();
+            BeginStoryboard(BasePresentationGrid, "FadeInStoryboard");
+            CoreWindow.DeviceFullLoadComplete(DeviceId);
+        }
+
+        public virtual void AddedToView(bool fromDevSel)
+        {
+            _isFadingOut = false;
+            if (IsFullLoadComplete)
+                BeginStoryboard(BasePresentationGrid, "FadeInStoryboard");
+            SelectFirstTab();
+        }
+
+        public virtual void RemovedFromView()
+        {
+            CoreWindow.EnableAreas();
+        }
+
+        /// <summary>
+        /// Fades the page out; the main window removes it once the fade ends.
+        /// </summary>
+        public virtual void FadeAway()
+        {
+            _isFadingOut = true;
+            if (!BeginStoryboard(BasePresentationGrid, "FadeOutStoryboard"))
+                FadeOut_Completed(this, EventArgs.Empty);
+        }
+
+        protected void FadeOut_Completed(object sender, EventArgs e)
+        {
+            if (_isFadingOut)
+            {
+                _isFadingOut = false;
+                CoreWindow.HideDeviceView();
+            }
+        }
+
+        protected void FadeIn_Completed(object sender, EventArgs e)
+        {
+        }
+
+        void SelectFirstTab()
+        {
+            if (_tabControl != null && _tabControl.Items.Count > 0)
+                _tabControl.SelectedIndex = 0;
+        }
+
+        static bool BeginStoryboard(FrameworkElement element, string key)
+        {
+            var storyboard = element?.TryFindResource(key) as Storyboard;
+            storyboard?.Begin();
+            return storyboard != null;
+        }
+
+        void TabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            // Selection changes of the lists inside the tabs reach the tab control too. A page's
+            // XAML may wire DeviceTab_Changed as well, and then the change is already handled.
+            if (e.OriginalSource == _tabControl && !e.Handled)
+                DeviceTab_Changed(sender, e);
+        }
+
+        /// <summary>
+        /// Shows the selected tab's content; changes that come from the lists inside the tabs
+        /// are left alone.
+        /// </summary>
+        protected virtual void DeviceTab_Changed(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.OriginalSource != _tabControl)
+                return;
+            e.Handled = true;
+            if (BaseIsTabContentSeparated)
+            {
+                foreach (TabItem tab in _tabControl.Items.OfType<TabItem>())
+                {
+                    if (tab.Tag is string contentName && FindName(contentName) is UIElement content)
+                        content.Visibility = tab.IsSelected ? Visibility.Visible : Visibility.Collapsed;
+                }
+            }
+        }
+
+        public virtual void UpdateVideoPlayback()
+        {
+        }
+
+        public virtual void DeviceArrived(DeviceArrivedEventArgs e)
+        {
+        }
+
+        public virtual void DeviceHostInfoUpdate(uint deviceId, uint unitId, bool bIsActive)
+        {
+        }
+
+        public virtual void DeviceConnectionFlowUpdate(uint deviceId, uint unitId, bool bIsActive)
+        {
+        }
+
+        public virtual void ShowDeviceOnboardingControl(PluginOnboardingInstallerStates state)
+        {
+            BaseTutorialControl?.StartOnboarding();
+        }
+
+        public virtual void PluginInstallationStateResults(PluginInstalationStateEventArgs e)
+        {
+        }
+
+        public void OptionChanged()
+        {
+        }
+
+        /// <summary>
+        /// The device's saved settings become its defaults again, and the manager is told.
+        /// </summary>
+        public void RestoreDefaults()
+        {
+            DeviceModel.Device = DeviceFactory.CreateDefaultDevice(DeviceId);
+            DeviceFactory.SerializeDevice(DeviceModel.Device);
+            PostToMgr.SendRestoreDefaults(DeviceId);
+            ResetFeatureOptions(true);
+        }
+
+        /// <summary>
+        /// Builds the point & click options from the device's settings: pointer speed (0x2205)
+        /// and the scroll choices (0x2121, 0x2130). Pages of plugin devices also merge the app
+        /// profile's plugin tasks when the defaults are restored.
+        /// </summary>
+        protected virtual void ResetFeatureOptions(bool restoreDefaults)
+        {
+            foreach (IGestureOption option in _pointClickOptions)
+                option.CleanUp();
+            _pointClickOptions.Clear();
+            if (DeviceModel?.Device == null)
+                return;
+            foreach (Feature feature in DeviceModel.Device.Features)
+            {
+                if (feature.FeatureId == 0x2205)
+                    _pointClickOptions.Add(new ParamOptionSlider(this, feature.FeatureId, Text("MouseFeatures:PointerSpeed"), feature.Parameters));
+                if (feature.FeatureId != 0x2121 && feature.FeatureId != 0x2130)
+                    continue;
+                foreach (Parameter parameter in feature.Parameters)
+                {
+                    if (parameter.Name.Equals("divert", StringComparison.InvariantCultureIgnoreCase))
+                        _pointClickOptions.Add(new ParamOptionSelect(this, feature.FeatureId, parameter, Text("MouseFeatures:SmoothScroll"),
+                            new List<string> { Text("MouseFeatures:Enabled"), Text("MouseFeatures:Disabled") }, new List<string> { "1", "0" }));
+                    else if (parameter.Name.Equals("naturalScrollDirection", StringComparison.InvariantCultureIgnoreCase))
+                        _pointClickOptions.Add(new ParamOptionSelect(this, feature.FeatureId, parameter, Text("MouseFeatures:ScrollDirection"),
+                            new List<string> { Text("MouseFeatures:Traditional"), Text("MouseFeatures:Inverted") }, new List<string> { "0", "1" }));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Applies the plugin defaults of the app profile; the pages of plugin devices do it.
+        /// </summary>
+        protected virtual void MergePluginProfileSettings(Device pluginDevice, string guid)
+        {
+        }
+
+        protected string Text(string key)
+        {
+            return CoreWindow?.Actual.TryFindResource(key) as string ?? key;
+        }
+    }
+}

@@ -1,0 +1,166 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows;
+using System.Windows.Controls;
+using Calbelia;
+using FenleRix.Controls;
+using FenleRix.Controls.Onboarding;
+using FenleRix.IPC;
+using FenleRix.IPC.Types;
+using FenleRix.Models;
+using FenleRix.Models.Device;
+using FenleRix.Util;
+using GarvoNor;
+using Microsoft.Win32;
+
+namespace FenleRix
+{
+    /// <summary>
+    /// The main window: shows the settings page of one device and hands it the device manager's
+    /// events.
+    /// </summary>
+    public class MainWindow : Window, ICoreUI
+    {
+        const string FenleRixKey = @"HKEY_CURRENT_USER\Software\Calbelia\FenleRix";
+        readonly MgrToUI _manager = new MgrToUI();
+        readonly DockPanel _layout = new DockPanel();
+        readonly Button _devicesButton = new Button { Content = "Your devices" };
+        readonly ContentControl _view = new ContentControl();
+        IDeviceUI _page;
+
+        public MainWindow()
+        {
+            Title = "FenleRix";
+            Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("pack://application:,,,/FenleRixUI;component/Resources/BaseDictionary.xaml") });
+            DockPanel.SetDock(_devicesButton, Dock.Top);
+            DockPanel.SetDock(OnboardingCtl, Dock.Bottom);
+            OnboardingCtl.Visibility = Visibility.Collapsed;
+            _devicesButton.Click += (s, e) => ShowDeviceListView();
+            _layout.Children.Add(_devicesButton);
+            _layout.Children.Add(OnboardingCtl);
+            _layout.Children.Add(_view);
+            Content = _layout;
+
+            _manager.DeviceArrived += (s, e) => OnPage(page => page.DeviceArrived(e));
+            _manager.DeviceHostInfoUpdate += (s, e) => OnPage(page => (page as DeviceBase)?.DeviceHostInfoUpdate(e.DeviceId, e.UnitId, e.IsActive));
+            _manager.DeviceConnectionFlowUpdate += (s, e) => OnPage(page => (page as DeviceBase)?.DeviceConnectionFlowUpdate(e.DeviceId, e.UnitId, e.IsActive));
+            _manager.Start();
+        }
+
+        public MainWindow Actual => this;
+        public CoreModel CoreModel { get; } = CoreModel.Load();
+        public PluginManifestScanner PluginManifestScanner { get; } = new PluginManifestScanner(Path.Combine(SpecialFolder.GetFolderPath(SpecialFolder.SpecialFolderId.CommonApplicationData), "Plugins"));
+        public OnboardingControl OnboardingCtl { get; } = new OnboardingControl();
+        public System.Collections.Generic.IDictionary<uint, HostInfo1815> HostInfo1815Dict => _manager.HostInfo1815Dict;
+        public System.Collections.Generic.IDictionary<uint, HostSwitchInfo> HostSwitchDict => _manager.HostSwitchDict;
+        public System.Collections.Generic.IDictionary<uint, HostInfo4531> HostInfo4531Dict => _manager.HostInfo4531Dict;
+        public ModalTypes CurrentModalType { get; private set; }
+
+        /// <summary>
+        /// Whether the user has seen the Fn gesture (Duolink) tutorial.
+        /// </summary>
+        public bool DuolinkTutorialViewed => Convert.ToBoolean(Registry.GetValue(FenleRixKey, "DuolinkTutorialViewed", 0) ?? 0);
+
+        public bool IsGlobalButtonSwapEnabled => SystemParameters.SwapButtons;
+
+        [DllImport("user32.dll")]
+        static extern bool SwapMouseButton(bool swap);
+
+        public void ToggleGlobalButtonSwapState()
+        {
+            SwapMouseButton(!IsGlobalButtonSwapEnabled);
+            (_page as DeviceMouseBase)?.SyncButtonSwap();
+        }
+
+        /// <summary>
+        /// Makes the page of the device from its assembly (named like the device id) with the
+        /// constructor the page has, shows it and tells it so.
+        /// </summary>
+        public void ShowDevice(string pageAssembly, uint deviceId, uint extendedId)
+        {
+            Assembly assembly = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, pageAssembly + ".dll"));
+            Type pageType = assembly.GetTypes().Single(t => typeof(IDeviceUI).IsAssignableFrom(t) && t.Namespace == "FenleRix.Views");
+            ConstructorInfo withExtendedId = pageType.GetConstructor(new[] { typeof(ICoreUI), typeof(uint), typeof(uint) });
+            _page = (IDeviceUI)(withExtendedId != null
+                ? withExtendedId.Invoke(new object[] { this, deviceId, extendedId })
+                : Activator.CreateInstance(pageType, (ICoreUI)this, deviceId));
+            _view.Content = _page.Actual;
+            _page.AddedToView(true);
+        }
+
+        public void LoadDeviceModelCompleted(DeviceViewModel model, uint deviceId)
+        {
+            OnPage(page => page.SetDeviceModel(model));
+        }
+
+        void OnPage(Action<IDeviceUI> action)
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (_page != null)
+                    action(_page);
+            }));
+        }
+
+        public void MainWindow_ShowOnboarding(OnboardingTutorials tutorial, uint deviceId, uint extendedId, object context = null)
+        {
+            if (tutorial == OnboardingTutorials.Duolink)
+                Registry.SetValue(FenleRixKey, "DuolinkTutorialViewed", 1);
+            OnboardingCtl.Show(tutorial);
+        }
+
+        public void HideDeviceView()
+        {
+            _page.RemovedFromView();
+            _view.Content = new TextBlock { Text = "Your devices" };
+        }
+
+        public void DeviceFullLoadComplete(uint deviceId)
+        {
+            Title = $"FenleRix - {_page?.DeviceModel?.DeviceName ?? deviceId.ToString("x")}";
+        }
+
+        public void ShowModal(ModalTypes type, string message)
+        {
+            CurrentModalType = type;
+            MessageBox.Show(this, message, Title);
+        }
+
+        public void ShowDeviceListView()
+        {
+            _page?.FadeAway();
+        }
+
+        public void DisableAreas()
+        {
+            _devicesButton.IsEnabled = false;
+        }
+
+        public void EnableAreas()
+        {
+            _devicesButton.IsEnabled = true;
+        }
+    }
+
+    /// <summary>
+    /// Starts the main window on the page of the device named on the command line:
+    /// FenleRixUI.exe page-assembly device-id-hex [extended-id].
+    /// </summary>
+    public class App : Application
+    {
+        [STAThread]
+        public static void Main(string[] args)
+        {
+            UIToAnalytics.Open("FenleRixUI");
+            UIToAnalytics.OptInOut(Convert.ToString(Registry.GetValue(@"HKEY_CURRENT_USER\SOFTWARE\Calbelia\FenleRix\Analytics", "Enabled", "0")) == "1", false);
+            var window = new MainWindow();
+            var app = new App();
+            app.Exit += (s, e) => UIToAnalytics.Exit();
+            window.Loaded += (s, e) => window.ShowDevice(args[0], Convert.ToUInt32(args[1], 16), args.Length > 2 ? uint.Parse(args[2]) : 0);
+            app.Run(window);
+        }
+    }
+}

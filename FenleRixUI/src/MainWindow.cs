@@ -28,6 +28,7 @@ namespace FenleRix
         readonly MgrToUI _manager = new MgrToUI();
         readonly DockPanel _layout = new DockPanel();
         readonly Button _devicesButton = new Button { Content = "Your devices" };
+        readonly Button _restoreButton = new Button { Content = "Restore defaults" };
         readonly ContentControl _view = new ContentControl();
         IDeviceUI _page;
 
@@ -36,10 +37,13 @@ namespace FenleRix
             Title = "FenleRix";
             Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("pack://application:,,,/FenleRixUI;component/Resources/BaseDictionary.xaml") });
             DockPanel.SetDock(_devicesButton, Dock.Top);
+            DockPanel.SetDock(_restoreButton, Dock.Top);
             DockPanel.SetDock(OnboardingCtl, Dock.Bottom);
             OnboardingCtl.Visibility = Visibility.Collapsed;
             _devicesButton.Click += (s, e) => ShowDeviceListView();
+            _restoreButton.Click += (s, e) => ConfirmRestoreDefaults();
             _layout.Children.Add(_devicesButton);
+            _layout.Children.Add(_restoreButton);
             _layout.Children.Add(OnboardingCtl);
             _layout.Children.Add(_view);
             Content = _layout;
@@ -47,7 +51,31 @@ namespace FenleRix
             _manager.DeviceArrived += (s, e) => OnPage(page => page.DeviceArrived(e));
             _manager.DeviceHostInfoUpdate += (s, e) => OnPage(page => (page as DeviceBase)?.DeviceHostInfoUpdate(e.DeviceId, e.UnitId, e.IsActive));
             _manager.DeviceConnectionFlowUpdate += (s, e) => OnPage(page => (page as DeviceBase)?.DeviceConnectionFlowUpdate(e.DeviceId, e.UnitId, e.IsActive));
+            _manager.PluginOnboarding += (s, e) => OnPage(page => (page as DeviceBase)?.ShowDeviceOnboardingControl(e.State));
+            _manager.PluginInstallationState += (s, e) => OnPage(page => (page as DeviceBase)?.PluginInstallationStateResults(e));
+            _manager.ScreenArrangement += (s, action) => OnPage(page =>
+            {
+                if (page is DeviceMouseBase mousePage)
+                {
+                    if (action == "show")
+                        mousePage.ShowScreenArrangementControl();
+                    else if (action == "hide")
+                        mousePage.HideScreenArrangementControl();
+                    else
+                        mousePage.FadeInScreenArrangementControl();
+                }
+            });
             _manager.Start();
+        }
+
+        /// <summary>
+        /// The page's settings go back to the device's defaults once the user confirms.
+        /// </summary>
+        void ConfirmRestoreDefaults()
+        {
+            CurrentModalType = ModalTypes.SinglePositive;
+            if (_page != null && MessageBox.Show(this, TryFindResource("Modal:RestoreDefaultsWarning") as string, Title, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
+                _page.RestoreDefaults();
         }
 
         public MainWindow Actual => this;
@@ -136,12 +164,12 @@ namespace FenleRix
 
         public void DisableAreas()
         {
-            _devicesButton.IsEnabled = false;
+            _devicesButton.IsEnabled = _restoreButton.IsEnabled = false;
         }
 
         public void EnableAreas()
         {
-            _devicesButton.IsEnabled = true;
+            _devicesButton.IsEnabled = _restoreButton.IsEnabled = true;
         }
     }
 

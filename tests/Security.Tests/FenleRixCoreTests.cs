@@ -55,6 +55,8 @@ namespace Security.Tests
             listener.DeviceArrived += (s, e) => events.Add($"arrived {e.DeviceId:x}");
             listener.DeviceDeparted += (s, e) => events.Add($"departed {e.DeviceId:x}");
             listener.FirmwareChanged += (s, e) => events.Add($"firmware {e.Version}");
+            listener.PluginInstallationState += (s, e) => events.Add($"plugin {e.PluginGuid} {e.State}");
+            listener.ScreenArrangement += (s, action) => events.Add($"screens {action}");
 
             listener.Start();
             using (var pipe = new NamedPipeClientStream(".", MgrToUI.PipeName, PipeDirection.Out))
@@ -77,10 +79,12 @@ namespace Security.Tests
             listener.Handle("{\"id\":1102,\"device_id\":1,\"unit_id\":2}");
             listener.Handle("{\"id\":1101,\"device_id\":1}");
             listener.Handle("{\"id\":1011,\"device_id\":1,\"version\":\"RQM 12.01\"}");
+            listener.Handle("{\"id\":1104,\"device_id\":1,\"state\":\"Downloaded\",\"plugin_guid\":\"g\"}");
+            listener.Handle("{\"id\":1105,\"action\":\"show\"}");
             listener.Handle("{\"id\":9999,\"device_id\":1}");
             listener.Handle("not json");
             listener.Handle("{\"device_id\":1}");
-            Assert.Equal(new[] { "host 1 0 False", "host 1 0 False", "flow 1 2 False", "departed 1", "firmware RQM 12.01" }, events);
+            Assert.Equal(new[] { "host 1 0 False", "host 1 0 False", "flow 1 2 False", "departed 1", "firmware RQM 12.01", "plugin g Downloaded", "screens show" }, events);
             Assert.Equal(new uint[] { 5, 6 }, listener.HostSwitchDict[1].cookies);
             Assert.Equal(Feature4351Platforms.MacOS, (Feature4351Platforms)listener.HostInfo4531Dict[1].hosts[0].os_type);
         }

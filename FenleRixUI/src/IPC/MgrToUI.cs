@@ -30,6 +30,13 @@ namespace FenleRix.IPC
         public event EventHandler<DeviceHostEventArgs> DeviceHostInfoUpdate;
         public event EventHandler<DeviceHostEventArgs> DeviceConnectionFlowUpdate;
         public event EventHandler<FirmwareVersionChangedEventArgs> FirmwareChanged;
+        public event EventHandler<PluginInstalationStateEventArgs> PluginOnboarding;
+        public event EventHandler<PluginInstalationStateEventArgs> PluginInstallationState;
+        /// <summary>
+        /// The screen arrangement panel is to be shown ("show"), hidden ("hide") or faded in
+        /// ("fadein").
+        /// </summary>
+        public event EventHandler<string> ScreenArrangement;
 
         /// <summary>
         /// Serves the pipe on a background thread, one manager connection after another.
@@ -87,6 +94,15 @@ namespace FenleRix.IPC
                     case DeviceUIMessages.DEVICEUI_CONNECTION_FLOW_UPDATE:
                         DeviceConnectionFlowUpdate?.Invoke(this, hostEvent);
                         break;
+                    case DeviceUIMessages.DEVICEUI_PLUGIN_ONBOARDING:
+                        PluginOnboarding?.Invoke(this, PluginState(message));
+                        break;
+                    case DeviceUIMessages.DEVICEUI_PLUGIN_INSTALLATION_STATE:
+                        PluginInstallationState?.Invoke(this, PluginState(message));
+                        break;
+                    case DeviceUIMessages.DEVICEUI_SCREEN_ARRANGEMENT:
+                        ScreenArrangement?.Invoke(this, (string)message["action"]);
+                        break;
                     default:
                         GarlanixTracer.TraceWarning("[DEVICEUI] [INPIPE] Unknown message: " + line);
                         break;
@@ -96,6 +112,11 @@ namespace FenleRix.IPC
             {
                 GarlanixTracer.TraceError($"[DEVICEUI] [INPIPE] Could not read message {line}: {e.Message}");
             }
+        }
+
+        static PluginInstalationStateEventArgs PluginState(JObject message)
+        {
+            return new PluginInstalationStateEventArgs(message["state"].ToObject<PluginOnboardingInstallerStates>(), (string)message["plugin_guid"]);
         }
     }
 }

@@ -8,15 +8,12 @@ namespace FenleRix.Views
 
    using FenleRix.Controls;
    using FenleRix.IPC.Types;
-   using FenleRix.Lib.Input.HIDReport;
-   using FenleRix.Lib.Util;
    using FenleRix.Models;
-   using FenleRix.SharedComponents.Input;
-   using FenleRix.SharedComponents.Input.Helpers;
    using FenleRix.Util;
 
    using LanbeTro;
    using LanbeTro.Helpers;
+   using Calbelia;
 
    /// <summary>
    /// Interaction logic for Device1b362View.xaml.
@@ -226,11 +223,6 @@ namespace FenleRix.Views
                {
                   temp.DisplayOsName = this.CoreWindow.Actual.TryFindResource("MPHostInfo:None") as string;
                   unspecified = true;
-               }
-
-               if (!unspecified || temp.IsSet)
-               {
-                  temp.DisplayOsName = "";
                }
 
                hciCollection.Add(temp);

@@ -1,15 +1,11 @@
 using FenleRix.IPC.Types;
 using FenleRix.Controls;
 using LanbeTro;
-using FenleRix.Myoshu;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using FenleRixUI.API;
 using System.Windows.Controls.Primitives;
 using FenleRix.Util;
-using FenleRix.IPC.Messages.DeviceManagerToDeviceUI;
-using FenleRix.IPC.Messages.DeviceUIToDeviceManager;
 using System.Net.Configuration;
 using System.Windows.Media.Animation;
 

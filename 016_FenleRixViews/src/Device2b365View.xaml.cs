@@ -1,5 +1,4 @@
 using FenleRix.Controls;
-using FenleRix.Controls.Apps;
 using FenleRix.Controls.Plugins;
 using FenleRix.IPC.Types;
 using FenleRix.Models;

@@ -6,20 +6,11 @@ using System.Windows.Media.Animation;
 using FenleRix.Controls;
 using FenleRix.IPC.Types;
 using FenleRix.Util;
-using FenleRix.Controls.ButtonFunctions;
 
 namespace FenleRix.Views
 {
     public partial class Deviceb330View : DeviceBase
     {
-        /// <summary>
-        /// Parameterless constructor leaves the base wiring and merged resources unset.
-        /// </summary>
-        public Deviceb330View()
-        {
-            InitializeComponent();
-        }
-
         public Deviceb330View(ICoreUI parent, uint devId, uint extId) : base(parent, 45872u, default(DeviceType), 0u)
         {
             // DataContext is set before InitializeComponent so bindings in the markup resolve

@@ -1,6 +1,5 @@
 using System.Windows;
 using FenleRix.Controls;
-using FenleRix.IPC.Parsing;
 using FenleRix.IPC.Types;
 using FenleRix.Util;
 

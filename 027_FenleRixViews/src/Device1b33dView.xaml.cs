@@ -4,7 +4,6 @@ using FenleRix.Controls;
 using FenleRix.IPC.Types;
 using FenleRix.Util;
 using LanbeTro;
-using FenleRix.Models.DriverInterface.Types;
 
 namespace FenleRix.Views
 {
@@ -54,7 +53,7 @@ namespace FenleRix.Views
 
         public override void AddedToView(bool fromDevSel)
         {
-            FenleRix.Util.PostToMgr.SendGet4531HostInfo(111426u);
+            FenleRix.Util.PostToMgr.SendGet4531HostInfo(DEVICE_ID);
 
             base.AddedToView(fromDevSel);
         }

@@ -51,6 +51,7 @@ namespace FenleRix
             _manager.DeviceArrived += (s, e) => OnPage(page => page.DeviceArrived(e));
             _manager.DeviceHostInfoUpdate += (s, e) => OnPage(page => (page as DeviceBase)?.DeviceHostInfoUpdate(e.DeviceId, e.UnitId, e.IsActive));
             _manager.DeviceConnectionFlowUpdate += (s, e) => OnPage(page => (page as DeviceBase)?.DeviceConnectionFlowUpdate(e.DeviceId, e.UnitId, e.IsActive));
+            _manager.FirmwareChanged += (s, e) => OnPage(page => (page as DeviceBase)?.FirmwareChanged(e));
             _manager.PluginOnboarding += (s, e) => OnPage(page => (page as DeviceBase)?.ShowDeviceOnboardingControl(e.State));
             _manager.PluginInstallationState += (s, e) => OnPage(page => (page as DeviceBase)?.PluginInstallationStateResults(e));
             _manager.ScreenArrangement += (s, action) => OnPage(page =>
@@ -71,7 +72,7 @@ namespace FenleRix
         /// <summary>
         /// The page's settings go back to the device's defaults once the user confirms.
         /// </summary>
-        void ConfirmRestoreDefaults()
+        public void ConfirmRestoreDefaults()
         {
             CurrentModalType = ModalTypes.SinglePositive;
             if (_page != null && MessageBox.Show(this, TryFindResource("Modal:RestoreDefaultsWarning") as string, Title, MessageBoxButton.OKCancel) == MessageBoxResult.OK)

@@ -134,6 +134,27 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void AKeyIsReassignedAndTheFnInversionSetThroughTheSavedSettings()
+        {
+            ManagerPipe.Start();
+            DeviceFactory.SettingsFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            var model = new DeviceViewModel(0x1b362);
+            Assert.Null(KeyAssignments.ControlOf(model.Device, 0x1B04, "ZB_F1"));
+            ControlId f5 = KeyAssignments.ControlOf(model.Device, 0x1B04, "ZB_F5");
+            KeyAssignments.Assign(model, 0x1B04, f5, CoreModel.Load().Defaults.Tasks.Single(t => t.TaskId == "volume"));
+            Assert.Equal("{\"device_id\":111458,\"feature_id\":6916,\"value\":0,\"id\":1009}", ManagerPipe.Next());
+            Assert.Equal("volume", KeyAssignments.ControlOf(new DeviceViewModel(0x1b362).Device, 0x1B04, "ZB_F5").Task.TaskId);
+
+            KeyAssignments.SetFnInversion(model, true);
+            Assert.Equal("{\"device_id\":111458,\"feature_id\":16546,\"value\":0,\"id\":1009}", ManagerPipe.Next());
+            Parameter Inversion() => new DeviceViewModel(0x1b362).Device.Features.Single(f => f.FeatureId == 0x40A2).Parameters.Single();
+            Assert.Equal("0", Inversion().Value);
+            KeyAssignments.SetFnInversion(model, false);
+            ManagerPipe.Next();
+            Assert.Equal("1", Inversion().Value);
+        }
+
+        [Fact]
         public void PluginTasksComeFromTheScannedPluginsThroughTheCoreCatalogue()
         {
             string plugins = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());

@@ -14,16 +14,10 @@ using System.Xaml;
 using FenleRix;
 using FenleRix.Controls;
 using FenleRix.Controls.Onboarding;
-using FenleRix.Controls.Scroll;
-using FenleRix.Controls.Resources;
-using FenleRix.UILogic;
 using FenleRix.Models;
 using FenleRix.Properties;
 using FenleRix.Util;
-using FenleRix.IPC.Requests;
-using FenleRix.IPC.Responses;
 using FenleRix.IPC.Types;
-using FenleRixUI;
 using LanbeTro;
 using LanbeTro.Helpers;
 
@@ -92,7 +86,9 @@ namespace FenleRix.Views
 
             // Add the flag for the interrupt to the CefBrowser here
             // This will allow us to not have to wait for the flag + Attempt to load the BrowserView several times
-            // The IsBrowserInitializedChanged flag works only once - BUT Re-open Layout app will result in this never being called 
+            // The IsBrowserInitializedChanged flag works only once - BUT Re-open Layout app will result in this never being called
+            // Taken off first, so each show leaves one subscription.
+            BaseOnboardingCtl.chromiumWebBrowser.IsBrowserInitializedChanged -= ChromiumWebBrowser_IsBrowserInitializedChanged;
             BaseOnboardingCtl.chromiumWebBrowser.IsBrowserInitializedChanged += ChromiumWebBrowser_IsBrowserInitializedChanged;
             // If loading fails here, UpdateVideoPlayback retries it later through
             // LoadingFailedDontLaunch.

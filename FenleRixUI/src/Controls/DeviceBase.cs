@@ -5,12 +5,16 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
 using System.Windows.Media.Animation;
+using FenleRix.Controls.Crown;
 using FenleRix.Controls.Plugins;
 using FenleRix.IPC.Types;
 using FenleRix.Models;
 using FenleRix.Models.Device;
 using FenleRix.Models.Device.Features;
+using FenleRix.Models.Device.Gestures;
 using FenleRix.Util;
 using LanbeTro;
 
@@ -35,6 +39,17 @@ namespace FenleRix.Controls
         bool _isPluginEnabledDevice;
         ObservableCollection<IGestureOption> _pointClickOptions = new ObservableCollection<IGestureOption>();
         ListBox _pointClickOptionsList;
+        ToggleButton _activeKey;
+        KeyHandlerOptionsControl _keyOptions;
+        KeyFunctionPointerControl _keyPointer;
+        ObservableCollection<CustomHostInfoObject> _hostInfoCollection;
+        MoreSettingsControl _moreSettings;
+        bool _hasPointClickOptionsChanged;
+        bool _hasGestureOptionsChanged;
+        /// <summary>
+        /// The list of the devices that share the Fn key, while it is open.
+        /// </summary>
+        protected FnKeyDeviceListControl _fnKeyDeviceControl;
 
         public DeviceBase()
         {
@@ -110,6 +125,31 @@ namespace FenleRix.Controls
         }
 
         public DeviceAppProfileControl BaseAppProfStripPanel { get; set; }
+        public Border BaseFirstTabShade { get; set; }
+        public Border BaseSecondTabShade { get; set; }
+        public CheckBox BaseKeyboardFnKeyStandardFunctionCheckBox { get; set; }
+        public CrownHelper CrownHelperObject { get; set; }
+        public GestureOnboardingCtl BaseOnboardingCtl { get; set; }
+
+        /// <summary>
+        /// The gesture list, rather than the point & click list, was the last one hovered.
+        /// </summary>
+        public bool IsGestureOptionsList { get; set; }
+
+        /// <summary>
+        /// The device scrolls the natural way round.
+        /// </summary>
+        public bool IsScrollDirectionReversed => DeviceModel?.Device.Features.Where(f => f.FeatureId == 0x2121 || f.FeatureId == 0x2130)
+            .SelectMany(f => f.Parameters).Any(p => p.Name == "naturalScrollDirection" && p.Value == "1") ?? false;
+
+        /// <summary>
+        /// The hosts of a multi-host keyboard, rebuilt from the manager's host data.
+        /// </summary>
+        public ObservableCollection<CustomHostInfoObject> HostInfoCollection
+        {
+            get => _hostInfoCollection;
+            set { _hostInfoCollection = value; OnPropertyChanged(nameof(HostInfoCollection)); }
+        }
 
         public ObservableCollection<IGestureOption> PointClickOptions => _pointClickOptions;
 
@@ -173,6 +213,8 @@ namespace FenleRix.Controls
 
         public virtual void RemovedFromView()
         {
+            CloseKeyEditor();
+            ClearKeyPointer();
             CoreWindow.EnableAreas();
         }
 
@@ -229,6 +271,7 @@ namespace FenleRix.Controls
             if (e.OriginalSource != _tabControl)
                 return;
             e.Handled = true;
+            CloseKeyEditor();
             if (BaseIsTabContentSeparated)
             {
                 foreach (TabItem tab in _tabControl.Items.OfType<TabItem>())
@@ -268,6 +311,176 @@ namespace FenleRix.Controls
         {
         }
 
+        public virtual void FirmwareChanged(FirmwareVersionChangedEventArgs e)
+        {
+            if (_moreSettings != null)
+                _moreSettings.FirmwareVersion = e.Version;
+        }
+
+        /// <summary>
+        /// Opens the editor of the clicked key; with an editor open, a click closes it instead.
+        /// </summary>
+        protected void ProgramControl_Click(object sender, RoutedEventArgs e)
+        {
+            if (_keyOptions != null)
+            {
+                CloseKeyEditor();
+                return;
+            }
+            ClearKeyPointer();
+            _keyOptions = new KeyHandlerOptionsControl(this, (FrameworkElement)sender, 0x1B04);
+            Panel.SetZIndex(_keyOptions, 150);
+            _activeKey = (ToggleButton)sender;
+            _activeKey.IsChecked = true;
+            BaseFirstTabContent.Children.Add(_keyOptions);
+            ShowShades(Visibility.Visible);
+            CoreWindow.DisableAreas();
+        }
+
+        protected void PluginKeyButton_Click(object sender, RoutedEventArgs e)
+        {
+            ProgramControl_Click(sender, e);
+        }
+
+        /// <summary>
+        /// A click beside the editor saves and closes it.
+        /// </summary>
+        protected void DeviceTabShade_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            CloseKeyEditor();
+            if (e != null)
+                e.Handled = true;
+        }
+
+        void CloseKeyEditor()
+        {
+            if (_keyOptions != null)
+            {
+                _keyOptions.Save();
+                _keyOptions.Kill();
+            }
+        }
+
+        /// <summary>
+        /// The editor has closed: the key, the shades and the main window are as before.
+        /// </summary>
+        public void TaskSelectKilled()
+        {
+            ShowShades(Visibility.Hidden);
+            CoreWindow.EnableAreas();
+            if (_activeKey != null)
+                _activeKey.IsChecked = false;
+            _activeKey = null;
+            BaseFirstTabContent.Children.Remove(_keyOptions);
+            _keyOptions = null;
+        }
+
+        void ShowShades(Visibility visibility)
+        {
+            foreach (Border shade in new[] { BaseDeviceTabShade, BaseFirstTabShade, BaseSecondTabShade }.Where(s => s != null).Distinct())
+                shade.Visibility = visibility;
+        }
+
+        protected void ZoomButton_MouseEnter(object sender, MouseEventArgs e)
+        {
+            ClearKeyPointer();
+            _keyPointer = new KeyFunctionPointerControl(this, (FrameworkElement)sender, 0x1B04);
+            Panel.SetZIndex(_keyPointer, 200);
+            BaseFirstTabContent.Children.Add(_keyPointer);
+        }
+
+        protected void ZoomButton_MouseLeave(object sender, MouseEventArgs e)
+        {
+            ClearKeyPointer();
+        }
+
+        void ClearKeyPointer()
+        {
+            if (_keyPointer != null)
+            {
+                BaseFirstTabContent.Children.Remove(_keyPointer);
+                _keyPointer.CleanUp();
+                _keyPointer = null;
+            }
+        }
+
+        /// <summary>
+        /// A checked box means the F keys run their standard functions: the Fn inversion is off.
+        /// </summary>
+        protected void FnInversion_Checked(object sender, RoutedEventArgs e)
+        {
+            if (sender is CheckBox box && DeviceModel != null)
+                KeyAssignments.SetFnInversion(DeviceModel, box.IsChecked == true);
+        }
+
+        protected void FnKeyState_Checked(object sender, RoutedEventArgs e)
+        {
+            FnInversion_Checked(sender, e);
+        }
+
+        protected void FnDeviceListButton_Click(object sender, RoutedEventArgs e)
+        {
+            _fnKeyDeviceControl?.Kill();
+            _fnKeyDeviceControl = new FnKeyDeviceListControl(BaseFirstTabContent);
+        }
+
+        protected void CrownButton_Click(object sender, RoutedEventArgs e)
+        {
+            CrownHelperObject?.Select((CrownActionButton)sender);
+        }
+
+        /// <summary>
+        /// Opens the more-settings overlay and asks the manager for the firmware version.
+        /// </summary>
+        protected void MoreButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (_moreSettings == null)
+            {
+                _moreSettings = new MoreSettingsControl();
+                BasePresentationGrid.Children.Add(_moreSettings);
+            }
+            _moreSettings.Open();
+            PostToMgr.SendDeviceFirmwareVersionQuery(DeviceId);
+        }
+
+        protected void RestoreButton_Click(object sender, RoutedEventArgs e)
+        {
+            CoreWindow.Actual.ConfirmRestoreDefaults();
+        }
+
+        /// <summary>
+        /// Selections inside the option items reach the list too; only those of a list or a
+        /// choice count, and not the first, which the list makes when it is filled.
+        /// </summary>
+        protected void PointClickOptionsList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if ((e.Source is ListBox || e.Source is ComboBox) && !FirstChange(ref _hasPointClickOptionsChanged))
+                UpdateVideoPlayback();
+        }
+
+        protected void GestureOptionsList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if ((e.Source is ListBox || e.Source is ComboBox) && !FirstChange(ref _hasGestureOptionsChanged))
+                UpdateVideoPlayback();
+        }
+
+        static bool FirstChange(ref bool changed)
+        {
+            bool first = !changed;
+            changed = true;
+            return first;
+        }
+
+        protected void PointClickOptionsList_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            UpdateVideoPlayback();
+        }
+
+        protected void GestureOptionsList_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            UpdateVideoPlayback();
+        }
+
         /// <summary>
         /// The device's saved settings become its defaults again, and the manager is told.
         /// </summary>
@@ -280,8 +493,8 @@ namespace FenleRix.Controls
         }
 
         /// <summary>
-        /// Builds the point & click options from the device's settings: pointer speed (0x2205)
-        /// and the scroll choices (0x2121, 0x2130). Pages of plugin devices also merge the app
+        /// Builds the option lists from the device's settings: the gestures of feature 0x6501 (by
+        /// their tab), pointer speed (0x2205) and the scroll choices (0x2121, 0x2130). Pages of plugin devices also merge the app
         /// profile's plugin tasks when the defaults are restored.
         /// </summary>
         protected virtual void ResetFeatureOptions(bool restoreDefaults)
@@ -291,8 +504,13 @@ namespace FenleRix.Controls
             _pointClickOptions.Clear();
             if (DeviceModel?.Device == null)
                 return;
+            if (BaseGestureOptionsList != null)
+                BaseGestureOptionsList.ItemsSource = DeviceModel.Device.Features.Where(f => f.FeatureId == 0x6501)
+                    .SelectMany(f => f.Gestures).Where(g => g.UITab == 2).Select(g => new GestureOptionSelect(this, g)).ToList();
             foreach (Feature feature in DeviceModel.Device.Features)
             {
+                foreach (Gesture gesture in feature.FeatureId == 0x6501 ? feature.Gestures.Where(g => g.UITab == 1) : Enumerable.Empty<Gesture>())
+                    _pointClickOptions.Add(new GestureOptionSelect(this, gesture));
                 if (feature.FeatureId == 0x2205)
                     _pointClickOptions.Add(new ParamOptionSlider(this, feature.FeatureId, Text("MouseFeatures:PointerSpeed"), feature.Parameters));
                 if (feature.FeatureId != 0x2121 && feature.FeatureId != 0x2130)

@@ -58,6 +58,9 @@ namespace FenleRix.Models.Device.Features
         [XmlElement("Parameter")]
         public List<Parameter> Parameters { get; set; } = new List<Parameter>();
 
+        [XmlElement("Gesture")]
+        public List<Gesture> Gestures { get; set; } = new List<Gesture>();
+
         public Configuration Configuration { get; set; }
     }
 
@@ -78,6 +81,12 @@ namespace FenleRix.Models.Device.Features
     {
         [XmlAttribute]
         public uint Id { get; set; }
+
+        /// <summary>
+        /// The name of the key's element on the device's page.
+        /// </summary>
+        [XmlAttribute]
+        public string Key { get; set; }
 
         public Task Task { get; set; }
     }
@@ -116,5 +125,34 @@ namespace FenleRix.Models.Device.Gestures
         public string Id { get; set; }
 
         public Task Task { get; set; }
+    }
+
+    /// <summary>
+    /// A gesture of feature 0x6501, shown on the point & click tab (UITab 1) or the gestures
+    /// tab (UITab 2), with the task it runs.
+    /// </summary>
+    public class Gesture
+    {
+        [XmlAttribute]
+        public int UITab { get; set; }
+
+        [XmlAttribute]
+        public short Index { get; set; }
+
+        [XmlAttribute]
+        public string Name { get; set; }
+
+        [XmlAttribute]
+        public string IdAsHexString { get; set; }
+
+        [XmlAttribute]
+        public string Class { get; set; }
+
+        public GestureAction GestureTask { get; set; }
+
+        [XmlElement("Option")]
+        public List<GestureAction> Options { get; set; } = new List<GestureAction>();
+
+        public int Id => (int)LanbeTro.Helpers.NumberHelper.ConvertHexStringToUint(IdAsHexString);
     }
 }

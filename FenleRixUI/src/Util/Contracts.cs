@@ -38,6 +38,7 @@ namespace FenleRix.Util
         void RestoreDefaults();
         void DeviceArrived(DeviceArrivedEventArgs e);
         void OptionChanged();
+        void TaskSelectKilled();
     }
 
     public enum OnboardingTutorials

@@ -1,0 +1,244 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using CefSharp.Wpf;
+using FenleRix.Controls.Onboarding;
+using FenleRix.IPC.Types;
+using FenleRix.Models.Assignments;
+using FenleRix.Models.Device;
+using FenleRix.Models.Device.Features;
+using FenleRix.Models.Device.Gestures;
+using FenleRix.Util;
+
+namespace FenleRix.Controls
+{
+    /// <summary>
+    /// The picture of a key that zooms while hovered.
+    /// </summary>
+    public class ZoomButton : ToggleButton
+    {
+    }
+
+    /// <summary>
+    /// The editor of a key's task: lists the core tasks; the chosen one is the key's new task.
+    /// </summary>
+    public class KeyHandlerOptionsControl : UserControl
+    {
+        readonly IDeviceUI _parent;
+        readonly ushort _featureId;
+        readonly ControlId _control;
+        readonly ListBox _tasks;
+
+        public KeyHandlerOptionsControl(IDeviceUI parent, FrameworkElement key, ushort featureId)
+        {
+            _parent = parent;
+            _featureId = featureId;
+            _control = KeyAssignments.ControlOf(parent.DeviceModel?.Device, featureId, key.Name);
+            List<Task> tasks = parent.CoreWindow.CoreModel.Defaults.Tasks;
+            _tasks = new ListBox { ItemsSource = tasks, DisplayMemberPath = nameof(Task.Name) };
+            _tasks.SelectedItem = tasks.FirstOrDefault(t => t.TaskId == _control?.Task?.TaskId);
+            Content = _tasks;
+        }
+
+        /// <summary>
+        /// The key has no control of the feature, so it can't be assigned.
+        /// </summary>
+        public bool IsError => _control == null;
+
+        public void Save()
+        {
+            if (!IsError && _tasks.SelectedItem is Task task && task.TaskId != _control.Task?.TaskId)
+                KeyAssignments.Assign(_parent.DeviceModel, _featureId, _control, task);
+        }
+
+        public void Kill()
+        {
+            _parent.TaskSelectKilled();
+        }
+    }
+
+    /// <summary>
+    /// The callout of a hovered key: the task it runs.
+    /// </summary>
+    public class KeyFunctionPointerControl : UserControl
+    {
+        public KeyFunctionPointerControl(IDeviceUI parent, FrameworkElement key, ushort featureId)
+        {
+            Content = new TextBlock { Text = KeyAssignments.ControlOf(parent.DeviceModel?.Device, featureId, key.Name)?.Task?.Name ?? key.Name };
+        }
+
+        public void CleanUp()
+        {
+            Content = null;
+        }
+    }
+
+    /// <summary>
+    /// The devices that share the Fn key with the keyboard, as the device manager lists them.
+    /// </summary>
+    public class FnKeyDeviceListControl : UserControl
+    {
+        readonly Panel _container;
+
+        public FnKeyDeviceListControl(Panel container)
+        {
+            _container = container;
+            Content = new TextBlock { Text = "Fn key devices" };
+            _container.Children.Add(this);
+            PostToMgr.SendGetFnKeySupportedDevices();
+        }
+
+        public void Kill()
+        {
+            _container.Children.Remove(this);
+        }
+    }
+
+    /// <summary>
+    /// The more-settings overlay: the device's firmware version.
+    /// </summary>
+    public class MoreSettingsControl : UserControl
+    {
+        readonly TextBlock _firmware = new TextBlock();
+
+        public MoreSettingsControl()
+        {
+            Content = _firmware;
+            Visibility = Visibility.Collapsed;
+        }
+
+        public bool IsMoreSettingsOpen => Visibility == Visibility.Visible;
+
+        public string FirmwareVersion
+        {
+            set => _firmware.Text = value;
+        }
+
+        public void Open()
+        {
+            Visibility = Visibility.Visible;
+        }
+
+        public void Close()
+        {
+            Visibility = Visibility.Collapsed;
+        }
+    }
+
+    /// <summary>
+    /// One host of the keyboard's host list.
+    /// </summary>
+    public class CustomHostInfoObject : INotifyPropertyChanged
+    {
+        bool _isActive;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public uint DisplayId { get; set; }
+        public uint CookieVal { get; set; }
+        public HostInfo1815Entry Hi1815 { get; set; }
+        public HostInfo4531Entry Hi4531 { get; set; }
+        public string DisplayHostName { get; set; }
+        public string BusType { get; set; }
+        public string DisplayOsName { get; set; }
+        public bool IsSet { get; set; }
+
+        public bool IsActive
+        {
+            get => _isActive;
+            set { _isActive = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsActive))); }
+        }
+    }
+
+    /// <summary>
+    /// A gesture of the option lists; its choice is the gesture's task.
+    /// </summary>
+    public class GestureOptionSelect : UserControl, IGestureOption
+    {
+        public GestureOptionSelect(IDeviceUI parent, Gesture gesture)
+        {
+            Gesture = gesture;
+            Content = new TextBlock { Text = DisplayName };
+        }
+
+        public Gesture Gesture { get; }
+        public int GestureId => Gesture.Id;
+        public string DisplayName => Gesture.Name;
+        public GestureAction SelectedOption => Gesture.GestureTask;
+
+        public void CleanUp()
+        {
+        }
+    }
+
+    /// <summary>
+    /// The HTML animation of the gestures, in a browser.
+    /// </summary>
+    public class GestureOnboardingCtl : UserControl
+    {
+        public GestureOnboardingCtl()
+        {
+            Content = chromiumWebBrowser;
+        }
+
+        public ChromiumWebBrowser chromiumWebBrowser { get; } = new ChromiumWebBrowser();
+
+        /// <summary>
+        /// The last load found no animation for the device.
+        /// </summary>
+        public bool LoadingFailedDontLaunch { get; private set; }
+
+        /// <summary>
+        /// Loads the device's animation page (Web\gestures\device id.html beside the
+        /// application); false when there is none.
+        /// </summary>
+        public bool LoadOnboardingTutorial(uint deviceId)
+        {
+            string page = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Web", "gestures", deviceId.ToString("x") + ".html");
+            LoadingFailedDontLaunch = !File.Exists(page);
+            if (!LoadingFailedDontLaunch)
+                chromiumWebBrowser.Load(new System.Uri(page).AbsoluteUri);
+            return !LoadingFailedDontLaunch;
+        }
+
+        public void ShowScene(int gestureId, bool scrollDirectionReversed)
+        {
+            chromiumWebBrowser.ExecuteScriptAsync($"showScene({gestureId}, {scrollDirectionReversed.ToString().ToLowerInvariant()})");
+        }
+
+        public void CloseWindow(OnboardingCommandEnum command)
+        {
+            chromiumWebBrowser.ExecuteScriptAsync($"closeWindow('{command}')");
+        }
+    }
+}
+
+namespace FenleRix.Controls.Crown
+{
+    /// <summary>
+    /// A button of one of the dial's actions.
+    /// </summary>
+    public class CrownActionButton : ToggleButton
+    {
+    }
+
+    /// <summary>
+    /// Keeps one dial action selected at a time.
+    /// </summary>
+    public class CrownHelper
+    {
+        public CrownActionButton Selected { get; private set; }
+
+        public void Select(CrownActionButton button)
+        {
+            if (Selected != null && Selected != button)
+                Selected.IsChecked = false;
+            Selected = button;
+            button.IsChecked = true;
+        }
+    }
+}

@@ -20,14 +20,13 @@ using FenleRix.Controls;
 using FenleRix.IPC.Message;
 using FenleRix.Models;
 using FenleRix.Models.Device;
-using FenleRix.Models.Device.DeviceInfo;
 using FenleRix.Models.Device.Features;
 using FenleRix.Models.Device.Gestures;
 using FenleRix.Models.Device.ImgData;
 using FenleRix.Models.Device.VideoInfo;
 using FenleRix.Util;
 using Calbelia;
-using WPFMediaKit.DirectShow.MediaPlayers;
+using LanbeTro.Helpers;
 using Gesture = FenleRix.Models.Device.Gestures.Gesture;
 
 namespace FenleRix.Views
@@ -573,6 +572,7 @@ namespace FenleRix.Views
 		{
 			if (_isVideoLoading)
 				return;
+			_isVideoLoading = true;
 
 			MainWindow.LoadVideoDelegate asyncLoader = new MainWindow.LoadVideoDelegate(LoadVideoAsync);
 			asyncLoader.BeginInvoke(CoreWindow.Actual, DeviceId, null, null);
@@ -754,7 +754,7 @@ namespace FenleRix.Views
 
 		public void DisableAreas()
 		{
-			IsPartiallyDisabled = false;
+			IsPartiallyDisabled = true;
 		}
 
 
@@ -1211,7 +1211,7 @@ namespace FenleRix.Views
 				// MediaDuration is also in 100-nanosecond ticks and is divided back to seconds. If
 				// the player reports no positive duration yet, 7.44 s is used.
 				_lastMediaDuration = (VideoPlayerActual.MediaDuration > 0)
-					? TimeSpan.FromSeconds(VideoPlayerActual.MediaDuration / 10000000)
+					? TimeSpan.FromSeconds(VideoPlayerActual.MediaDuration / 10000000.0)
 					: TimeSpan.FromSeconds(7.44);
 			}
 

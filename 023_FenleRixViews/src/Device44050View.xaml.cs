@@ -19,6 +19,7 @@ using FenleRix.Models.Device.ImgData;
 using FenleRix.Models.Device.VideoInfo;
 using FenleRix.Models.Device.Features;
 using FenleRix.Controls;
+using Calbelia;
 
 
 
@@ -467,7 +468,7 @@ namespace FenleRix.Views
                     }
                 }
 
-                OnPropertyChanged("KeyboardLogoImageSource");
+                OnPropertyChanged("DeviceLogoImageSource");
             }
             #endregion ImgData-based Loading
 
@@ -543,7 +544,7 @@ namespace FenleRix.Views
         /// </summary>
         private void ResetFeatureOptions()
         {
-            double os = FenleRix.Util.OsVersionHelper.getDoubleOsVersion();
+            double os = LanbeTro.Helpers.OsVersionHelper.getDoubleOsVersion();
 
             if (null == DeviceModel.Device)
                 return;
@@ -901,7 +902,7 @@ namespace FenleRix.Views
 
         public void DisableAreas()
         {
-            IsPartiallyDisabled = false;
+            IsPartiallyDisabled = true;
         }
 
         public void ShowModal(ModalTypes type, string message)

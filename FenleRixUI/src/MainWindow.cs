@@ -24,6 +24,12 @@ namespace FenleRix
     /// </summary>
     public class MainWindow : Window, ICoreUI
     {
+        public delegate void LoadDeviceModelDelegate(MainWindow parent, uint deviceId);
+        public delegate void LoadDeviceModelCompletedDelegate(DeviceViewModel model, uint deviceId);
+        public delegate void LoadVideoDelegate(MainWindow parent, uint deviceId);
+        public delegate void LoadVideoCompletedDelegate(Models.Device.VideoInfo.VideoInfo videoInfo, uint deviceId);
+        public delegate void SimpleBooleanDelegate(bool value);
+
         const string FenleRixKey = @"HKEY_CURRENT_USER\Software\Calbelia\FenleRix";
         readonly MgrToUI _manager = new MgrToUI();
         readonly DockPanel _layout = new DockPanel();
@@ -51,7 +57,20 @@ namespace FenleRix
             _manager.DeviceArrived += (s, e) => OnPage(page => page.DeviceArrived(e));
             _manager.DeviceHostInfoUpdate += (s, e) => OnPage(page => (page as DeviceBase)?.DeviceHostInfoUpdate(e.DeviceId, e.UnitId, e.IsActive));
             _manager.DeviceConnectionFlowUpdate += (s, e) => OnPage(page => (page as DeviceBase)?.DeviceConnectionFlowUpdate(e.DeviceId, e.UnitId, e.IsActive));
-            _manager.FirmwareChanged += (s, e) => OnPage(page => (page as DeviceBase)?.FirmwareChanged(e));
+            _manager.FirmwareChanged += (s, e) => OnPage(page => page.FirmwareChanged(e));
+            _manager.DeviceDeparted += (s, e) => OnPage(page => page.DeviceDeparted(e));
+            _manager.ConnectivityChanged += (s, e) => OnPage(page => page.ConnectivityChanged(e));
+            _manager.BatteryChanged += (s, e) => OnPage(page => page.BatteryChanged(e));
+            _manager.SoftwareUpdates += (s, e) => OnPage(page => page.SoftwareUpdates(e));
+            _manager.EnumerateDeviceBegin += (s, e) => OnPage(page => page.EnumerateDeviceBegin(e));
+            _manager.EnumerateDeviceEnd += (s, e) => OnPage(page => page.EnumerateDeviceEnd(e));
+            _manager.DpiShiftUpdated += (s, e) => OnPage(page => (page as IMouseUI)?.DpiShiftUpdated(e));
+            _manager.ButtonSwapState += (s, e) => OnPage(page =>
+            {
+                (page as IMouseUI)?.ButtonSwapState(e);
+                (page as DeviceMouseBase)?.SyncButtonSwap();
+            });
+            PreviewKeyDown += (s, e) => _page?.ExternalKeyDown(e);
             _manager.PluginOnboarding += (s, e) => OnPage(page => (page as DeviceBase)?.ShowDeviceOnboardingControl(e.State));
             _manager.PluginInstallationState += (s, e) => OnPage(page => (page as DeviceBase)?.PluginInstallationStateResults(e));
             _manager.ScreenArrangement += (s, action) => OnPage(page =>
@@ -74,9 +93,7 @@ namespace FenleRix
         /// </summary>
         public void ConfirmRestoreDefaults()
         {
-            CurrentModalType = ModalTypes.SinglePositive;
-            if (_page != null && MessageBox.Show(this, TryFindResource("Modal:RestoreDefaultsWarning") as string, Title, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
-                _page.RestoreDefaults();
+            ShowModal(ModalTypes.SinglePositive, TryFindResource("Modal:RestoreDefaultsWarning") as string);
         }
 
         public MainWindow Actual => this;
@@ -86,7 +103,33 @@ namespace FenleRix
         public System.Collections.Generic.IDictionary<uint, HostInfo1815> HostInfo1815Dict => _manager.HostInfo1815Dict;
         public System.Collections.Generic.IDictionary<uint, HostSwitchInfo> HostSwitchDict => _manager.HostSwitchDict;
         public System.Collections.Generic.IDictionary<uint, HostInfo4531> HostInfo4531Dict => _manager.HostInfo4531Dict;
+        public System.Collections.Generic.IDictionary<uint, DpiShiftTracking> DpiShiftDict => _manager.DpiShiftDict;
         public ModalTypes CurrentModalType { get; private set; }
+
+        public System.Windows.Media.Brush GetConnectivityIconBrush(uint deviceId)
+        {
+            return _manager.ConnectivityDict.TryGetValue(deviceId, out bool connected) && connected ? System.Windows.Media.Brushes.SeaGreen : System.Windows.Media.Brushes.Gray;
+        }
+
+        public object GetConnectivityIconTooltip(uint deviceId)
+        {
+            return _manager.ConnectivityDict.TryGetValue(deviceId, out bool connected) && connected ? "Connected" : "Not connected";
+        }
+
+        public System.Windows.Media.Brush GetBatteryIconBrush(uint deviceId)
+        {
+            return _manager.BatteryDict.TryGetValue(deviceId, out int level) && level <= 10 ? System.Windows.Media.Brushes.IndianRed : System.Windows.Media.Brushes.SeaGreen;
+        }
+
+        public object GetBatteryIconTooltip(uint deviceId)
+        {
+            return _manager.BatteryDict.TryGetValue(deviceId, out int level) ? $"Battery {level}%" : null;
+        }
+
+        public Visibility GetBatteryIconVisibility(uint deviceId)
+        {
+            return _manager.BatteryDict.ContainsKey(deviceId) ? Visibility.Visible : Visibility.Collapsed;
+        }
 
         /// <summary>
         /// Whether the user has seen the Fn gesture (Duolink) tutorial.
@@ -125,6 +168,11 @@ namespace FenleRix
             OnPage(page => page.SetDeviceModel(model));
         }
 
+        public void LoadVideoCompleted(Models.Device.VideoInfo.VideoInfo videoInfo, uint deviceId)
+        {
+            OnPage(page => page.SetVideoInfo(videoInfo));
+        }
+
         void OnPage(Action<IDeviceUI> action)
         {
             Dispatcher.BeginInvoke(new Action(() =>
@@ -152,10 +200,21 @@ namespace FenleRix
             Title = $"FenleRix - {_page?.DeviceModel?.DeviceName ?? deviceId.ToString("x")}";
         }
 
+        /// <summary>
+        /// Shows the page's message; the page hears which button closed it.
+        /// </summary>
         public void ShowModal(ModalTypes type, string message)
         {
             CurrentModalType = type;
-            MessageBox.Show(this, message, Title);
+            MessageBoxResult result = MessageBox.Show(this, message, Title, type == ModalTypes.Message ? MessageBoxButton.OK : MessageBoxButton.OKCancel);
+            _page?.ReturnFromModal(type, result == MessageBoxResult.OK ? ButtonTypes.Confirm : ButtonTypes.Primary);
+            if (result == MessageBoxResult.OK && message == TryFindResource("Modal:RestoreDefaultsWarning") as string)
+                _page?.RestoreDefaults();
+        }
+
+        public void ShowAddDeviceModal()
+        {
+            ShowModal(ModalTypes.Message, "Connect the device, and it is added to your devices.");
         }
 
         public void ShowDeviceListView()

@@ -57,6 +57,8 @@ namespace Security.Tests
             listener.FirmwareChanged += (s, e) => events.Add($"firmware {e.Version}");
             listener.PluginInstallationState += (s, e) => events.Add($"plugin {e.PluginGuid} {e.State}");
             listener.ScreenArrangement += (s, action) => events.Add($"screens {action}");
+            listener.BatteryChanged += (s, e) => events.Add($"battery {e.DeviceId}");
+            listener.SoftwareUpdates += (s, e) => events.Add($"update {e.SwId} {e.Result}");
 
             listener.Start();
             using (var pipe = new NamedPipeClientStream(".", MgrToUI.PipeName, PipeDirection.Out))
@@ -81,10 +83,13 @@ namespace Security.Tests
             listener.Handle("{\"id\":1011,\"device_id\":1,\"version\":\"RQM 12.01\"}");
             listener.Handle("{\"id\":1104,\"device_id\":1,\"state\":\"Downloaded\",\"plugin_guid\":\"g\"}");
             listener.Handle("{\"id\":1105,\"action\":\"show\"}");
+            listener.Handle("{\"id\":1107,\"device_id\":1,\"level\":5}");
+            listener.Handle("{\"id\":1109,\"sw_id\":\"DeviceVideo\",\"result\":\"Downloading\"}");
             listener.Handle("{\"id\":9999,\"device_id\":1}");
             listener.Handle("not json");
             listener.Handle("{\"device_id\":1}");
-            Assert.Equal(new[] { "host 1 0 False", "host 1 0 False", "flow 1 2 False", "departed 1", "firmware RQM 12.01", "plugin g Downloaded", "screens show" }, events);
+            Assert.Equal(new[] { "host 1 0 False", "host 1 0 False", "flow 1 2 False", "departed 1", "firmware RQM 12.01", "plugin g Downloaded", "screens show", "battery 1", "update DeviceVideo Downloading" }, events);
+            Assert.Equal(5, listener.BatteryDict[1]);
             Assert.Equal(new uint[] { 5, 6 }, listener.HostSwitchDict[1].cookies);
             Assert.Equal(Feature4351Platforms.MacOS, (Feature4351Platforms)listener.HostInfo4531Dict[1].hosts[0].os_type);
         }
@@ -152,6 +157,24 @@ namespace Security.Tests
             KeyAssignments.SetFnInversion(model, false);
             ManagerPipe.Next();
             Assert.Equal("1", Inversion().Value);
+        }
+
+        [Fact]
+        public void DescriptionFilesOfImagesAndVideoAreRead()
+        {
+            string data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Devices");
+            var images = ModelFactory<FenleRix.Models.Device.ImgData.ImgData>.CreateModel("imgdata", Path.Combine(data, "missing"), Path.Combine(data, "4032"));
+            Assert.Equal(0.8, images.ImgScale3);
+            Assert.Equal("4032Keyboard", images.ImageRefs.Single().Key);
+            Assert.Null(ModelFactory<FenleRix.Models.Device.ImgData.ImgData>.CreateModel("imgdata", Path.Combine(data, "missing")));
+
+            var video = ModelFactory<FenleRix.Models.Device.VideoInfo.VideoInfo>.CreateModel("4032_Win10_Video", Path.Combine(data, "4032"));
+            Assert.Equal(0x101, video.Gestures[1].Id);
+            Assert.Equal(3, video.Gestures[1].Tasks[1].Clip);
+            Assert.Equal(1.0, VideoHelper.MarkerToDoubleSeconds(video.Markers[0].Start, video.Version.Framerate, MarkerAdjustmentType.Begin), 6);
+            Assert.Equal(3.0, VideoHelper.MarkerToDoubleSeconds(video.Markers[0].End, video.Version.Framerate, MarkerAdjustmentType.End), 6);
+            Assert.Equal(0x1b04, Extensions.TryParseHexStringToInt32("0x1B04"));
+            Assert.Equal(-1, Extensions.TryParseHexStringToInt32(null));
         }
 
         [Fact]

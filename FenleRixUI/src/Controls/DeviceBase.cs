@@ -311,6 +311,96 @@ namespace FenleRix.Controls
         {
         }
 
+        public void ShortcutKeyUpdated()
+        {
+        }
+
+        public virtual void SetVideoInfo(Models.Device.VideoInfo.VideoInfo videoInfo)
+        {
+        }
+
+        public void EnableAreas()
+        {
+            IsEnabled = true;
+        }
+
+        public void DisableAreas()
+        {
+            IsEnabled = false;
+        }
+
+        public void ShowModal(ModalTypes type, string message)
+        {
+            CoreWindow.ShowModal(type, message);
+        }
+
+        public void ReturnFromModal(ModalTypes type, ButtonTypes button)
+        {
+        }
+
+        /// <summary>
+        /// Keys typed anywhere go to the open key editor.
+        /// </summary>
+        public void ExternalKeyFeeder(int vkCode, bool shift, bool control, bool alt, bool win)
+        {
+            _keyOptions?.ExternalKeyFeeder(vkCode, shift, control, alt, win);
+        }
+
+        /// <summary>
+        /// Escape closes the open key editor.
+        /// </summary>
+        public KeyEventArgs ExternalKeyDown(KeyEventArgs e)
+        {
+            if (_keyOptions != null && !_keyOptions.IsKeystrokeBoxFocused && e.Key == Key.Escape)
+            {
+                CloseKeyEditor();
+                e.Handled = true;
+            }
+            return e;
+        }
+
+        public void ManualUpdateStarted()
+        {
+        }
+
+        public void YourDevicesButton_Click(object sender, RoutedEventArgs e)
+        {
+            CoreWindow.ShowDeviceListView();
+        }
+
+        public void AddDevice_Click(object sender, RoutedEventArgs e)
+        {
+            CoreWindow.ShowAddDeviceModal();
+        }
+
+        public virtual void StopVideo()
+        {
+        }
+
+        public virtual void ConnectivityChanged(ConnectivityStatusChangedEventArgs e)
+        {
+        }
+
+        public virtual void BatteryChanged(BatteryStatusChangedEventArgs e)
+        {
+        }
+
+        public virtual void DeviceDeparted(DeviceDepartedEventArgs e)
+        {
+        }
+
+        public virtual void EnumerateDeviceBegin(EnumerateDeviceBeginEventArgs e)
+        {
+        }
+
+        public virtual void EnumerateDeviceEnd(EnumerateDeviceEndEventArgs e)
+        {
+        }
+
+        public virtual void SoftwareUpdates(SoftwareUpdateResultsEventArgs e)
+        {
+        }
+
         public virtual void FirmwareChanged(FirmwareVersionChangedEventArgs e)
         {
             if (_moreSettings != null)

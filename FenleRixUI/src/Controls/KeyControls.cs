@@ -16,6 +16,43 @@ using FenleRix.Util;
 
 namespace FenleRix.Controls
 {
+    public class IconButton : Button
+    {
+    }
+
+    /// <summary>
+    /// The your-devices button of a page: back to the device list, or to adding a device when
+    /// none is there yet.
+    /// </summary>
+    public class AddYourDevicesButton : Button
+    {
+        public AddYourDevicesButton()
+        {
+            Click += (s, e) => (FindPage() as IDeviceUI)?.CoreWindow.ShowDeviceListView();
+        }
+
+        public bool IsFirstRender { get; private set; }
+
+        public void SetButtonState(bool firstRender)
+        {
+            IsFirstRender = firstRender;
+            CheckDeviceButtonState();
+        }
+
+        public void CheckDeviceButtonState()
+        {
+            Content = IsFirstRender ? "Add devices" : "Your devices";
+        }
+
+        DependencyObject FindPage()
+        {
+            DependencyObject node = this;
+            while (node != null && !(node is IDeviceUI))
+                node = System.Windows.Media.VisualTreeHelper.GetParent(node);
+            return node;
+        }
+    }
+
     /// <summary>
     /// The picture of a key that zooms while hovered.
     /// </summary>
@@ -48,6 +85,19 @@ namespace FenleRix.Controls
         /// The key has no control of the feature, so it can't be assigned.
         /// </summary>
         public bool IsError => _control == null;
+
+        /// <summary>
+        /// The editor takes a keystroke only in its keystroke box, which it does not have.
+        /// </summary>
+        public bool IsKeystrokeBoxFocused => false;
+
+        public void ExternalKeyFeeder(int vkCode, bool shift, bool control, bool alt, bool win)
+        {
+        }
+
+        public void UpdateSelectedDpiChannel()
+        {
+        }
 
         public void Save()
         {
@@ -99,16 +149,46 @@ namespace FenleRix.Controls
     }
 
     /// <summary>
-    /// The more-settings overlay: the device's firmware version.
+    /// The more-settings overlay: the device's kind, firmware version and software updates.
     /// </summary>
     public class MoreSettingsControl : UserControl
     {
         readonly TextBlock _firmware = new TextBlock();
+        readonly TextBlock _softwareUpdate = new TextBlock();
 
         public MoreSettingsControl()
         {
-            Content = _firmware;
+            var panel = new StackPanel();
+            panel.Children.Add(_firmware);
+            panel.Children.Add(_softwareUpdate);
+            Content = panel;
             Visibility = Visibility.Collapsed;
+        }
+
+        public DeviceType DeviceType { get; private set; }
+
+        public void SetDeviceType(DeviceType type)
+        {
+            DeviceType = type;
+        }
+
+        public void SetSoftwareUpdateText(string text)
+        {
+            _softwareUpdate.Text = text;
+        }
+
+        public void SetSoftwareUpdateBrush(System.Windows.Media.Brush brush)
+        {
+            _softwareUpdate.Foreground = brush;
+        }
+
+        /// <summary>
+        /// Back to the closed overlay with no update news.
+        /// </summary>
+        public void Reset()
+        {
+            _softwareUpdate.Text = "";
+            Close();
         }
 
         public bool IsMoreSettingsOpen => Visibility == Visibility.Visible;
@@ -168,10 +248,69 @@ namespace FenleRix.Controls
         public Gesture Gesture { get; }
         public int GestureId => Gesture.Id;
         public string DisplayName => Gesture.Name;
-        public GestureAction SelectedOption => Gesture.GestureTask;
+        public GestureTask SelectedOption => Gesture.GestureTask;
 
         public void CleanUp()
         {
+        }
+    }
+
+    /// <summary>
+    /// A gesture of the option lists whose tasks are the steps of a slider.
+    /// </summary>
+    public class GestureOptionSlider : UserControl, IGestureOption
+    {
+        readonly Slider _slider;
+
+        public GestureOptionSlider(IDeviceUI parent, Gesture gesture)
+        {
+            Gesture = gesture;
+            _slider = new Slider { Minimum = 0, Maximum = System.Math.Max(0, gesture.Options.Count - 1), IsSnapToTickEnabled = true, TickFrequency = 1 };
+            _slider.Value = System.Math.Max(0, gesture.Options.FindIndex(o => o.Id == gesture.GestureTask?.Id));
+            _slider.ValueChanged += (s, e) =>
+            {
+                if (gesture.Options.Count > 0)
+                    gesture.GestureTask = gesture.Options[(int)_slider.Value];
+                parent.OptionChanged();
+            };
+            var panel = new StackPanel();
+            panel.Children.Add(new TextBlock { Text = gesture.Name });
+            panel.Children.Add(_slider);
+            Content = panel;
+        }
+
+        public Gesture Gesture { get; }
+
+        public void CleanUp()
+        {
+        }
+    }
+
+    /// <summary>
+    /// The editor of a gesture button: as the key editor, on the reprogrammable control; the
+    /// custom gesture it keeps is handed back to the page.
+    /// </summary>
+    public class GestureHandlerControl : KeyHandlerOptionsControl
+    {
+        readonly IDeviceUI _parent;
+        readonly int _gestureId;
+
+        public GestureHandlerControl(IDeviceUI parent, FrameworkElement key, ushort reprogFeatureId, ushort customGestureFeatureId, CustomGestureInfo info = null)
+            : base(parent, key, reprogFeatureId)
+        {
+            _parent = parent;
+            CustomGestureFeatureId = customGestureFeatureId;
+            Info = info ?? new CustomGestureInfo();
+            _gestureId = Extensions.TryParseHexStringToInt32(key.Tag as string);
+        }
+
+        public ushort CustomGestureFeatureId { get; }
+        public CustomGestureInfo Info { get; }
+
+        public new void Save()
+        {
+            base.Save();
+            (_parent as ICustomGestureUpdates)?.UpdateCustomGestureInfo(_gestureId, Info);
         }
     }
 

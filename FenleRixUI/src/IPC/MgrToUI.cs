@@ -37,6 +37,21 @@ namespace FenleRix.IPC
         /// ("fadein").
         /// </summary>
         public event EventHandler<string> ScreenArrangement;
+        public event EventHandler<ConnectivityStatusChangedEventArgs> ConnectivityChanged;
+        public event EventHandler<BatteryStatusChangedEventArgs> BatteryChanged;
+        public event EventHandler<DpiShiftUpdatedEventArgs> DpiShiftUpdated;
+        public event EventHandler<SoftwareUpdateResultsEventArgs> SoftwareUpdates;
+        public event EventHandler<EnumerateDeviceBeginEventArgs> EnumerateDeviceBegin;
+        public event EventHandler<EnumerateDeviceEndEventArgs> EnumerateDeviceEnd;
+        public event EventHandler<ButtonSwapStateEventArgs> ButtonSwapState;
+
+        /// <summary>
+        /// Whether each device is connected, its battery level and its DPI shift, as last
+        /// reported.
+        /// </summary>
+        public IDictionary<uint, bool> ConnectivityDict { get; } = new ConcurrentDictionary<uint, bool>();
+        public IDictionary<uint, int> BatteryDict { get; } = new ConcurrentDictionary<uint, int>();
+        public IDictionary<uint, FenleRix.Models.DpiShiftTracking> DpiShiftDict { get; } = new ConcurrentDictionary<uint, FenleRix.Models.DpiShiftTracking>();
 
         /// <summary>
         /// Serves the pipe on a background thread, one manager connection after another.
@@ -102,6 +117,31 @@ namespace FenleRix.IPC
                         break;
                     case DeviceUIMessages.DEVICEUI_SCREEN_ARRANGEMENT:
                         ScreenArrangement?.Invoke(this, (string)message["action"]);
+                        break;
+                    case DeviceUIMessages.DEVICEUI_CONNECTIVITY_CHANGED:
+                        ConnectivityDict[deviceId] = (bool)message["connected"];
+                        ConnectivityChanged?.Invoke(this, new ConnectivityStatusChangedEventArgs(deviceId));
+                        break;
+                    case DeviceUIMessages.DEVICEUI_BATTERY_CHANGED:
+                        BatteryDict[deviceId] = (int)message["level"];
+                        BatteryChanged?.Invoke(this, new BatteryStatusChangedEventArgs(deviceId));
+                        break;
+                    case DeviceUIMessages.DEVICEUI_DPI_SHIFT_UPDATED:
+                        DpiShiftDict[deviceId] = new FenleRix.Models.DpiShiftTracking { FeatureId = (int)message["feature_id"], Value = (int)message["value"] };
+                        DpiShiftUpdated?.Invoke(this, new DpiShiftUpdatedEventArgs(deviceId));
+                        break;
+                    case DeviceUIMessages.DEVICEUI_SOFTWARE_UPDATE_RESULT:
+                        SoftwareUpdates?.Invoke(this, new SoftwareUpdateResultsEventArgs(message["sw_id"].ToObject<FenleRix.IPC.Message.SoftwareUpdateId>(),
+                            (uint?)message["sw_id_parameter"] ?? 0, message["result"].ToObject<FenleRix.IPC.Message.SoftwareUpdateResult>(), (bool?)message["automatic"] ?? false));
+                        break;
+                    case DeviceUIMessages.DEVICEUI_ENUMERATE_BEGIN:
+                        EnumerateDeviceBegin?.Invoke(this, new EnumerateDeviceBeginEventArgs());
+                        break;
+                    case DeviceUIMessages.DEVICEUI_ENUMERATE_END:
+                        EnumerateDeviceEnd?.Invoke(this, new EnumerateDeviceEndEventArgs());
+                        break;
+                    case DeviceUIMessages.DEVICEUI_BUTTON_SWAP_STATE:
+                        ButtonSwapState?.Invoke(this, new ButtonSwapStateEventArgs(message["state"].ToObject<FenleRix.IPC.Message.GlobalButtonSwapState>()));
                         break;
                     default:
                         GarlanixTracer.TraceWarning("[DEVICEUI] [INPIPE] Unknown message: " + line);

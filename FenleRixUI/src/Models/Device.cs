@@ -108,6 +108,15 @@ namespace FenleRix.Models.Device.Features
 
         [XmlAttribute]
         public string Value { get; set; }
+
+        /// <summary>
+        /// The parameter's other attributes, such as minDPI, maxDPI, stepDPI.
+        /// </summary>
+        [XmlAnyAttribute]
+        public System.Xml.XmlAttribute[] OptionalAttributesArray { get; set; }
+
+        [XmlIgnore]
+        public IEnumerable<System.Xml.XmlAttribute> OptionalAttributes => OptionalAttributesArray ?? new System.Xml.XmlAttribute[0];
     }
 }
 
@@ -129,7 +138,7 @@ namespace FenleRix.Models.Device.Gestures
 
     /// <summary>
     /// A gesture of feature 0x6501, shown on the point & click tab (UITab 1) or the gestures
-    /// tab (UITab 2), with the task it runs.
+    /// tab (UITab 2) as a choice ("select") or a slider ("slider") of its tasks.
     /// </summary>
     public class Gesture
     {
@@ -146,13 +155,37 @@ namespace FenleRix.Models.Device.Gestures
         public string IdAsHexString { get; set; }
 
         [XmlAttribute]
-        public string Class { get; set; }
+        public string Class { get; set; } = "select";
 
-        public GestureAction GestureTask { get; set; }
+        [XmlAttribute("MinimumOSVersion")]
+        public string MinimumOSVersionText { get; set; }
+
+        [XmlAttribute("MaximumOSVersion")]
+        public string MaximumOSVersionText { get; set; }
+
+        [XmlIgnore]
+        public double? MinimumOSVersion => MinimumOSVersionText == null ? (double?)null : double.Parse(MinimumOSVersionText, System.Globalization.CultureInfo.InvariantCulture);
+
+        [XmlIgnore]
+        public double? MaximumOSVersion => MaximumOSVersionText == null ? (double?)null : double.Parse(MaximumOSVersionText, System.Globalization.CultureInfo.InvariantCulture);
+
+        /// <summary>
+        /// The task the gesture runs now.
+        /// </summary>
+        public GestureTask GestureTask { get; set; }
 
         [XmlElement("Option")]
-        public List<GestureAction> Options { get; set; } = new List<GestureAction>();
+        public List<GestureTask> Options { get; set; } = new List<GestureTask>();
 
         public int Id => (int)LanbeTro.Helpers.NumberHelper.ConvertHexStringToUint(IdAsHexString);
+    }
+
+    public class GestureTask
+    {
+        [XmlAttribute]
+        public int Id { get; set; }
+
+        [XmlAttribute]
+        public string Name { get; set; }
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using FenleRix.Models;
 using FenleRix.Models.Device;
 
@@ -17,6 +19,7 @@ namespace FenleRix.Util
         void DeviceFullLoadComplete(uint deviceId);
         void ShowModal(ModalTypes type, string message);
         void ShowDeviceListView();
+        void ShowAddDeviceModal();
         void DisableAreas();
         void EnableAreas();
     }
@@ -32,13 +35,33 @@ namespace FenleRix.Util
         DeviceViewModel DeviceModel { get; }
         bool IsFullLoadComplete { get; }
         void SetDeviceModel(DeviceViewModel model);
+        void SetVideoInfo(Models.Device.VideoInfo.VideoInfo videoInfo);
         void AddedToView(bool fromDevSel);
         void RemovedFromView();
         void FadeAway();
+        void EnableAreas();
+        void DisableAreas();
+        void ShowModal(ModalTypes type, string message);
+        void ReturnFromModal(ModalTypes type, ButtonTypes button);
         void RestoreDefaults();
+        void ExternalKeyFeeder(int vkCode, bool shift, bool control, bool alt, bool win);
+        KeyEventArgs ExternalKeyDown(KeyEventArgs e);
+        void ManualUpdateStarted();
+        void YourDevicesButton_Click(object sender, RoutedEventArgs e);
+        void AddDevice_Click(object sender, RoutedEventArgs e);
+        void StopVideo();
+        void UpdateVideoPlayback();
+        void ConnectivityChanged(ConnectivityStatusChangedEventArgs e);
+        void BatteryChanged(BatteryStatusChangedEventArgs e);
+        void FirmwareChanged(FirmwareVersionChangedEventArgs e);
         void DeviceArrived(DeviceArrivedEventArgs e);
+        void DeviceDeparted(DeviceDepartedEventArgs e);
+        void EnumerateDeviceBegin(EnumerateDeviceBeginEventArgs e);
+        void EnumerateDeviceEnd(EnumerateDeviceEndEventArgs e);
+        void SoftwareUpdates(SoftwareUpdateResultsEventArgs e);
         void OptionChanged();
         void TaskSelectKilled();
+        void ShortcutKeyUpdated();
     }
 
     public enum OnboardingTutorials

@@ -46,34 +46,25 @@ namespace FenleRix.IPC.Message
 
 namespace FenleRix.Util
 {
-    public class ConnectivityStatusChangedEventArgs : EventArgs
+    public class ConnectivityStatusChangedEventArgs : DeviceEventArgs
     {
-        public ConnectivityStatusChangedEventArgs(uint deviceId)
+        public ConnectivityStatusChangedEventArgs(uint deviceId) : base(deviceId)
         {
-            DeviceId = deviceId;
         }
-
-        public uint DeviceId { get; }
     }
 
-    public class BatteryStatusChangedEventArgs : EventArgs
+    public class BatteryStatusChangedEventArgs : DeviceEventArgs
     {
-        public BatteryStatusChangedEventArgs(uint deviceId)
+        public BatteryStatusChangedEventArgs(uint deviceId) : base(deviceId)
         {
-            DeviceId = deviceId;
         }
-
-        public uint DeviceId { get; }
     }
 
-    public class DpiShiftUpdatedEventArgs : EventArgs
+    public class DpiShiftUpdatedEventArgs : DeviceEventArgs
     {
-        public DpiShiftUpdatedEventArgs(uint deviceId)
+        public DpiShiftUpdatedEventArgs(uint deviceId) : base(deviceId)
         {
-            DeviceId = deviceId;
         }
-
-        public uint DeviceId { get; }
     }
 
     public class EnumerateDeviceBeginEventArgs : EventArgs

@@ -2,9 +2,12 @@ using System;
 
 namespace FenleRix.Util
 {
-    public class DeviceArrivedEventArgs : EventArgs
+    /// <summary>
+    /// Something happened to a device.
+    /// </summary>
+    public class DeviceEventArgs : EventArgs
     {
-        public DeviceArrivedEventArgs(uint deviceId)
+        public DeviceEventArgs(uint deviceId)
         {
             DeviceId = deviceId;
         }
@@ -12,14 +15,18 @@ namespace FenleRix.Util
         public uint DeviceId { get; }
     }
 
-    public class DeviceDepartedEventArgs : EventArgs
+    public class DeviceArrivedEventArgs : DeviceEventArgs
     {
-        public DeviceDepartedEventArgs(uint deviceId)
+        public DeviceArrivedEventArgs(uint deviceId) : base(deviceId)
         {
-            DeviceId = deviceId;
         }
+    }
 
-        public uint DeviceId { get; }
+    public class DeviceDepartedEventArgs : DeviceEventArgs
+    {
+        public DeviceDepartedEventArgs(uint deviceId) : base(deviceId)
+        {
+        }
     }
 
     public class FirmwareVersionChangedEventArgs : EventArgs

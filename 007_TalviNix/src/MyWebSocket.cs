@@ -597,6 +597,9 @@ namespace TalviNix
                     case "zoomOut":
                         ThisAddIn.UpdateZoom("", -1);
                         break;
+                    case "save":
+                        ThisAddIn.saveDocument();
+                        break;
                     default:
                         break;
                 }

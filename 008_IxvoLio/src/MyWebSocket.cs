@@ -185,8 +185,10 @@ namespace IxvoLio
                             Microsoft.Office.Interop.PowerPoint.TextRange oTr = (Microsoft.Office.Interop.PowerPoint.TextRange)Globals.ThisAddIn.Application.ActiveWindow.Selection.TextRange;
 
                             oTr.Select();
-                            // Turning in either direction sets bold; this branch never clears it.
-                            oTr.Font.Bold = MsoTriState.msoTrue;
+                            // A forward ratchet sets bold, a backward one clears it.
+                            if (crownRootObject.ratchet_delta == 0) return;
+                            oTr.Font.Bold = crownRootObject.ratchet_delta > 0 ? MsoTriState.msoTrue : MsoTriState.msoFalse;
+                            ReportToolOptionDataValueChange("text", "fontWeight", "0");
 
                         }
 
@@ -297,18 +299,6 @@ namespace IxvoLio
                 switch (task)
                 {
                     case "zoom":
-
-                        // Check for zOrder specific changes...
-                        if (delta < 0)
-                        {
-                            ThisAddIn.SendBackward();
-                        }
-                        else if (0 < delta)
-                        {
-                            ThisAddIn.BringForward();
-                        }
-
-                        // Check for zoom specific changes...
                         if (delta != 0)
                         {
                             // One zoom step per 30 units of wheel travel, rounded away from zero

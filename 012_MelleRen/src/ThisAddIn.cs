@@ -166,6 +166,12 @@ namespace MelleRen
             else
             {
                 lastDataCellParentTableLayout = "";
+                if (target.Count > 1)
+                {
+                    // New data: the next createChart adds a new chart, as at start.
+                    lastDrawnChartType = Excel.XlChartType.xlPieExploded;
+                    lastDrawnChart = null;
+                }
                 MyWebSocket.toolChange(target.Count > 1 ? "dataCell" : "cell");
             }
         }

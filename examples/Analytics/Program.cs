@@ -1,8 +1,7 @@
-// Example: the analytics calls the main program makes over a run (GarvoNor).
+// Example: the analytics library's calls (GarvoNor), and what they give back.
 using System;
 using GarvoNor;
 using GarvoNor.AnalyticsMessages;
-using Newtonsoft.Json;
 
 class Program
 {
@@ -10,10 +9,7 @@ class Program
     {
         UIToAnalytics.Open("FenleRixUI");
         UIToAnalytics.OptInOut(true);
-        var device = new BasicDeviceInfo(0x4032, 0);
-        UIToAnalytics.AddEvent("Device", "Arrived", "", "", "", "", device);
-        Console.WriteLine("event line: " + JsonConvert.SerializeObject(
-            new AnalyticsMessageBase("FenleRixUI", "0", "0", "0", "device", "arrived", _evextra: device)));
+        UIToAnalytics.AddEvent("Device", "Arrived", "", "", "", "", new BasicDeviceInfo(0x4032, 0));
         UIToAnalytics.Exit();
         Console.WriteLine("helper started: " + UIToAnalytics.Instance._processRunning);
     }

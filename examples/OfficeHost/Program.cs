@@ -61,12 +61,13 @@ public static class Program
             sheet.ListObjects.Add(Excel.XlListObjectSourceType.xlSrcRange, sheet.Range(1, 5, 4, 2), null, Excel.XlYesNoGuess.xlYes);
             Excel.Chart chart = sheet.Shapes.AddChart(Excel.XlChartType.xlColumnClustered).Chart;
             chart.SetSourceData(data);
-            workbook.Worksheets[2].Shapes.AddChart(Excel.XlChartType.xlLine);
+            Excel.Chart chart2 = workbook.Worksheets[2].Shapes.AddChart(Excel.XlChartType.xlLine).Chart;
             sheet.Range(2, 1).Select();
             commands["select cell"] = sheet.Range(2, 2).Select;
             commands["select data"] = data.Select;
             commands["select table"] = sheet.Range(2, 5).Select;
             commands["select chart"] = chart.Select;
+            commands["select chart2"] = chart2.Select;
             commands["copy"] = () => ((Excel.Range)excel.Selection).Copy();
             addIn = Load("MelleRen.dll", excel);
         }
@@ -79,6 +80,7 @@ public static class Program
             commands["select table"] = document.Tables.Add(document.AddParagraph(""), 3, 3).Select;
             commands["select picture"] = document.Shapes.AddPicture("picture.png").Select;
             commands["select nothing"] = word.Selection.Collapse;
+            commands["copy"] = () => word.Clipboard = word.Selection.Range.Text;
             addIn = Load("TalviNix.dll", word);
         }
 

@@ -147,6 +147,14 @@ namespace Security.Tests
             Assert.Equal(Excel.XlChartType.xlColumnClustered, chart.ChartType);
             Manager.Click("createChart2");
             OfficeManager.Eventually(() => chart.ChartType == Excel.XlChartType.xlBarClustered);
+
+            // New data after a chart was selected makes a new chart.
+            Manager.ToolAfter(chart.Select);
+            Assert.Equal("dataCell", Manager.ToolAfter(Data.Select));
+            Manager.Turn("dataCell", "createChart", 0, 1);
+            Assert.Equal("pieChart", (string)Manager.Next("tool_change")["tool_id"]);
+            Assert.NotSame(chart, App.ActiveChart);
+            Assert.Equal(Excel.XlChartType.xlBarClustered, chart.ChartType);
         }
 
         [Fact]

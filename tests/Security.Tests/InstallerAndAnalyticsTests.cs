@@ -61,7 +61,6 @@ namespace Security.Tests
         public void CallsOfARunCompleteWithoutTheHelper()
         {
             var output = Mono.Run("Analytics.exe");
-            Assert.Contains(@"""evextra"":""{\""device_id\"":\""4032\"",\""ext_id\"":\""0\""}""", output);
             // No laclient beside the program: the event is dropped and no helper runs.
             Assert.Contains("helper started: False", output);
         }

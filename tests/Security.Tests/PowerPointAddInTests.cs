@@ -74,7 +74,11 @@ namespace Security.Tests
 
             text.Font.Bold = MsoTriState.msoFalse;
             Manager.Turn("text", "fontWeight", 0, 1);
-            OfficeManager.Eventually(() => text.Font.Bold == MsoTriState.msoTrue);
+            Assert.Equal("text/fontWeight=0", Manager.NextUpdate());
+            Assert.Equal(MsoTriState.msoTrue, text.Font.Bold);
+            Manager.Turn("text", "fontWeight", 0, -1);
+            Assert.Equal("text/fontWeight=0", Manager.NextUpdate());
+            Assert.Equal(MsoTriState.msoFalse, text.Font.Bold);
         }
 
         [Fact]
@@ -165,7 +169,7 @@ namespace Security.Tests
             Manager.Wheel("zoom", 45);
             Assert.Equal("nothing/test05=0", Manager.NextUpdate());
             Assert.Equal(102, view.Zoom);
-            Assert.Equal(3, Picture.ZOrderPosition);
+            Assert.Equal(2, Picture.ZOrderPosition);
             view.Zoom = 400;
             Manager.Click("zoomIn");
             Manager.Click("zoomOut");

@@ -182,6 +182,9 @@ namespace Security.Tests
             Manager.Click("zoomOut");
             System.Threading.Thread.Sleep(300);
             Assert.Equal(10, zoom.Percentage);
+
+            Manager.Click("save");
+            OfficeManager.Eventually(() => App.ActiveDocument.Saved);
         }
 
         [Fact]

@@ -104,7 +104,10 @@ namespace FenleRix
         public System.Collections.Generic.IDictionary<uint, HostSwitchInfo> HostSwitchDict => _manager.HostSwitchDict;
         public System.Collections.Generic.IDictionary<uint, HostInfo4531> HostInfo4531Dict => _manager.HostInfo4531Dict;
         public System.Collections.Generic.IDictionary<uint, DpiShiftTracking> DpiShiftDict => _manager.DpiShiftDict;
-        public ModalTypes CurrentModalType { get; private set; }
+        /// <summary>
+        /// The modal on screen; none when no modal is showing.
+        /// </summary>
+        public ModalTypes? CurrentModalType { get; private set; }
 
         public System.Windows.Media.Brush GetConnectivityIconBrush(uint deviceId)
         {
@@ -160,7 +163,7 @@ namespace FenleRix
                 ? withExtendedId.Invoke(new object[] { this, deviceId, extendedId })
                 : Activator.CreateInstance(pageType, (ICoreUI)this, deviceId));
             _view.Content = _page.Actual;
-            _page.AddedToView(true);
+            _page.AddedToView(false);
         }
 
         public void LoadDeviceModelCompleted(DeviceViewModel model, uint deviceId)
@@ -207,6 +210,7 @@ namespace FenleRix
         {
             CurrentModalType = type;
             MessageBoxResult result = MessageBox.Show(this, message, Title, type == ModalTypes.Message ? MessageBoxButton.OK : MessageBoxButton.OKCancel);
+            CurrentModalType = null;
             _page?.ReturnFromModal(type, result == MessageBoxResult.OK ? ButtonTypes.Confirm : ButtonTypes.Primary);
             if (result == MessageBoxResult.OK && message == TryFindResource("Modal:RestoreDefaultsWarning") as string)
                 _page?.RestoreDefaults();
@@ -242,8 +246,8 @@ namespace FenleRix
         [STAThread]
         public static void Main(string[] args)
         {
-            UIToAnalytics.Open("FenleRixUI");
             UIToAnalytics.OptInOut(Convert.ToString(Registry.GetValue(@"HKEY_CURRENT_USER\SOFTWARE\Calbelia\FenleRix\Analytics", "Enabled", "0")) == "1", false);
+            UIToAnalytics.Open("FenleRixUI");
             var window = new MainWindow();
             var app = new App();
             app.Exit += (s, e) => UIToAnalytics.Exit();

@@ -221,6 +221,7 @@ namespace FenleRix.Controls.Plugins
         public void StartOnboarding()
         {
             _status.Text = "Onboarding";
+            Visibility = Visibility.Visible;
         }
 
         public void ShowOnboarding()
@@ -276,10 +277,26 @@ namespace FenleRix.Controls.Onboarding
     }
 
     /// <summary>
-    /// The shared tutorial overlay of the main window.
+    /// The shared tutorial overlay of the main window: the tutorial's name and a close button.
     /// </summary>
     public class OnboardingControl : UserControl
     {
+        readonly TextBlock _name = new TextBlock();
+
+        public OnboardingControl()
+        {
+            var close = new Button { Content = "Close" };
+            close.Click += (s, e) =>
+            {
+                Raise(OnboardingCommandEnum.OnboardingClosing);
+                Raise(OnboardingCommandEnum.Close);
+            };
+            var panel = new StackPanel();
+            panel.Children.Add(_name);
+            panel.Children.Add(close);
+            Content = panel;
+        }
+
         public event EventHandler OnboardingCommand;
 
         public OnboardingTutorials Tutorial { get; private set; }
@@ -290,6 +307,7 @@ namespace FenleRix.Controls.Onboarding
         public void Show(OnboardingTutorials tutorial)
         {
             Tutorial = tutorial;
+            _name.Text = tutorial.ToString();
             Visibility = Visibility.Visible;
             Raise(tutorial == OnboardingTutorials.Duolink ? OnboardingCommandEnum.Initialize_Duolink : OnboardingCommandEnum.Initialize_Buttons);
         }

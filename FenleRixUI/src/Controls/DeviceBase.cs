@@ -47,7 +47,7 @@ namespace FenleRix.Controls
         bool _hasPointClickOptionsChanged;
         bool _hasGestureOptionsChanged;
         /// <summary>
-        /// The list of the devices that share the Fn key, while it is open.
+        /// The list of the devices that share the Fn key; the Fn device list button opens it.
         /// </summary>
         protected FnKeyDeviceListControl _fnKeyDeviceControl;
 
@@ -61,6 +61,7 @@ namespace FenleRix.Controls
             DeviceId = devId;
             DeviceType = type;
             ExtendedId = extId;
+            _fnKeyDeviceControl = new FnKeyDeviceListControl();
             Loaded += (sender, e) =>
             {
                 _isLoaded = true;
@@ -99,7 +100,8 @@ namespace FenleRix.Controls
         public Grid BaseSecondTabContent { get; set; }
         public Grid BaseThirdTabContent { get; set; }
         /// <summary>
-        /// The tab contents stand beside the tab control: each tab names its content in its Tag.
+        /// The tab contents stand beside the tab control: each tab names its content in its Tag,
+        /// or else is the Base tab item of the Base tab content beside it.
         /// </summary>
         public bool BaseIsTabContentSeparated { get; set; }
         public ListBox BaseGestureOptionsList { get; set; }
@@ -247,10 +249,14 @@ namespace FenleRix.Controls
                 _tabControl.SelectedIndex = 0;
         }
 
+        /// <summary>
+        /// Begins the storyboard on the element it was found from, which is its target unless it
+        /// names one.
+        /// </summary>
         static bool BeginStoryboard(FrameworkElement element, string key)
         {
             var storyboard = element?.TryFindResource(key) as Storyboard;
-            storyboard?.Begin();
+            storyboard?.Begin(element);
             return storyboard != null;
         }
 
@@ -276,7 +282,9 @@ namespace FenleRix.Controls
             {
                 foreach (TabItem tab in _tabControl.Items.OfType<TabItem>())
                 {
-                    if (tab.Tag is string contentName && FindName(contentName) is UIElement content)
+                    UIElement content = tab.Tag is string contentName ? FindName(contentName) as UIElement
+                        : tab == BaseFirstTabItem ? BaseFirstTabContent : tab == BaseSecondTabItem ? BaseSecondTabContent : tab == BaseThirdTabItem ? BaseThirdTabContent : null;
+                    if (content != null)
                         content.Visibility = tab.IsSelected ? Visibility.Visible : Visibility.Collapsed;
                 }
             }
@@ -347,11 +355,16 @@ namespace FenleRix.Controls
         }
 
         /// <summary>
-        /// Escape closes the open key editor.
+        /// Escape closes the more-settings overlay first, then the open key editor.
         /// </summary>
         public KeyEventArgs ExternalKeyDown(KeyEventArgs e)
         {
-            if (_keyOptions != null && !_keyOptions.IsKeystrokeBoxFocused && e.Key == Key.Escape)
+            if (_moreSettings != null && _moreSettings.IsMoreSettingsOpen && e.Key == Key.Escape)
+            {
+                _moreSettings.Close();
+                e.Handled = true;
+            }
+            else if (_keyOptions != null && !_keyOptions.IsKeystrokeBoxFocused && e.Key == Key.Escape)
             {
                 CloseKeyEditor();
                 e.Handled = true;
@@ -510,8 +523,8 @@ namespace FenleRix.Controls
 
         protected void FnDeviceListButton_Click(object sender, RoutedEventArgs e)
         {
-            _fnKeyDeviceControl?.Kill();
-            _fnKeyDeviceControl = new FnKeyDeviceListControl(BaseFirstTabContent);
+            _fnKeyDeviceControl.Kill();
+            _fnKeyDeviceControl.Open(BaseFirstTabContent);
         }
 
         protected void CrownButton_Click(object sender, RoutedEventArgs e)

@@ -22,13 +22,20 @@ namespace FenleRix.Controls
 
     /// <summary>
     /// The your-devices button of a page: back to the device list, or to adding a device when
-    /// none is there yet.
+    /// none is there yet, through the page's own handlers.
     /// </summary>
     public class AddYourDevicesButton : Button
     {
         public AddYourDevicesButton()
         {
-            Click += (s, e) => (FindPage() as IDeviceUI)?.CoreWindow.ShowDeviceListView();
+            Click += (s, e) =>
+            {
+                var page = FindPage() as IDeviceUI;
+                if (IsFirstRender)
+                    page?.AddDevice_Click(this, e);
+                else
+                    page?.YourDevicesButton_Click(this, e);
+            };
         }
 
         public bool IsFirstRender { get; private set; }
@@ -112,12 +119,14 @@ namespace FenleRix.Controls
     }
 
     /// <summary>
-    /// The callout of a hovered key: the task it runs.
+    /// The callout of a hovered key: the task it runs. It does not take the mouse, which stays
+    /// on the key.
     /// </summary>
     public class KeyFunctionPointerControl : UserControl
     {
         public KeyFunctionPointerControl(IDeviceUI parent, FrameworkElement key, ushort featureId)
         {
+            IsHitTestVisible = false;
             Content = new TextBlock { Text = KeyAssignments.ControlOf(parent.DeviceModel?.Device, featureId, key.Name)?.Task?.Name ?? key.Name };
         }
 
@@ -128,23 +137,39 @@ namespace FenleRix.Controls
     }
 
     /// <summary>
-    /// The devices that share the Fn key with the keyboard, as the device manager lists them.
+    /// The devices that share the Fn key with the keyboard, as the device manager lists them in
+    /// its replies.
     /// </summary>
     public class FnKeyDeviceListControl : UserControl
     {
-        readonly Panel _container;
+        readonly ListBox _devices = new ListBox();
 
-        public FnKeyDeviceListControl(Panel container)
+        public FnKeyDeviceListControl()
         {
-            _container = container;
-            Content = new TextBlock { Text = "Fn key devices" };
-            _container.Children.Add(this);
+            Content = _devices;
+        }
+
+        /// <summary>
+        /// Shows the list, empty, in the container and asks the manager for the devices.
+        /// </summary>
+        public void Open(Panel container)
+        {
+            _devices.Items.Clear();
+            container.Children.Add(this);
             PostToMgr.SendGetFnKeySupportedDevices();
+        }
+
+        /// <summary>
+        /// A device of the manager's reply.
+        /// </summary>
+        public void AddDevice(uint deviceId)
+        {
+            _devices.Items.Add(deviceId.ToString("x"));
         }
 
         public void Kill()
         {
-            _container.Children.Remove(this);
+            (Parent as Panel)?.Children.Remove(this);
         }
     }
 

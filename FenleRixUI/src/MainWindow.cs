@@ -65,11 +65,8 @@ namespace FenleRix
             _manager.EnumerateDeviceBegin += (s, e) => OnPage(page => page.EnumerateDeviceBegin(e));
             _manager.EnumerateDeviceEnd += (s, e) => OnPage(page => page.EnumerateDeviceEnd(e));
             _manager.DpiShiftUpdated += (s, e) => OnPage(page => (page as IMouseUI)?.DpiShiftUpdated(e));
-            _manager.ButtonSwapState += (s, e) => OnPage(page =>
-            {
-                (page as IMouseUI)?.ButtonSwapState(e);
-                (page as DeviceMouseBase)?.SyncButtonSwap();
-            });
+            _manager.ButtonSwapState += (s, e) => OnPage(page => (page as IMouseUI)?.ButtonSwapState(e));
+            _manager.DeviceStateReply += (s, e) => OnPage(page => (page as DeviceBase)?.DeviceStateReply(e));
             PreviewKeyDown += (s, e) => _page?.ExternalKeyDown(e);
             _manager.PluginOnboarding += (s, e) => OnPage(page => (page as DeviceBase)?.ShowDeviceOnboardingControl(e.State));
             _manager.PluginInstallationState += (s, e) => OnPage(page => (page as DeviceBase)?.PluginInstallationStateResults(e));
@@ -139,7 +136,14 @@ namespace FenleRix
         /// </summary>
         public bool DuolinkTutorialViewed => Convert.ToBoolean(Registry.GetValue(FenleRixKey, "DuolinkTutorialViewed", 0) ?? 0);
 
-        public bool IsGlobalButtonSwapEnabled => SystemParameters.SwapButtons;
+        /// <summary>
+        /// The system's swap as it is now (SM_SWAPBUTTON); WPF's SystemParameters keeps the value
+        /// it read until the system announces a change, which SwapMouseButton does not.
+        /// </summary>
+        public bool IsGlobalButtonSwapEnabled => GetSystemMetrics(23) != 0;
+
+        [DllImport("user32.dll")]
+        static extern int GetSystemMetrics(int index);
 
         [DllImport("user32.dll")]
         static extern bool SwapMouseButton(bool swap);

@@ -2,7 +2,7 @@
 // of the project). It plays the manager's side for the parts that talk to it: a WebSocket server on
 // ws://localhost:10134 for the Office add-ins, and the manager's named pipe for the overlay and the
 // device pages. It prints what it receives and sends the dial, button and thumbwheel events typed on
-// its standard input.
+// its standard input, and the JSON lines typed for the device pages to the UI's pipe.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -65,7 +65,7 @@ namespace DeviceManager
 
     static class Program
     {
-        const string Usage = "commands: turn <option> <delta> <ratchet_delta> [tool] | touch | release | click <task_id> [down|up|repeat] | wheel <task_id> <delta> [start|continue|stop] | deactivate | quit";
+        const string Usage = "commands: turn <option> <delta> <ratchet_delta> [tool] | touch | release | click <task_id> [down|up|repeat] | wheel <task_id> <delta> [start|continue|stop] | deactivate | ui <json line> | quit";
 
         static void Main()
         {
@@ -84,7 +84,10 @@ namespace DeviceManager
             {
                 try
                 {
-                    Command(line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                    if (line.StartsWith("ui "))
+                        SendToUI(line.Substring(3).Trim());
+                    else
+                        Command(line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
                 }
                 catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
                 {
@@ -131,6 +134,29 @@ namespace DeviceManager
             }
             if (AddInSession.Registered.IsEmpty)
                 Console.WriteLine("no add-in registered");
+        }
+
+        /// <summary>
+        /// Writes one message (a reply or an event) to the UI's own pipe, where the main window
+        /// listens.
+        /// </summary>
+        static void SendToUI(string message)
+        {
+            using (var pipe = new NamedPipeClientStream(".", "FenleRixUI{43934ff4-74ad-4df3-aabf-d1a70657cdbc-" + Process.GetCurrentProcess().SessionId + "}", PipeDirection.Out))
+            {
+                try
+                {
+                    pipe.Connect(2000);
+                }
+                catch (TimeoutException)
+                {
+                    Console.WriteLine("[ui] no UI listening");
+                    return;
+                }
+                using (var writer = new StreamWriter(pipe))
+                    writer.WriteLine(message);
+            }
+            Console.WriteLine("[ui] sent " + message);
         }
 
         /// <summary>

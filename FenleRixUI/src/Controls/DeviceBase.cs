@@ -38,13 +38,19 @@ namespace FenleRix.Controls
         bool _isFeatureTourButtonVisible;
         bool _isPluginEnabledDevice;
         ObservableCollection<IGestureOption> _pointClickOptions = new ObservableCollection<IGestureOption>();
+        ObservableCollection<IGestureOption> _gestureOptions = new ObservableCollection<IGestureOption>();
         ListBox _pointClickOptionsList;
+        ListBox _gestureOptionsList;
         ToggleButton _activeKey;
-        KeyHandlerOptionsControl _keyOptions;
+        /// <summary>
+        /// The open key or button editor.
+        /// </summary>
+        protected KeyHandlerOptionsControl _keyOptions;
         KeyFunctionPointerControl _keyPointer;
         ObservableCollection<CustomHostInfoObject> _hostInfoCollection;
         MoreSettingsControl _moreSettings;
         bool _hasPointClickOptionsChanged;
+        bool _isFnKeyStateUpdating;
         bool _hasGestureOptionsChanged;
         /// <summary>
         /// The list of the devices that share the Fn key; the Fn device list button opens it.
@@ -104,7 +110,6 @@ namespace FenleRix.Controls
         /// or else is the Base tab item of the Base tab content beside it.
         /// </summary>
         public bool BaseIsTabContentSeparated { get; set; }
-        public ListBox BaseGestureOptionsList { get; set; }
         public HerzogPluginOnboardingInstallerControl BaseTutorialControl { get; set; }
 
         public TabControl BaseDeviceTabControl
@@ -123,6 +128,16 @@ namespace FenleRix.Controls
             {
                 _pointClickOptionsList = value;
                 _pointClickOptionsList.ItemsSource = _pointClickOptions;
+            }
+        }
+
+        public ListBox BaseGestureOptionsList
+        {
+            get => _gestureOptionsList;
+            set
+            {
+                _gestureOptionsList = value;
+                _gestureOptionsList.ItemsSource = _gestureOptions;
             }
         }
 
@@ -425,15 +440,30 @@ namespace FenleRix.Controls
         /// </summary>
         protected void ProgramControl_Click(object sender, RoutedEventArgs e)
         {
+            OpenEditor((ToggleButton)sender, () => new KeyHandlerOptionsControl(this, (FrameworkElement)sender, 0x1B04));
+        }
+
+        /// <summary>
+        /// Opens the editor made for the key over the first tab; with an editor open, the click
+        /// closes that one instead. A key the device has no control for gets no editor.
+        /// </summary>
+        protected void OpenEditor(ToggleButton key, Func<KeyHandlerOptionsControl> editor)
+        {
             if (_keyOptions != null)
             {
                 CloseKeyEditor();
                 return;
             }
+            _keyOptions = editor();
+            if (_keyOptions.IsError)
+            {
+                key.IsChecked = false;
+                _keyOptions = null;
+                return;
+            }
             ClearKeyPointer();
-            _keyOptions = new KeyHandlerOptionsControl(this, (FrameworkElement)sender, 0x1B04);
             Panel.SetZIndex(_keyOptions, 150);
-            _activeKey = (ToggleButton)sender;
+            _activeKey = key;
             _activeKey.IsChecked = true;
             BaseFirstTabContent.Children.Add(_keyOptions);
             ShowShades(Visibility.Visible);
@@ -518,7 +548,29 @@ namespace FenleRix.Controls
 
         protected void FnKeyState_Checked(object sender, RoutedEventArgs e)
         {
+            // A change made by DeviceStateReply only shows the device's state.
+            if (_isFnKeyStateUpdating)
+            {
+                _isFnKeyStateUpdating = false;
+                return;
+            }
             FnInversion_Checked(sender, e);
+        }
+
+        /// <summary>
+        /// The manager's replies about the Fn key: each device that shares it joins the Fn device
+        /// list, and the Fn key state of this device (its Fn inversion, 1 = on) shows in the Fn
+        /// key box.
+        /// </summary>
+        public void DeviceStateReply(DeviceStateEventArgs e)
+        {
+            if (e.Request == DeviceUIMessages.LDEVICEMGR_GET_FN_KEY_SUPPORTED_DEVICES)
+                _fnKeyDeviceControl.AddDevice(e.DeviceId);
+            else if (e.Request == DeviceUIMessages.LDEVICEMGR_GET_FN_KEY_STATE && e.DeviceId == DeviceId && BaseKeyboardFnKeyStandardFunctionCheckBox != null)
+            {
+                _isFnKeyStateUpdating = BaseKeyboardFnKeyStandardFunctionCheckBox.IsChecked != (e.Value == 0);
+                BaseKeyboardFnKeyStandardFunctionCheckBox.IsChecked = e.Value == 0;
+            }
         }
 
         protected void FnDeviceListButton_Click(object sender, RoutedEventArgs e)
@@ -589,7 +641,7 @@ namespace FenleRix.Controls
         /// </summary>
         public void RestoreDefaults()
         {
-            DeviceModel.Device = DeviceFactory.CreateDefaultDevice(DeviceId);
+            DeviceModel.Device = DeviceModel.DefaultDevice;
             DeviceFactory.SerializeDevice(DeviceModel.Device);
             PostToMgr.SendRestoreDefaults(DeviceId);
             ResetFeatureOptions(true);
@@ -597,23 +649,26 @@ namespace FenleRix.Controls
 
         /// <summary>
         /// Builds the option lists from the device's settings: the gestures of feature 0x6501 (by
-        /// their tab), pointer speed (0x2205) and the scroll choices (0x2121, 0x2130). Pages of plugin devices also merge the app
+        /// their tab), pointer speed (0x2201, 0x2205) and the scroll choices (0x2121, 0x2130), and
+        /// selects the first option of each list. Pages of plugin devices also merge the app
         /// profile's plugin tasks when the defaults are restored.
         /// </summary>
         protected virtual void ResetFeatureOptions(bool restoreDefaults)
         {
-            foreach (IGestureOption option in _pointClickOptions)
+            foreach (IGestureOption option in _pointClickOptions.Concat(_gestureOptions))
                 option.CleanUp();
             _pointClickOptions.Clear();
+            _gestureOptions.Clear();
             if (DeviceModel?.Device == null)
                 return;
-            if (BaseGestureOptionsList != null)
-                BaseGestureOptionsList.ItemsSource = DeviceModel.Device.Features.Where(f => f.FeatureId == 0x6501)
-                    .SelectMany(f => f.Gestures).Where(g => g.UITab == 2).Select(g => new GestureOptionSelect(this, g)).ToList();
+            foreach (Gesture gesture in GesturesOfTab(2).Where(g => g.Class == "select"))
+                _gestureOptions.Add(new GestureOptionSelect(this, gesture));
+            foreach (Gesture gesture in GesturesOfTab(1).Where(g => g.Class == "select" || g.Class == "slider"))
+                _pointClickOptions.Add(gesture.Class == "select" ? (IGestureOption)new GestureOptionSelect(this, gesture) : new GestureOptionSlider(this, gesture));
             foreach (Feature feature in DeviceModel.Device.Features)
             {
-                foreach (Gesture gesture in feature.FeatureId == 0x6501 ? feature.Gestures.Where(g => g.UITab == 1) : Enumerable.Empty<Gesture>())
-                    _pointClickOptions.Add(new GestureOptionSelect(this, gesture));
+                if (feature.FeatureId == 0x2201)
+                    _pointClickOptions.Add(new ParamOptionSlider(this, feature.FeatureId, Text("MouseFeatures:PointerSpeed"), DpiSliderParameters(feature)));
                 if (feature.FeatureId == 0x2205)
                     _pointClickOptions.Add(new ParamOptionSlider(this, feature.FeatureId, Text("MouseFeatures:PointerSpeed"), feature.Parameters));
                 if (feature.FeatureId != 0x2121 && feature.FeatureId != 0x2130)
@@ -628,6 +683,38 @@ namespace FenleRix.Controls
                             new List<string> { Text("MouseFeatures:Traditional"), Text("MouseFeatures:Inverted") }, new List<string> { "0", "1" }));
                 }
             }
+            if (_pointClickOptionsList != null && _pointClickOptions.Count > 0)
+                _pointClickOptionsList.SelectedItem = _pointClickOptions[0];
+            if (_gestureOptionsList != null && _gestureOptions.Count > 0)
+                _gestureOptionsList.SelectedItem = _gestureOptions[0];
+        }
+
+        /// <summary>
+        /// The gestures of the first 0x6501 feature shown on the tab, by their Index, without
+        /// those outside their OS versions.
+        /// </summary>
+        IEnumerable<Gesture> GesturesOfTab(int tab)
+        {
+            double os = LanbeTro.Helpers.OsVersionHelper.getDoubleOsVersion();
+            return DeviceModel.Device.Features.Where(f => f.FeatureId == 0x6501).Take(1).SelectMany(f => f.Gestures)
+                .Where(g => g.UITab == tab && !(os < g.MinimumOSVersion) && !(os > g.MaximumOSVersion)).OrderBy(g => g.Index);
+        }
+
+        /// <summary>
+        /// The DPI slider's parameters: each sensor's value and its DPI range under the slider's
+        /// names.
+        /// </summary>
+        static List<Parameter> DpiSliderParameters(Feature feature)
+        {
+            var names = new Dictionary<string, string> { ["minDPI"] = "min", ["maxDPI"] = "max", ["cur"] = "cur", ["stepDPI"] = "step", ["defaultDPI"] = "def" };
+            var parameters = new List<Parameter> { new Parameter("condensed", "1") };
+            foreach (Parameter sensor in feature.Parameters.Where(p => p.Name == "sensor"))
+            {
+                parameters.Add(new Parameter("name", sensor.Name));
+                parameters.Add(new Parameter("value", sensor.Value));
+                parameters.AddRange(sensor.OptionalAttributes.Where(a => names.ContainsKey(a.Name)).Select(a => new Parameter(names[a.Name], a.Value)));
+            }
+            return parameters;
         }
 
         /// <summary>

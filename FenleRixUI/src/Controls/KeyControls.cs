@@ -106,7 +106,7 @@ namespace FenleRix.Controls
         {
         }
 
-        public void Save()
+        public virtual void Save()
         {
             if (!IsError && _tasks.SelectedItem is Task task && task.TaskId != _control.Task?.TaskId)
                 KeyAssignments.Assign(_parent.DeviceModel, _featureId, _control, task);
@@ -264,10 +264,22 @@ namespace FenleRix.Controls
     /// </summary>
     public class GestureOptionSelect : UserControl, IGestureOption
     {
+        readonly ComboBox _choices;
+
         public GestureOptionSelect(IDeviceUI parent, Gesture gesture)
         {
             Gesture = gesture;
-            Content = new TextBlock { Text = DisplayName };
+            _choices = new ComboBox { ItemsSource = gesture.Options, DisplayMemberPath = nameof(GestureTask.Name), SelectedIndex = gesture.Options.FindIndex(o => o.Id == gesture.GestureTask?.Id) };
+            _choices.SelectionChanged += (s, e) =>
+            {
+                if (_choices.SelectedItem is GestureTask task)
+                    DeviceSettings.SetGestureTask(parent.DeviceModel, gesture, task);
+                parent.OptionChanged();
+            };
+            var panel = new StackPanel();
+            panel.Children.Add(new TextBlock { Text = DisplayName });
+            panel.Children.Add(_choices);
+            Content = panel;
         }
 
         public Gesture Gesture { get; }
@@ -295,7 +307,7 @@ namespace FenleRix.Controls
             _slider.ValueChanged += (s, e) =>
             {
                 if (gesture.Options.Count > 0)
-                    gesture.GestureTask = gesture.Options[(int)_slider.Value];
+                    DeviceSettings.SetGestureTask(parent.DeviceModel, gesture, gesture.Options[(int)_slider.Value]);
                 parent.OptionChanged();
             };
             var panel = new StackPanel();
@@ -326,13 +338,14 @@ namespace FenleRix.Controls
             _parent = parent;
             CustomGestureFeatureId = customGestureFeatureId;
             Info = info ?? new CustomGestureInfo();
-            _gestureId = Extensions.TryParseHexStringToInt32(key.Tag as string);
+            // Keyed as the pages look it up: the button's hex Tag + 10000, -1 without a Tag.
+            _gestureId = key.Tag is string tag ? Extensions.TryParseHexStringToInt32(tag) + 10000 : -1;
         }
 
         public ushort CustomGestureFeatureId { get; }
         public CustomGestureInfo Info { get; }
 
-        public new void Save()
+        public override void Save()
         {
             base.Save();
             (_parent as ICustomGestureUpdates)?.UpdateCustomGestureInfo(_gestureId, Info);

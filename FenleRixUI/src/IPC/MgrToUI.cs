@@ -44,6 +44,11 @@ namespace FenleRix.IPC
         public event EventHandler<EnumerateDeviceBeginEventArgs> EnumerateDeviceBegin;
         public event EventHandler<EnumerateDeviceEndEventArgs> EnumerateDeviceEnd;
         public event EventHandler<ButtonSwapStateEventArgs> ButtonSwapState;
+        /// <summary>
+        /// A reply about a device's state: a device that shares the Fn key, the Fn key state, the
+        /// backlight state.
+        /// </summary>
+        public event EventHandler<DeviceStateEventArgs> DeviceStateReply;
 
         /// <summary>
         /// Whether each device is connected, its battery level and its DPI shift, as last
@@ -83,7 +88,8 @@ namespace FenleRix.IPC
                 JObject message = JObject.Parse(line);
                 uint deviceId = (uint?)message["device_id"] ?? 0;
                 var hostEvent = new DeviceHostEventArgs(deviceId, (uint?)message["unit_id"] ?? 0, (bool?)message["active"] ?? false);
-                switch ((DeviceUIMessages)(uint)message["id"])
+                var id = (DeviceUIMessages)(uint)message["id"];
+                switch (id)
                 {
                     case DeviceUIMessages.LDEVICEMGR_GET_1815_HOST_INFO:
                         HostInfo1815Dict[deviceId] = message["data"].ToObject<HostInfo1815>();
@@ -96,6 +102,11 @@ namespace FenleRix.IPC
                     case DeviceUIMessages.LDEVICEMGR_GET_4531_HOST_INFO:
                         HostInfo4531Dict[deviceId] = message["data"].ToObject<HostInfo4531>();
                         DeviceHostInfoUpdate?.Invoke(this, hostEvent);
+                        break;
+                    case DeviceUIMessages.LDEVICEMGR_GET_FN_KEY_SUPPORTED_DEVICES:
+                    case DeviceUIMessages.LDEVICEMGR_GET_FN_KEY_STATE:
+                    case DeviceUIMessages.LDEVICEMGR_GET_BACKLIGHT_STATE:
+                        DeviceStateReply?.Invoke(this, new DeviceStateEventArgs(id, deviceId, (ushort?)message["feature_id"] ?? 0, (int?)message["value"] ?? 0));
                         break;
                     case DeviceUIMessages.LDEVICEMGR_DEVICE_FIRMWARE_VERSION_QUERY:
                         FirmwareChanged?.Invoke(this, new FirmwareVersionChangedEventArgs(deviceId, (string)message["version"]));

@@ -93,16 +93,24 @@ namespace FenleRix.Models.Device
     /// </summary>
     public class DeviceViewModel
     {
+        readonly uint _deviceId;
+
         public DeviceViewModel(uint deviceId)
         {
-            DefaultDevice = DeviceFactory.CreateDefaultDevice(deviceId);
+            _deviceId = deviceId;
             Device = DeviceFactory.CreateDevice(deviceId, null);
+            DeviceName = DefaultDevice.Name;
             AppProfileDict = DeviceFactory.LoadAppProfiles(deviceId);
         }
 
         public Device Device { get; set; }
-        public Device DefaultDevice { get; }
-        public string DeviceName => DefaultDevice.Name;
+
+        /// <summary>
+        /// The device's defaults, read anew each time, so a restored device does not share them.
+        /// </summary>
+        public Device DefaultDevice => DeviceFactory.CreateDefaultDevice(_deviceId);
+
+        public string DeviceName { get; }
         public Dictionary<string, Device> AppProfileDict { get; }
     }
 }

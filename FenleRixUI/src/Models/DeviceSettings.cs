@@ -19,6 +19,16 @@ namespace FenleRix.Models.Device
         }
 
         /// <summary>
+        /// Gives the gesture (feature 0x6501) the task, saves the settings and tells the manager.
+        /// </summary>
+        public static void SetGestureTask(DeviceViewModel model, Gestures.Gesture gesture, Gestures.GestureTask task)
+        {
+            gesture.GestureTask = task;
+            DeviceFactory.SerializeDevice(model.Device);
+            PostToMgr.SendFeatureSettingsChange(model.Device.DeviceId, 0x6501, 0);
+        }
+
+        /// <summary>
         /// The value of an app setting; null when the device has none.
         /// </summary>
         public static string AppSetting(Device device, string name)

@@ -42,6 +42,23 @@ namespace FenleRix.Util
     }
 
     /// <summary>
+    /// The manager's reply to a request about a device's state: the feature and its value.
+    /// </summary>
+    public class DeviceStateEventArgs : DeviceEventArgs
+    {
+        public DeviceStateEventArgs(FenleRix.IPC.Types.DeviceUIMessages request, uint deviceId, ushort featureId, int value) : base(deviceId)
+        {
+            Request = request;
+            FeatureId = featureId;
+            Value = value;
+        }
+
+        public FenleRix.IPC.Types.DeviceUIMessages Request { get; }
+        public ushort FeatureId { get; }
+        public int Value { get; }
+    }
+
+    /// <summary>
     /// The host data or the connection of a unit of a device changed.
     /// </summary>
     public class DeviceHostEventArgs : EventArgs

@@ -690,13 +690,17 @@ namespace FenleRix.Controls
         }
 
         /// <summary>
-        /// The gestures of the first 0x6501 feature shown on the tab, by their Index, without
-        /// those outside their OS versions.
+        /// The gestures of the device: those of its first 0x6501 feature.
+        /// </summary>
+        protected IEnumerable<Gesture> DeviceGestures => DeviceModel.Device.Features.Where(f => f.FeatureId == 0x6501).Take(1).SelectMany(f => f.Gestures);
+
+        /// <summary>
+        /// The gestures shown on the tab, by their Index, without those outside their OS versions.
         /// </summary>
         IEnumerable<Gesture> GesturesOfTab(int tab)
         {
             double os = LanbeTro.Helpers.OsVersionHelper.getDoubleOsVersion();
-            return DeviceModel.Device.Features.Where(f => f.FeatureId == 0x6501).Take(1).SelectMany(f => f.Gestures)
+            return DeviceGestures
                 .Where(g => g.UITab == tab && !(os < g.MinimumOSVersion) && !(os > g.MaximumOSVersion)).OrderBy(g => g.Index);
         }
 

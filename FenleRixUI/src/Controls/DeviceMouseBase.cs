@@ -367,8 +367,7 @@ namespace FenleRix.Controls
             VideoInfoTask task = gesture.Tasks.FirstOrDefault(t => t != null && t.Id == taskId);
             if (task?.SubGesture == null)
                 return task?.Clip ?? 0;
-            Gesture chosen = DeviceModel.Device.Features.Where(f => f.FeatureId == 0x6501).Take(1).SelectMany(f => f.Gestures)
-                .FirstOrDefault(g => g.IdAsHexString == task.SubGesture.IdAsHexString);
+            Gesture chosen = DeviceGestures.FirstOrDefault(g => g.IdAsHexString == task.SubGesture.IdAsHexString);
             return chosen == null ? (ushort)0 : ClipOf(task.SubGesture, chosen.GestureTask?.Id, false);
         }
 

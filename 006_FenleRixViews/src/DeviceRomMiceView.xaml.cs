@@ -57,6 +57,7 @@ namespace FenleRix.Views
             this.BaseFirstTabContent = this.FirstTabContent;
             this.BaseSecondTabContent = this.SecondTabContent;
             this.BaseGlobalButtonSwapCheckbox = this.GlobalButtonSwapCheckbox;
+            this.BasePointClickOptionsList = this.PointClickOptionsList;
             // Marks this layout as keeping tab content in separate grids outside the TabControl,
             // as the XAML places them.
             this.BaseIsTabContentSeparated = true;

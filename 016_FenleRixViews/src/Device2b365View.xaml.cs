@@ -60,6 +60,7 @@ namespace FenleRix.Views
             BaseIsTabContentSeparated = true;
             BaseAppProfStripPanel = AppProfileControl;
             BaseTutorialControl = HerzogPluginOnboardingInstaller;
+            BaseKeyboardFnKeyStandardFunctionCheckBox = KeyboardFnKeyStandardFunctionCheckBox;
 
             // Extension ids that are not in the table fall back to the colour for id 0.
             Selected_highlightColor = extId_highlight_color_codes.ContainsKey(extId) ? extId_highlight_color_codes[extId] : extId_highlight_color_codes[0];

@@ -52,6 +52,7 @@ namespace FenleRix.Controls
         bool _hasPointClickOptionsChanged;
         bool _isFnKeyStateUpdating;
         bool _hasGestureOptionsChanged;
+        bool _isResettingOptions;
         /// <summary>
         /// The list of the devices that share the Fn key; the Fn device list button opens it.
         /// </summary>
@@ -605,17 +606,18 @@ namespace FenleRix.Controls
 
         /// <summary>
         /// Selections inside the option items reach the list too; only those of a list or a
-        /// choice count, and not the first, which the list makes when it is filled.
+        /// choice count, and not the first, which the list makes when it is filled, nor those of
+        /// a restore, which rebuilds the lists and then shows what is selected.
         /// </summary>
         protected void PointClickOptionsList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if ((e.Source is ListBox || e.Source is ComboBox) && !FirstChange(ref _hasPointClickOptionsChanged))
+            if ((e.Source is ListBox || e.Source is ComboBox) && !_isResettingOptions && !FirstChange(ref _hasPointClickOptionsChanged))
                 UpdateVideoPlayback();
         }
 
         protected void GestureOptionsList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if ((e.Source is ListBox || e.Source is ComboBox) && !FirstChange(ref _hasGestureOptionsChanged))
+            if ((e.Source is ListBox || e.Source is ComboBox) && !_isResettingOptions && !FirstChange(ref _hasGestureOptionsChanged))
                 UpdateVideoPlayback();
         }
 
@@ -644,7 +646,10 @@ namespace FenleRix.Controls
             DeviceModel.Device = DeviceModel.DefaultDevice;
             DeviceFactory.SerializeDevice(DeviceModel.Device);
             PostToMgr.SendRestoreDefaults(DeviceId);
+            _isResettingOptions = true;
             ResetFeatureOptions(true);
+            _isResettingOptions = false;
+            UpdateVideoPlayback();
         }
 
         /// <summary>

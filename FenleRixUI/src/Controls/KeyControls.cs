@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
@@ -112,9 +113,12 @@ namespace FenleRix.Controls
                 KeyAssignments.Assign(_parent.DeviceModel, _featureId, _control, task);
         }
 
+        /// <summary>
+        /// The page is told the editor is gone once the caller's own closing steps are done.
+        /// </summary>
         public void Kill()
         {
-            _parent.TaskSelectKilled();
+            Dispatcher.BeginInvoke(new Action(_parent.TaskSelectKilled));
         }
     }
 

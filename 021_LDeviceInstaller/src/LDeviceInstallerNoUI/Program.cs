@@ -59,6 +59,7 @@ namespace LDeviceInstallerNoUI
             {
                 key.SetValue(hideAnalyticsKeyName, "0");
             }
+            key.Close();
         }
 
         private static void mockWelcomeScreen()

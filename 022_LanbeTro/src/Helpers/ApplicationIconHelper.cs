@@ -14,6 +14,9 @@ namespace LanbeTro.Helpers
         /// </summary>
         [DllImport("Shell32", EntryPoint = "ExtractIconEx")]
         public static extern int ExtractIconEx(string sFile, int iIndex, out IntPtr piLargeVersion, out IntPtr piSmallVersion, int amountIcons);
+
+        [DllImport("User32")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
        
         /// <summary>
         /// Helper method to get the icon from its path
@@ -29,9 +32,11 @@ namespace LanbeTro.Helpers
             {
                 IntPtr salargeIconHandle, asmallIconHandle;
                 ExtractIconEx(iconPath, iconIndex, out salargeIconHandle, out asmallIconHandle, 1);
+                DestroyIcon(asmallIconHandle);
                 if (salargeIconHandle != IntPtr.Zero)
                 {
                     var returnBitmap = Imaging.CreateBitmapSourceFromHIcon(salargeIconHandle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                    DestroyIcon(salargeIconHandle);
                     return returnBitmap;
                 }
             }

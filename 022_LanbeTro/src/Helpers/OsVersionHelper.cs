@@ -11,7 +11,8 @@ namespace LanbeTro.Helpers
 
         public static int getOSArchitecture()
         {
-            string pa = Environment.GetEnvironmentVariable("PROCESSOR_ARCHITECTURE");
+            // A 32-bit process on 64-bit Windows sees x86 here and the OS's own value in PROCESSOR_ARCHITEW6432.
+            string pa = Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432") ?? Environment.GetEnvironmentVariable("PROCESSOR_ARCHITECTURE");
             return string.IsNullOrEmpty(pa) || String.Compare(pa, 0, "x86", 0, 3, true) == 0 ? 32 : 64;
         }
 
@@ -192,7 +193,7 @@ namespace LanbeTro.Helpers
                         }
 
                         ver = new Version(iMaj, iMin);
-                        ver2Return = Convert.ToDouble(osVer);
+                        ver2Return = Convert.ToDouble(osVer, System.Globalization.CultureInfo.InvariantCulture);
                         override_flag = true;
                     }
                 }

@@ -316,8 +316,7 @@ namespace LanbeTro.Helpers
                         // "EXCEL.EXE".
                         if (subKeyName.Equals(executableName, StringComparison.InvariantCultureIgnoreCase))
                         {
-                            var subKey = key.OpenSubKey(subKeyName);
-
+                            using (var subKey = key.OpenSubKey(subKeyName))
                             if (subKey != null)
                             {
                                 // Reads the key's default value. A missing or non-string value
@@ -365,12 +364,11 @@ namespace LanbeTro.Helpers
                     string subDirName = Path.GetFileName(subDirPath);
                     // The ".exe" suffix becomes an underscore to match package folders named like
                     // name_suffix. For example "Foo.exe" looks for "Foo_". The match is
-                    // case-sensitive and the first folder in enumeration order wins.
-                    if (subDirName != null && subDirName.Contains(executableName.Replace(".exe", "_")))
+                    // case-sensitive and the first folder in enumeration order that holds the exe
+                    // wins.
+                    if (subDirName != null && subDirName.Contains(executableName.Replace(".exe", "_")) && File.Exists(subDirPath + @"\" + executableName))
                     {
-                        // Existence of the returned file is not checked here, so a matching folder
-                        // without that exe still yields a path.
-                        return (subDirPath + @"\" + executableName).Replace("\"", ""); // we assume here that exe exists in the root folder of the sub-directory
+                        return (subDirPath + @"\" + executableName).Replace("\"", ""); // the exe is in the root folder of the sub-directory
                     }
                 }
             }
@@ -422,9 +420,17 @@ namespace LanbeTro.Helpers
                             // This could help with improving the search performance on processing a list of exes.
                             if (subDir.Contains(Path.GetFileNameWithoutExtension(executableName)))
                             {
-                                // A recursive search can throw on folders the process may not
-                                // read, and nothing in this method catches that.
-                                matchingFilePaths = Directory.GetFiles(subDir, executableName, SearchOption.AllDirectories);
+                                // A recursive search throws on folders the process may not
+                                // read; such a subfolder is skipped and the search goes on.
+                                try
+                                {
+                                    matchingFilePaths = Directory.GetFiles(subDir, executableName, SearchOption.AllDirectories);
+                                }
+                                catch (UnauthorizedAccessException e)
+                                {
+                                    GarlanixTracer.TraceWarning($"PluginApplicationScanner.GetApplicationaPathInKnownFolders({executableName}) - Skipped {subDir}: {e.Message}");
+                                    continue;
+                                }
 
                                 if (matchingFilePaths.Any())
                                 {
@@ -614,12 +620,13 @@ namespace LanbeTro.Helpers
             {
                 GarlanixTracer.TraceException(e);
             }
-
+            pluginInstallerUtilityProcess.Dispose();
         }
 
         private static void InstallerProcess_Exited(object sender, EventArgs e)
         {
             var exitCode = ((Process)sender).ExitCode;
+            ((Process)sender).Dispose();
             GarlanixTracer.TraceInformation("PluginApplicationScanner.InstallerProcess_Exited() - Result code: " + exitCode);
             // Handle for PlugInInstallerUtility2.exe execute successfully because PlugInInstallerUtility.exe need to be executed after PlugInInstallerUtility2.exe
             if (exitCode == 4097)

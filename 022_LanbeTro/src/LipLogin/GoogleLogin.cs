@@ -245,6 +245,7 @@ namespace LanbeTro.LipLogin
             }
             catch (Exception ex)
             {
+                httpListener.Close();
                 ValdeZa.TraceWarning($"Google login listener (URI:{redirectUri}) aborted with exception");
                 ValdeZa.TraceException(ex);
             }
@@ -264,20 +265,20 @@ namespace LanbeTro.LipLogin
 
             ValdeZa.TraceInformation($"Token request:{TokenEndpoint}");
 
-            //Create a webrequest to send back.
-            var tokenRequest = (HttpWebRequest)WebRequest.Create(TokenEndpoint);
-            tokenRequest.Method = "POST";
-            tokenRequest.ContentType = "application/x-www-form-urlencoded";
-            tokenRequest.Accept = "Accept=text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8";
-            byte[] _byteVersion = Encoding.ASCII.GetBytes(tokenRequestBody);
-            // ContentLength has to be set before GetRequestStream opens the stream.
-            tokenRequest.ContentLength = _byteVersion.Length;
-            Stream stream = tokenRequest.GetRequestStream();
-            await stream.WriteAsync(_byteVersion, 0, _byteVersion.Length);
-            stream.Close();
-
             try
             {
+                //Create a webrequest to send back.
+                var tokenRequest = (HttpWebRequest)WebRequest.Create(TokenEndpoint);
+                tokenRequest.Method = "POST";
+                tokenRequest.ContentType = "application/x-www-form-urlencoded";
+                tokenRequest.Accept = "Accept=text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8";
+                byte[] _byteVersion = Encoding.ASCII.GetBytes(tokenRequestBody);
+                // ContentLength has to be set before GetRequestStream opens the stream.
+                tokenRequest.ContentLength = _byteVersion.Length;
+                Stream stream = tokenRequest.GetRequestStream();
+                await stream.WriteAsync(_byteVersion, 0, _byteVersion.Length);
+                stream.Close();
+
                 //Get the response from Google.
                 using (WebResponse tresponse = await tokenRequest.GetResponseAsync())
                 {
@@ -366,8 +367,7 @@ namespace LanbeTro.LipLogin
         }
 
         /// <summary>
-        /// Used when HttpListener cannot be used. It listens on the same port through
-        /// redirectUriPort and reads the raw request text. A fresh state and verifier are made
+        /// Used when HttpListener cannot be used. It listens on the port of redirectUri and reads the raw request text. A fresh state and verifier are made
         /// because a new browser request is sent. No HTTP reply goes to the browser; the success
         /// page is opened locally instead.
         /// </summary>
@@ -384,14 +384,15 @@ namespace LanbeTro.LipLogin
             //Create code challlenge.
             var codeChallenge = Base64UrlencodeNoPadding(Sha256(codeVerifier));
 
+            TcpListener listener = null;
             try
             {
                 try
                 {
                     Console.WriteLine("Starting TCP listener...");
-                    // redirectUriPort was set by LoginAsync, so this matches the port in
-                    // redirectUri.
-                    var listener = new TcpListener(IPAddress.Loopback, redirectUriPort);
+                    // The port is read from this attempt's redirectUri, which a later LoginAsync
+                    // does not change.
+                    listener = new TcpListener(IPAddress.Loopback, new Uri(redirectUri).Port);
                     listener.Start();
 
                     //Build the URL information to be opened on the browser.
@@ -478,8 +479,12 @@ namespace LanbeTro.LipLogin
                     }
                     while (string.IsNullOrWhiteSpace(code) || string.IsNullOrWhiteSpace(incomingState));
 
-                    //we will now open a google response page and close the TCP listener
-                    Process.Start(FileHelper.GetPathOfOpenGenericHelpPage("google-success"));
+                    //we will now open a google response page, when there is one, and close the TCP listener
+                    var page = FileHelper.GetPathOfOpenGenericHelpPage("google-success");
+                    if (!string.IsNullOrWhiteSpace(page) && File.Exists(page))
+                    {
+                        Process.Start(page);
+                    }
                     listener.Stop();
 
                     ValdeZa.TraceInformation("Authorization code received.");
@@ -495,8 +500,9 @@ namespace LanbeTro.LipLogin
                 }
                 catch (Exception e)
                 {
-                    Console.WriteLine("Error: " + e.StackTrace);
-                    Console.ReadLine();
+                    listener?.Stop();
+                    ValdeZa.TraceWarning($"Google login TCP listener (URI:{redirectUri}) aborted with exception");
+                    ValdeZa.TraceException(e);
                 }
             }
             catch (Exception ex)

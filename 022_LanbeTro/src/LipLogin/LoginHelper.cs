@@ -25,7 +25,7 @@ namespace LanbeTro.LipLogin
 
             try
             {
-                Ping pingRequest = new Ping();
+                using (Ping pingRequest = new Ping())
                 if (pingRequest.Send(hostname, 3 * 1000).Status == IPStatus.Success)
                 {
                     return true;

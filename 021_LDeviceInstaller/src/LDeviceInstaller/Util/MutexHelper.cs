@@ -26,6 +26,7 @@ namespace LDeviceInstaller.Util
             // The name already exists in another process, so this handle is not kept.
             if (!mutexWasCreated)
             {
+                mutex.Dispose();
                 Trace.TraceInformation("Mutex '{0}' already exists - exiting", _staticMutexId);
                 return false;
             }

@@ -653,10 +653,12 @@ namespace TalviNix
             /// Runs on a timer thread every 70 ms and drains at most one batch from the head of the
             /// queue. Consecutive turn events for the same tool option (or thumbwheel events for
             /// the same task) are merged into one call by summing their deltas, so a fast spin
-            /// causes one document edit per tick.
+            /// causes one document edit per tick. Ticks may overlap and the socket thread adds
+            /// to the queue, so a tick holds the queue's lock until its batch is applied.
             /// </summary>
             public static void timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
+            lock (crownObjectList)
             try
             {
                 int localDelta = 0;
@@ -772,7 +774,10 @@ namespace TalviNix
                      ((crownRootObject.message_type == "thumbwheel_turn_event") && ((crownRootObject.state == "start") || (crownRootObject.state == "continue")))  //state == start or continue
                      )
             {
-                crownObjectList.Add(crownRootObject);
+                lock (crownObjectList)
+                {
+                    crownObjectList.Add(crownRootObject);
+                }
             }
             else  /* 2 OTHER messages*/
                 if (crownRootObject.message_type == "register_ack")

@@ -51,6 +51,7 @@ namespace TalviNix
                     allColorList = allColorItalian;
                     break;
                 case Office.MsoLanguageID.msoLanguageIDNorwegianNynorsk:
+                case Office.MsoLanguageID.msoLanguageIDNorwegianBokmol:
                     allColorList = allColorNorwegian;
                     break;
                 case Office.MsoLanguageID.msoLanguageIDSwedish:
@@ -145,8 +146,7 @@ namespace TalviNix
                     case Office.MsoLanguageID.msoLanguageIDItalian:
                         allColorList = allColor2010Italian;
                         break;
-                    // This language uses Bokmal here, while setColor uses Nynorsk, so the two
-                    // methods map different Norwegian variants.
+                    case Office.MsoLanguageID.msoLanguageIDNorwegianNynorsk:
                     case Office.MsoLanguageID.msoLanguageIDNorwegianBokmol:
                         allColorList = allColor2010Norwegian;
                         break;
@@ -1084,22 +1084,10 @@ namespace TalviNix
         {
             Word.Application thisApp = Globals.ThisAddIn.Application;
             Word.Window thisWin = thisApp.ActiveWindow;
-            int iScale = 10; // in %
-            // 10 / 100F = 0.1, plus 1 gives a scale of 1.1, so each call grows width and height by
-            // 10%.
-            float fScale = iScale / 100F;
-            fScale = fScale + 1;
             try
             {
                 Word.ShapeRange thisShape = thisWin.Selection.ShapeRange;
-                // The rotation is a fixed 100 degrees per call.
-                thisShape.IncrementRotation(100F);
-                // msoFalse means the scale applies to the shape's current size, not its original
-                // size.
-                var fromMiddle = Office.MsoTriState.msoFalse;
-                var from = Office.MsoScaleFrom.msoScaleFromMiddle;
-                thisShape.ScaleWidth(fScale, fromMiddle, from);
-                thisShape.ScaleHeight(fScale, fromMiddle, from);
+                thisShape.IncrementRotation(angle);
             }
             catch (Exception ex)
             {

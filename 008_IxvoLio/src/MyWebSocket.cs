@@ -401,10 +401,12 @@ namespace IxvoLio
         /// <summary>
         /// Takes the first queued event and merges the events that follow it if they are of the
         /// same kind: crown turns sharing a tool option, or thumbwheel turns sharing a task. The
-        /// first event object carries the sums and is applied once.
+        /// first event object carries the sums and is applied once. Ticks may overlap and the
+        /// socket thread adds to the queue, so a tick holds the queue's lock until it is applied.
         /// </summary>
         public static void timer_Elapsed(Object sender, ElapsedEventArgs e)
         {
+            lock (crownObjectList)
             try
             {
                 int deltaSum = 0;
@@ -508,7 +510,10 @@ namespace IxvoLio
                     (crownRootObject.message_type == "controlid_click_event" && (crownRootObject.state == "down" || crownRootObject.state == "repeat")) ||
                 (crownRootObject.message_type == "thumbwheel_turn_event" && (crownRootObject.state == "start" || crownRootObject.state == "continue")))
             {
-                crownObjectList.Add(crownRootObject);
+                lock (crownObjectList)
+                {
+                    crownObjectList.Add(crownRootObject);
+                }
                 return;
             }
             else

@@ -237,12 +237,10 @@ namespace IxvoLio
             var thisApplication = Globals.ThisAddIn.Application;
            
             DocumentWindow docW = thisApplication.ActiveWindow;
-            // The selection is read outside the try block, so a failure while reading it is not
-            // caught or reported here.
-            ShapeRange shpRange = docW.Selection.ShapeRange;
 
             try
             {
+                ShapeRange shpRange = docW.Selection.ShapeRange;
                 int i = 0;
                 int j = 0;
                 String currentColor = shpRange.Table.Style.Id;

@@ -505,6 +505,7 @@ namespace IxvoLio
                 {
                     if (ixtarelLayoutList[i] == currentLayout)
                     {
+                        found = true;
                         if (ratchet_delta > 0)
                         {
                             itemIndex = i + 1;
@@ -521,8 +522,6 @@ namespace IxvoLio
                         {
                             ppActiveSlide.Layout = ixtarelLayoutList[itemIndex];
                             currentLayout = ixtarelLayoutList[itemIndex];
-
-                            found = true;
                         }
                         break;
                     }
@@ -633,12 +632,12 @@ namespace IxvoLio
         {
             PowerPoint.Application pptApplication = Globals.ThisAddIn.Application;
             PowerPoint.DocumentWindow pptDocWindow = pptApplication.ActiveWindow;
-            PowerPoint.ShapeRange shpRange = pptDocWindow.Selection.ShapeRange;
 
             List<ToolOption> currentChildToolOption = new List<ToolOption>();
             ToolOption currentChildToolOption2 = new ToolOption();
             try
             {
+                PowerPoint.ShapeRange shpRange = pptDocWindow.Selection.ShapeRange;
                 int maxTableStyle;
 
 

@@ -1137,7 +1137,10 @@ namespace MelleRen
                 || (data.message_type == "controlid_click_event") && ((data.state == "down") || data.state == "repeat")
                 || (data.message_type == "thumbwheel_turn_event" && ((data.state == "start") || data.state == "continue")))
             {
-                crownObjectList.Add(data);
+                lock (crownObjectList)
+                {
+                    crownObjectList.Add(data);
+                }
             }
             else
             {
@@ -1280,9 +1283,12 @@ namespace MelleRen
             
             // System.Timers.Timer raises Elapsed on thread-pool threads, and a tick can start
             // while the previous one is still running. ThisAddIn.processing is the flag checked on
-            // entry. It is set only after the queue is known to be non-empty.
+            // entry. It is set only after the queue is known to be non-empty. The flag is not
+            // atomic and a release event clears it, so a tick also holds the queue's lock, which
+            // the socket thread takes to add, until its event is applied.
             int sumDelta = 0;
             int sumRatchetDelta = 0;
+            lock (crownObjectList)
             try
             {
                 if(crownObjectList == null || crownObjectList.Count == 0)

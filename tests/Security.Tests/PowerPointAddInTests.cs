@@ -136,6 +136,12 @@ namespace Security.Tests
             Manager.Turn("nothing", "layout", 0, -1);
             Assert.Equal("nothing/layout=0", Manager.NextUpdate());
             Assert.Equal(PowerPoint.PpSlideLayout.ppLayoutMediaClipAndText, Slide.Layout);
+            // No step keeps the layout, and the list gains no repeat of it.
+            int layouts = ThisAddIn.ixtarelLayoutList.Count;
+            ThisAddIn.UpdateLayout(0);
+            Assert.Equal("nothing/layout=0", Manager.NextUpdate());
+            Assert.Equal(PowerPoint.PpSlideLayout.ppLayoutMediaClipAndText, Slide.Layout);
+            Assert.Equal(layouts, ThisAddIn.ixtarelLayoutList.Count);
         }
 
         static void StepsBack(List<string> list, string option, Func<string> current)

@@ -94,7 +94,7 @@ namespace GarvoNor
                 {
                     startInfo.FileName = _executableLocation;
                     if (File.Exists(debugFile))
-                        startInfo.Arguments = @"--debugout " + debugFile;
+                        startInfo.Arguments = @"--debugout """ + debugFile + @"""";
                 }
                 else
                 {
@@ -168,14 +168,16 @@ namespace GarvoNor
             try
             {
                 if (_DEBUG_FORCE_REJECT) return;
-                if (!IsProcessRunningAndCallable())
-                {
-                    if (!OpenPipe())
-                        throw new Exception("Error launching the process and/or getting the standard input stream. No analytics for you.");
-                }
-
+                // The check and the launch are under the lock too, so events sent at once start
+                // one helper between them.
                 lock (locker)
                 {
+                    if (!IsProcessRunningAndCallable())
+                    {
+                        if (!OpenPipe())
+                            throw new Exception("Error launching the process and/or getting the standard input stream. No analytics for you.");
+                    }
+
                     AnalyticsMessageBase analyticsMessageBase = new AnalyticsMessageBase(_appName, _versionMajor, _versionMinor, _versionBuild, evcat, evname, evdata, evdata2, evstatus, evgroup, evextra);
                     writeToStream(JsonConvert.SerializeObject(analyticsMessageBase));
                 }      
@@ -314,6 +316,8 @@ namespace GarvoNor
                     if (sendReport)
                         Instance.InstanceAddEvent(InternalAnalyticsStrings.EVENT_TYPE_SETTING, InternalAnalyticsStrings.EVENT_NAME_COLLECT_ANONYMOUS_DATA, InternalAnalyticsStrings.EVENT_STATUS_FALSE);
                     Instance.stdOut.WriteLine(".OFF\n");
+                    Instance.stdOut.Close();
+                    Instance._analyticsProcess.Dispose();
                     Instance.stdOut = null;
                     Instance._analyticsProcess = null;
                 }
@@ -351,9 +355,9 @@ namespace GarvoNor
                 if (_collectAnonymousData)
                 {
                     // Sends on a new thread so callers do not block while the helper launches. All
-                    // string fields are lowercased. A null string argument throws here on the new
-                    // thread, outside this try block.
-                    new Thread(() => Instance.InstanceAddEvent(evcat.ToLower(), evname.ToLower(), evdata.ToLower(), evdata2.ToLower(), evstatus.ToLower(), evgroup.ToLower(), evextra)).Start();
+                    // string fields are lowercased; a null one stays null, and a missing category or
+                    // name is refused by the message and the event dropped.
+                    new Thread(() => Instance.InstanceAddEvent(evcat?.ToLower(), evname?.ToLower(), evdata?.ToLower(), evdata2?.ToLower(), evstatus?.ToLower(), evgroup?.ToLower(), evextra)).Start();
                 }
             }
             catch (Exception ex)

@@ -1408,16 +1408,22 @@ namespace FenleRix.Views
 
         public void ConnectivityChanged(ConnectivityStatusChangedEventArgs e)
         {
-            // Uses the device id carried by the event, which may belong to a different device.
-            ConnectStatus.Background = CoreWindow.Actual.GetConnectivityIconBrush(e.DeviceId);
-            ConnectStatusTooltip.Content = CoreWindow.Actual.GetConnectivityIconTooltip(e.DeviceId);
+            // Events of every device reach the shown page; only this device's change is shown.
+            if (e.DeviceId == DeviceId)
+            {
+                ConnectStatus.Background = CoreWindow.Actual.GetConnectivityIconBrush(e.DeviceId);
+                ConnectStatusTooltip.Content = CoreWindow.Actual.GetConnectivityIconTooltip(e.DeviceId);
+            }
         }
 
         public void BatteryChanged(BatteryStatusChangedEventArgs e)
         {
-            BatteryStatus.Visibility = CoreWindow.Actual.GetBatteryIconVisibility(e.DeviceId);
-            BatteryStatus.Background = CoreWindow.Actual.GetBatteryIconBrush(e.DeviceId);
-            BatteryStatusTooltip.Content = CoreWindow.Actual.GetBatteryIconTooltip(e.DeviceId);
+            if (e.DeviceId == DeviceId)
+            {
+                BatteryStatus.Visibility = CoreWindow.Actual.GetBatteryIconVisibility(e.DeviceId);
+                BatteryStatus.Background = CoreWindow.Actual.GetBatteryIconBrush(e.DeviceId);
+                BatteryStatusTooltip.Content = CoreWindow.Actual.GetBatteryIconTooltip(e.DeviceId);
+            }
         }
 
         public void FirmwareChanged(FirmwareVersionChangedEventArgs e)

@@ -126,10 +126,9 @@ namespace BrivoRa
 
         public bool GetHintModeStatus()
         {
-            // A missing value defaults to 1, so the hint shows. A missing key makes GetValue
-            // return null, which Convert.ToBoolean turns into false. A stored 0 gives false and
-            // any non-zero gives true.
-            bool value = Convert.ToBoolean(Registry.GetValue(OPTIONS_REGISTRY_PATH, DPI_TOOLTIP_VALUE_NAME, 1));
+            // A missing value, or a missing key (GetValue then returns null), defaults to 1, so the
+            // hint shows. A stored 0 gives false and any non-zero gives true.
+            bool value = Convert.ToBoolean(Registry.GetValue(OPTIONS_REGISTRY_PATH, DPI_TOOLTIP_VALUE_NAME, 1) ?? 1);
             LanbeTro.GarlanixTracer.TraceInformation($"DPIOverlayUI.GetHintModeStatus() - Getting the DPI hint status: {value}");
             IsHintMode = value;
             return value;

@@ -142,9 +142,14 @@ namespace FenleRix.Views
         protected override void DeviceTab_Changed(object sender, SelectionChangedEventArgs e)
         {
             base.DeviceTab_Changed(sender, e);
+            // Clearing the selection leaves only the base handler to run.
+            if (e.AddedItems.Count != 1)
+            {
+                return;
+            }
 
-            // The tab selection is read from the first added item, and its Tag must be non-null
-            // for the comparison below.
+            // The tab selection is read from the added item, and its Tag must be non-null for the
+            // comparison below.
             var tabItem = ((TabItem)e.AddedItems[0]);
             if (tabItem.Tag.ToString() == "SecondTabContent")
             {
@@ -491,7 +496,10 @@ namespace FenleRix.Views
                     appSettingFound = true;
             }
             if (DeviceModel.Device.AppSettings.Count < 1 || appSettingFound == false)
+            {
                 DeviceModel.Device.AppSettings.Add(new Parameter("appProfilesEnabled", "0"));
+                DeviceFactory.SerializeDevice(DeviceModel.Device, null);
+            }
 
             // default to AppSpecificPointScrollSettings = -1 / default to unsupported app
             appSettingFound = false;

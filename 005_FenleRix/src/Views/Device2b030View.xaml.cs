@@ -130,9 +130,13 @@ namespace FenleRix.Views
         protected override void DeviceTab_Changed(object sender, SelectionChangedEventArgs e)
         {
             base.DeviceTab_Changed(sender, e);
+            // Clearing the selection leaves only the base handler to run.
+            if (e.AddedItems.Count != 1)
+            {
+                return;
+            }
 
-            // Assumes a single added item that is a TabItem. A selection change with nothing added
-            // would throw here.
+            // The added item is a TabItem: the base hands on only the tab control's own changes.
             if (((TabItem)e.AddedItems[0]).Tag.ToString() == nameof(SecondTabContent))
             {
                 // On the point and scroll tab the product image is dimmed to 0.3 while

@@ -156,9 +156,13 @@ namespace FenleRix.Views
         protected override void DeviceTab_Changed(object sender, SelectionChangedEventArgs e)
         {
             base.DeviceTab_Changed(sender, e);
+            // Clearing the selection leaves only the base handler to run.
+            if (e.AddedItems.Count != 1)
+            {
+                return;
+            }
 
-            // This assumes at least one added item whose Tag is set. An empty AddedItems or a null
-            // Tag would throw here, before the Count check further down.
+            // This assumes the added item's Tag is set; a null Tag would throw here.
             if (((TabItem)e.AddedItems[0]).Tag.ToString() == "SecondTabContent")
             {
                 // On the point and scroll tab the side image is dimmed to 30% opacity while

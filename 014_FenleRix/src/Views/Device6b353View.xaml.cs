@@ -170,9 +170,14 @@ namespace FenleRix.Views
                     }
                 } // End of Play the Underlying animation
 
+                // A hovered list with nothing selected, such as one just reset above, leaves the
+                // scene as it is.
+                if (InHoveredGestrue == null)
+                {
+                    return;
+                }
+
                 BaseOnboardingCtl.Visibility = Visibility.Visible;
-                // InHoveredGestrue is dereferenced here without a check. The selected list must
-                // therefore have an item that is a GestureOptionSelect.
                 GarlanixTracer.TraceInformation(string.Format("UpdateVideoPlayback() {0:x} - Gesture {1} is mouse overed", DeviceId, InHoveredGestrue.DisplayName), TraceCategories.TraceOnboardingAnimation);
             
                 // The browser is checked again because the window can be shown before the browser

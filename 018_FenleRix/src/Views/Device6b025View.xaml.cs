@@ -181,7 +181,12 @@ namespace FenleRix.Views
         protected override void DeviceTab_Changed(object sender, SelectionChangedEventArgs e)
         {
             base.DeviceTab_Changed(sender, e);
-            
+            // Clearing the selection leaves only the base handler to run.
+            if (e.AddedItems.Count != 1)
+            {
+                return;
+            }
+
             // On the second tab, the side image is dimmed to 0.3 while point and scroll settings
             // are disabled. Every other tab restores full opacity.
             if (((TabItem)e.AddedItems[0]).Tag.ToString() == "SecondTabContent")

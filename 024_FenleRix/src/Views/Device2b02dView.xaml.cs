@@ -121,8 +121,11 @@ namespace FenleRix.Views
         protected override void DeviceTab_Changed(object sender, SelectionChangedEventArgs e)
         {
             base.DeviceTab_Changed(sender, e);
-            // This assumes a selection change always adds exactly one item; a change that only
-            // removes items would throw here before the Count check below runs.
+            // Clearing the selection leaves only the base handler to run.
+            if (e.AddedItems.Count != 1)
+            {
+                return;
+            }
             if (((TabItem)e.AddedItems[0]).Tag.ToString() == "SecondTabContent")
             {
                 if (this.DisablePointScrollUI)

@@ -367,9 +367,9 @@ namespace LanbeTro.LipLogin
         }
 
         /// <summary>
-        /// Used when HttpListener cannot be used. It listens on the port of redirectUri and reads the raw request text. A fresh state and verifier are made
-        /// because a new browser request is sent. No HTTP reply goes to the browser; the success
-        /// page is opened locally instead.
+        /// Used when HttpListener cannot be used. It listens on the port of redirectUri and reads
+        /// the raw request text. A fresh state and verifier are made because a new browser request
+        /// is sent. No HTTP reply goes to the browser; the success page is opened locally instead.
         /// </summary>
         private void LoginWithTcp(string redirectUri)
         {

@@ -13,7 +13,7 @@ namespace FenleRix.Views {
     /// </summary>
     public partial class Device6b01eView : DeviceMouseBase
     {
-        public const uint DEVICE_ID = (uint)0x6B01E;
+        public const uint DEVICE_ID = 0x6B01E;
 
         public Device6b01eView() {
             this.InitializeComponent();
@@ -24,7 +24,7 @@ namespace FenleRix.Views {
         /// only the 6B01E model.
         /// </summary>
         public Device6b01eView(ICoreUI parent, uint devId, uint extId) :
-            base(parent, DEVICE_ID, DeviceType.MOUSE, extId) {
+            base(parent, DEVICE_ID, DeviceType.Mouse, extId) {
             LogiTracer.TraceInformation(
                 string.Format("{0:x} : {1} ctor - Initialize", DEVICE_ID, extId));
             // Must run before the Base assignments below, because the named XAML elements are null

@@ -23,14 +23,14 @@ namespace FenleRix.Views
         /// The devId argument is ignored; the base always receives DEVICE_ID, so this view only
         /// ever addresses this one model.
         /// </summary>
-        public Device6b018View(ICoreUI parent, uint devId, uint extId) : base(parent, Device6b018View.DEVICE_ID, IPC.Types.DeviceType.Mouse, extId)
+        public Device6b018View(ICoreUI parent, uint devId, uint extId) : base(parent, DEVICE_ID, IPC.Types.DeviceType.Mouse, extId)
         {
-            LogiTracer.TraceInformation(String.Format("{0:x} : {1} ctor - Initialize", Device6b018View.DEVICE_ID, extId));
+            LogiTracer.TraceInformation(String.Format("{0:x} : {1} ctor - Initialize", DEVICE_ID, extId));
             InitializeComponent();
             this.DataContext = this; // For binding to work
 
             // Feature id used by the base class to set up the gesture button for this model.
-            _customGestureFeatureId = 6916;
+            _customGestureFeatureId = 0x1B04;
 
             // The base class works through these references, so they must be set after
             // InitializeComponent, when the named elements exist.
@@ -63,7 +63,7 @@ namespace FenleRix.Views
         {
             // Host-switch details are requested before the base class handles the view being
             // shown.
-            PostToMgr.SendGetHostSwitchInfo(Device6b018View.DEVICE_ID);
+            PostToMgr.SendGetHostSwitchInfo(DEVICE_ID);
 
             base.AddedToView(fromDevSel);
         }

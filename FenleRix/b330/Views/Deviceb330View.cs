@@ -11,7 +11,7 @@ namespace FenleRix.Views
 {
     public partial class Deviceb330View : DeviceBase
     {
-        public Deviceb330View(ICoreUI parent, uint devId, uint extId) : base(parent, 45872u, default(DeviceType), 0u)
+        public Deviceb330View(ICoreUI parent, uint devId, uint extId) : base(parent, 0xB330, DeviceType.Unknown, 0)
         {
             // DataContext is set before InitializeComponent so bindings in the markup resolve
             // against this view as it loads.
@@ -25,9 +25,9 @@ namespace FenleRix.Views
             base.BaseDeviceTabControl = DeviceTabControl;
             base.BaseFirstTabItem = FirstTabItem;
             base.BaseFirstTabContent = FirstTabContent;
-            foreach (ResourceDictionary current in this.BaseDictionaries)
+            foreach (ResourceDictionary dict in this.BaseDictionaries)
             {
-                base.Resources.MergedDictionaries.Add(current);
+                base.Resources.MergedDictionaries.Add(dict);
             }
         }
     }

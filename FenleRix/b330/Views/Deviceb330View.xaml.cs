@@ -41,8 +41,8 @@ namespace FenleRix.Views
 
       // Merges each dictionary from BaseDictionaries into this view's resources, so the shared
       // styles resolve here alongside anything declared in the XAML.
-      foreach (ResourceDictionary Dictionary in BaseDictionaries)
-        Resources.MergedDictionaries.Add(Dictionary);
+      foreach (ResourceDictionary dict in BaseDictionaries)
+        Resources.MergedDictionaries.Add(dict);
     }
   }
 }

@@ -12,7 +12,7 @@ namespace FenleRix.Views
     /// </summary>
     public partial class Device1b33dView : DeviceBase
     {
-        public const uint DEVICE_ID = 111421u;
+        public const uint DEVICE_ID = 0x1b33d;
 
         /// <summary>
         /// This constructor only loads the XAML, so the base presentation references and merged
@@ -24,9 +24,9 @@ namespace FenleRix.Views
         }
 
         public Device1b33dView(ICoreUI parent, uint devId, uint extId)
-            : base(parent, DEVICE_ID, DeviceType.kRegular, 0u)
+            : base(parent, DEVICE_ID, DeviceType.Keyboard, 0)
         {
-            GarlanixTracer.TraceInformation(string.Format("{0:x} : {1} ctor - Initialize", DEVICE_ID, extId.ToString()));
+            GarlanixTracer.TraceInformation(string.Format("{0:x} : {1} ctor - Initialize", DEVICE_ID, extId));
 
             // Bindings in the XAML resolve against this view itself.
             this.DataContext = this;
@@ -53,7 +53,7 @@ namespace FenleRix.Views
 
         public override void AddedToView(bool fromDevSel)
         {
-            FenleRix.Util.PostToMgr.SendGet4531HostInfo(DEVICE_ID);
+            PostToMgr.SendGet4531HostInfo(DEVICE_ID);
 
             base.AddedToView(fromDevSel);
         }
@@ -65,7 +65,7 @@ namespace FenleRix.Views
             base.DeviceArrived(e);
             if (e.DeviceId == this.DeviceId) // if this device has just been attached...
             {
-                FenleRix.Util.PostToMgr.SendGet4531HostInfo(this.DeviceId);
+                PostToMgr.SendGet4531HostInfo(this.DeviceId);
             }
         }
     }

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using FenleRix.Util;
-using System.Net.Configuration;
 using System.Windows.Media.Animation;
 
 namespace FenleRix.Views
@@ -18,7 +17,7 @@ namespace FenleRix.Views
     {
         public Device4406eView() { InitializeComponent(); }
 
-        public Device4406eView(Util.ICoreUI parent, UInt32 devId, UInt32 extId) : base(parent, DEVICE_ID, DeviceType.DEVICE_TYPE_UNIDENTIFIED, extId)
+        public Device4406eView(ICoreUI parent, uint devId, uint extId) : base(parent, DEVICE_ID, DeviceType.Unknown, extId)
         {
 
             GarlanixTracer.TraceInformation($"{DEVICE_ID:x} : {extId} ctor - Initialize");
@@ -39,11 +38,11 @@ namespace FenleRix.Views
             BaseSecondTabContent = SecondTabContent;
             BaseIsTabContentSeparated = true;
             //Dictionaries should be declared after the.InitializeComponent method.
-            foreach (ResourceDictionary ResDicts in BaseDictionaries)
+            foreach (ResourceDictionary dict in BaseDictionaries)
             {
                 // Merged after InitializeComponent so they are added on top of the resources
                 // declared in the XAML.
-                Resources.MergedDictionaries.Add(ResDicts);
+                Resources.MergedDictionaries.Add(dict);
             }
         }
         /// <summary>
@@ -70,12 +69,10 @@ namespace FenleRix.Views
 				PostToMgr.SendGet4531HostInfo(DeviceId);
 			}
         }
-#pragma warning disable
         /// <summary>
         /// Fixed identifier for this keyboard model; the constructor passes it to the base instead
         /// of the devId argument, so every instance registers under this value.
         /// </summary>
         public const uint DEVICE_ID = 0x4406e;
-#pragma warning restore
     }
 }

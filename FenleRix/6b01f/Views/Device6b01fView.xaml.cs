@@ -31,7 +31,7 @@ namespace FenleRix.Views
 
             DataContext = this;
 
-            _customGestureFeatureId = 6916;
+            _customGestureFeatureId = 0x1B04;
 
             //init presenter - use in OOB
             BasePresentationGrid = PresentationGrid;

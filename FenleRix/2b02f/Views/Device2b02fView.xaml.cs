@@ -77,7 +77,7 @@ namespace FenleRix.Views
 				// Host details are requested each time the Flow tab is opened, and the app profile
 				// selection is cleared to null.
 				PostToMgr.SendGetFlowHostInfo(DEVICE_ID);
-				this.SetAppProfile((AppProfileItem)null);
+				this.SetAppProfile(null);
 			}
 		}
 

@@ -24,7 +24,7 @@ namespace FenleRix.Views
         /// itself as 0x6b019.
         /// </summary>
         public Device6b019View(ICoreUI parent, uint devId, uint extId)
-            : base(parent, DEVICE_ID, IPC.Types.DeviceType.Mice, extId)
+            : base(parent, DEVICE_ID, IPC.Types.DeviceType.Mouse, extId)
         {
             GarlanixTracer.TraceInformation(string.Format("{0:x} : {1} ctor - Initialize", DEVICE_ID, extId));
             InitializeComponent();
@@ -84,7 +84,7 @@ namespace FenleRix.Views
             // Runs only when exactly one tab was selected and its header equals the localized Flow
             // resource. Header text is compared, so a change to the "DeviceSettings:Flow" resource
             // or to the tab header breaks this check.
-            if (e.AddedItems.Count == 1 && ((System.Windows.Controls.TabItem)e.AddedItems[0]).Header.Equals(CoreWindow.Actual.TryFindResource("DeviceSettings:Flow")))
+            if (e.AddedItems.Count == 1 && ((TabItem)e.AddedItems[0]).Header.Equals(CoreWindow.Actual.TryFindResource("DeviceSettings:Flow")))
             {
                 // Refresh list of compatible hosts
                 PostToMgr.SendGetFlowHostInfo(DEVICE_ID);

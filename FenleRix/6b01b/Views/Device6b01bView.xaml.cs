@@ -35,7 +35,7 @@ namespace FenleRix.Views
         /// The base always receives DEVICE_ID, whatever devId is passed; only extId is forwarded
         /// from the arguments.
         /// </summary>
-        public Device6b01bView(Util.ICoreUI parent, uint devId, uint extId)
+        public Device6b01bView(ICoreUI parent, uint devId, uint extId)
             : base(parent, DEVICE_ID, DeviceType.Mouse, extId)
         {
             GarlanixTracer.TraceInformation($"{DEVICE_ID:x} : {extId} ctor - Initialize");
@@ -86,7 +86,7 @@ namespace FenleRix.Views
             base.AddedToView(fromDevSel);
         }
 
-        protected override void DeviceTab_Changed(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        protected override void DeviceTab_Changed(object sender, SelectionChangedEventArgs e)
         {
             base.DeviceTab_Changed(sender, e);
             // Clearing the selection or selecting several tabs at once is ignored here; only the

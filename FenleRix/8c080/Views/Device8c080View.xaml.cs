@@ -27,7 +27,7 @@ namespace FenleRix.Views
         /// The base always receives DEVICE_ID, whatever devId is passed.
         /// </summary>
         public Device8c080View(ICoreUI parent, uint devId, uint extId)
-            : base(parent, DEVICE_ID, default(DeviceType), 0)
+            : base(parent, DEVICE_ID, DeviceType.Unknown, 0)
         {
             GarlanixTracer.TraceInformation($"{DEVICE_ID:x} ctor - Initialize");
 
@@ -103,7 +103,7 @@ namespace FenleRix.Views
                 HostInfoCollection.Clear();
             }
 
-            var newObject = new ObservableCollection<CustomHostInfoObject>();
+            var newCollection = new ObservableCollection<CustomHostInfoObject>();
 
             // Rows come only from the 1815 host list for this model. If it has no entry, the
             // collection stays empty and every host row disappears.
@@ -130,7 +130,7 @@ namespace FenleRix.Views
                     }
                     else
                     {
-                        newHostInfo.CookieVal = (uint)(1);
+                        newHostInfo.CookieVal = 1;
                     }
 
                     newHostInfo.Hi1815 = CoreWindow.Actual.HostInfo1815Dict[DEVICE_ID].hostsinfos[i];
@@ -201,11 +201,11 @@ namespace FenleRix.Views
                         newHostInfo.DisplayOsName = CoreWindow.Actual.TryFindResource("MPHostInfo:None") as string;
                     }
 
-                    newObject.Add(newHostInfo);
+                    newCollection.Add(newHostInfo);
                 }
             }
 
-            HostInfoCollection = newObject;
+            HostInfoCollection = newCollection;
         }
 
         public override void DeviceConnectionFlowUpdate(uint deviceId, uint unitId, bool bIsActive)

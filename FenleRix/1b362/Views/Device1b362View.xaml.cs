@@ -18,7 +18,7 @@ namespace FenleRix.Views
    /// <summary>
    /// Interaction logic for Device1b362View.xaml.
    /// </summary>
-   public partial class Device1b362View : FenleRix.Controls.DeviceBase
+   public partial class Device1b362View : DeviceBase
    {
       public const uint DEVICE_ID = 0x1b362;
 
@@ -41,7 +41,7 @@ namespace FenleRix.Views
       public Device1b362View(ICoreUI parent, uint devId, uint extId)
          : base(parent, DEVICE_ID, DeviceType.Mouse, 0)
       {
-         GarlanixTracer.TraceInformation(string.Format("{0:x} : {1} ctor - Initialize", Device1b362View.DEVICE_ID, extId));
+         GarlanixTracer.TraceInformation(string.Format("{0:x} : {1} ctor - Initialize", DEVICE_ID, extId));
          // DataContext is set before InitializeComponent so XAML bindings resolve against this
          // view as they are created.
          this.DataContext = this;
@@ -95,8 +95,8 @@ namespace FenleRix.Views
       /// <param name="fromDevSel">If this came from device selected.</param>
       public override void AddedToView(bool fromDevSel)
       {
-         PostToMgr.SendGet4531HostInfo(Device1b362View.DEVICE_ID);
-         PostToMgr.SendGet1815HostInfo(Device1b362View.DEVICE_ID);
+         PostToMgr.SendGet4531HostInfo(DEVICE_ID);
+         PostToMgr.SendGet1815HostInfo(DEVICE_ID);
          base.AddedToView(fromDevSel);
       }
 
@@ -147,85 +147,85 @@ namespace FenleRix.Views
             // update host info collection with data from device
             for (int i = 0; i < this.CoreWindow.Actual.HostInfo1815Dict[DEVICE_ID].hostsinfos.Length; i++)
             {
-               CustomHostInfoObject temp = new CustomHostInfoObject();
+               CustomHostInfoObject hostInfo = new CustomHostInfoObject();
                // DisplayId is 1-based, so index 0 is shown as host 1.
-               temp.DisplayId = (uint)(i + 1);
+               hostInfo.DisplayId = (uint)(i + 1);
                if ((null != this.CoreWindow.Actual.HostSwitchDict) &&
                   this.CoreWindow.Actual.HostSwitchDict.ContainsKey(DEVICE_ID) &&
                   this.CoreWindow.Actual.HostSwitchDict[DEVICE_ID].cookies.Length > i)
                {
-                  temp.CookieVal = this.CoreWindow.Actual.HostSwitchDict[DEVICE_ID].cookies[i];
+                  hostInfo.CookieVal = this.CoreWindow.Actual.HostSwitchDict[DEVICE_ID].cookies[i];
                }
                else
                {
                   // The cookie defaults to 1 when switch data is absent or shorter than the host
                   // list.
-                  temp.CookieVal = 1;
+                  hostInfo.CookieVal = 1;
                }
 
-               temp.Hi1815 = this.CoreWindow.Actual.HostInfo1815Dict[DEVICE_ID].hostsinfos[i];
-               temp.DisplayHostName = temp.Hi1815.host_friendly_name;
+               hostInfo.Hi1815 = this.CoreWindow.Actual.HostInfo1815Dict[DEVICE_ID].hostsinfos[i];
+               hostInfo.DisplayHostName = hostInfo.Hi1815.host_friendly_name;
                // The active flag needs both conditions: this slot is the device's current host
                // index and the update reports the device as active. Since bIsActive is false for
                // every slot when inactive, no host is active then.
-               temp.IsActive = (i == this.CoreWindow.Actual.HostInfo1815Dict[DEVICE_ID].current_host_index) & bIsActive;
+               hostInfo.IsActive = (i == this.CoreWindow.Actual.HostInfo1815Dict[DEVICE_ID].current_host_index) & bIsActive;
                // The active host always counts as set, even if its status is false.
-               temp.IsSet = temp.IsActive || temp.Hi1815.status;
+               hostInfo.IsSet = hostInfo.IsActive || hostInfo.Hi1815.status;
                // A nonzero OS type from the 1815 data wins over the other sources. The version is
                // appended as major[.minor[.patch]], and each part is added only if the one before
                // it is nonzero. For example, 10/0/3 shows " 10" and drops the patch.
-               if (temp.Hi1815.osType > 0)
+               if (hostInfo.Hi1815.osType > 0)
                {
-                  Feature1815Platforms hds = (Feature1815Platforms)temp.Hi1815.osType;
+                  Feature1815Platforms platform = (Feature1815Platforms)hostInfo.Hi1815.osType;
                   // The resource key is "MPHostInfo:" plus the enum name. A value not defined in
                   // the enum turns into its number, so the key is not found and the fallback below
                   // applies.
-                  temp.DisplayOsName = this.CoreWindow.Actual.TryFindResource("MPHostInfo:" + hds.ToString()) as string;
-                  if (null != temp.DisplayOsName && temp.Hi1815.OSMajorVersion > 0)
+                  hostInfo.DisplayOsName = this.CoreWindow.Actual.TryFindResource("MPHostInfo:" + platform.ToString()) as string;
+                  if (null != hostInfo.DisplayOsName && hostInfo.Hi1815.OSMajorVersion > 0)
                   {
-                     temp.DisplayOsName += string.Format(" {0}", temp.Hi1815.OSMajorVersion);
-                     if (temp.Hi1815.OSMinorVersion > 0)
+                     hostInfo.DisplayOsName += string.Format(" {0}", hostInfo.Hi1815.OSMajorVersion);
+                     if (hostInfo.Hi1815.OSMinorVersion > 0)
                      {
-                        temp.DisplayOsName += string.Format(".{0}", temp.Hi1815.OSMinorVersion);
-                        if (temp.Hi1815.OSPatchVersion > 0)
+                        hostInfo.DisplayOsName += string.Format(".{0}", hostInfo.Hi1815.OSMinorVersion);
+                        if (hostInfo.Hi1815.OSPatchVersion > 0)
                         {
-                           temp.DisplayOsName += string.Format(".{0}", temp.Hi1815.OSPatchVersion);
+                           hostInfo.DisplayOsName += string.Format(".{0}", hostInfo.Hi1815.OSPatchVersion);
                         }
                      }
                   }
 
-                  if (null == temp.DisplayOsName)
+                  if (null == hostInfo.DisplayOsName)
                   {
                      // With no matching resource, the label falls back to the 1-based host number.
-                     temp.DisplayOsName = string.Format("{0}", temp.DisplayId);
+                     hostInfo.DisplayOsName = string.Format("{0}", hostInfo.DisplayId);
                   }
                }
-               else if (temp.IsActive)
+               else if (hostInfo.IsActive)
                {
                   // The active host with no reported OS type is labelled with this computer's
                   // Windows version.
-                  temp.DisplayOsName = string.Format("Windows {0}", OsVersionHelper.getDoubleOsVersion());
+                  hostInfo.DisplayOsName = string.Format("Windows {0}", OsVersionHelper.getDoubleOsVersion());
                }
                else if ((null != this.CoreWindow.Actual.HostInfo4531Dict) &&
                   this.CoreWindow.Actual.HostInfo4531Dict.ContainsKey(DEVICE_ID) &&
                   this.CoreWindow.Actual.HostInfo4531Dict[DEVICE_ID].hosts.Length > i &&
-                  temp.IsSet)
+                  hostInfo.IsSet)
                {
-                  temp.Hi4531 = this.CoreWindow.Actual.HostInfo4531Dict[DEVICE_ID].hosts[i];
-                  Feature4351Platforms hds = (Feature4351Platforms)temp.Hi4531.os_type;
-                  temp.DisplayOsName = this.CoreWindow.Actual.TryFindResource("MPHostInfo:" + hds.ToString()) as string;
-                  if (null == temp.DisplayOsName)
+                  hostInfo.Hi4531 = this.CoreWindow.Actual.HostInfo4531Dict[DEVICE_ID].hosts[i];
+                  Feature4351Platforms platform = (Feature4351Platforms)hostInfo.Hi4531.os_type;
+                  hostInfo.DisplayOsName = this.CoreWindow.Actual.TryFindResource("MPHostInfo:" + platform.ToString()) as string;
+                  if (null == hostInfo.DisplayOsName)
                   {
-                     temp.DisplayOsName = string.Format("{0}", temp.DisplayId);
+                     hostInfo.DisplayOsName = string.Format("{0}", hostInfo.DisplayId);
                   }
                }
                else
                {
-                  temp.DisplayOsName = this.CoreWindow.Actual.TryFindResource("MPHostInfo:None") as string;
+                  hostInfo.DisplayOsName = this.CoreWindow.Actual.TryFindResource("MPHostInfo:None") as string;
                   unspecified = true;
                }
 
-               hciCollection.Add(temp);
+               hciCollection.Add(hostInfo);
             }
          }
 

@@ -114,7 +114,7 @@ namespace FenleRix.Views
             bool result = true;
 
             // Catches the Animation that is hovered over
-            GestureOptionSelect InHoveredGestrue = null;
+            GestureOptionSelect hoveredGesture = null;
 
             // Handles the condition where HTML animation fails to load -> we can re-attempt load animation from this function call
             if (BaseOnboardingCtl.LoadingFailedDontLaunch)
@@ -139,7 +139,7 @@ namespace FenleRix.Views
                 {
                     // The list under the mouse wins, and the other list's selection is cleared so
                     // only one gesture stays selected.
-                    InHoveredGestrue = BasePointClickOptionsList.SelectedItem as GestureOptionSelect;
+                    hoveredGesture = BasePointClickOptionsList.SelectedItem as GestureOptionSelect;
 
                     BaseGestureOptionsList.SelectedIndex = -1;  // Reset the other list
                     // IsGestureOptionsList remembers the last hovered list, so once the mouse
@@ -149,7 +149,7 @@ namespace FenleRix.Views
                 else if (BaseGestureOptionsList.IsMouseOver)
                 {
                     // Gesture List is the current active list on mouse over
-                    InHoveredGestrue = BaseGestureOptionsList.SelectedItem as GestureOptionSelect;
+                    hoveredGesture = BaseGestureOptionsList.SelectedItem as GestureOptionSelect;
 
                     BasePointClickOptionsList.SelectedIndex = -1;   // Reset the other list
                     IsGestureOptionsList = true;
@@ -160,31 +160,31 @@ namespace FenleRix.Views
                     // If neither list is mouse overed, simply use the Boolean to track the list
                     if (IsGestureOptionsList)
                     {
-                        InHoveredGestrue = BaseGestureOptionsList.SelectedItem as GestureOptionSelect;
+                        hoveredGesture = BaseGestureOptionsList.SelectedItem as GestureOptionSelect;
                         BasePointClickOptionsList.SelectedIndex = -1;   // Reset the other list
                     }
                     else
                     {
-                        InHoveredGestrue = BasePointClickOptionsList.SelectedItem as GestureOptionSelect;
+                        hoveredGesture = BasePointClickOptionsList.SelectedItem as GestureOptionSelect;
                         BaseGestureOptionsList.SelectedIndex = -1;  // Reset the other list
                     }
                 } // End of Play the Underlying animation
 
                 // A hovered list with nothing selected, such as one just reset above, leaves the
                 // scene as it is.
-                if (InHoveredGestrue == null)
+                if (hoveredGesture == null)
                 {
                     return;
                 }
 
                 BaseOnboardingCtl.Visibility = Visibility.Visible;
-                GarlanixTracer.TraceInformation(string.Format("UpdateVideoPlayback() {0:x} - Gesture {1} is mouse overed", DeviceId, InHoveredGestrue.DisplayName), TraceCategories.TraceOnboardingAnimation);
+                GarlanixTracer.TraceInformation(string.Format("UpdateVideoPlayback() {0:x} - Gesture {1} is mouse overed", DeviceId, hoveredGesture.DisplayName), TraceCategories.TraceOnboardingAnimation);
             
                 // The browser is checked again because the window can be shown before the browser
                 // has finished starting.
                 if (BaseOnboardingCtl.chromiumWebBrowser.IsBrowserInitialized)
                 {
-                    BaseOnboardingCtl.ShowScene(InHoveredGestrue.GestureId, IsScrollDirectionReversed);
+                    BaseOnboardingCtl.ShowScene(hoveredGesture.GestureId, IsScrollDirectionReversed);
                 }
             } // End of Both lists are visible
             else
@@ -247,105 +247,105 @@ namespace FenleRix.Views
 
             // The list is built aside and assigned in one step at the end, so bindings see a
             // single replacement rather than one change per added host.
-            var TempHostInfoList = new ObservableCollection<CustomHostInfoObject>();
+            var hostInfoList = new ObservableCollection<CustomHostInfoObject>();
 
             // Process the 1815 HI since we do not have the 4531 responses yet 
-            if (CoreWindow.Actual.HostInfo1815Dict != null && CoreWindow.Actual.HostInfo1815Dict.ContainsKey(Device6b353View.DEVICE_ID))
+            if (CoreWindow.Actual.HostInfo1815Dict != null && CoreWindow.Actual.HostInfo1815Dict.ContainsKey(DEVICE_ID))
             {
                 for (int i = 0; i < CoreWindow.Actual.HostInfo1815Dict[DEVICE_ID].hostsinfos.Length; i++)
                 {
-                    CustomHostInfoObject tempObject = new CustomHostInfoObject();
+                    CustomHostInfoObject hostInfo = new CustomHostInfoObject();
                     // DisplayId is one-based, so the first host shows as 1. It is also the
                     // fallback OS label when no resource string matches.
-                    tempObject.DisplayId = (uint)(i + 1);
+                    hostInfo.DisplayId = (uint)(i + 1);
 
                     // Add the Cookie Value
                     if (CoreWindow.Actual.HostSwitchDict != null && CoreWindow.Actual.HostSwitchDict.ContainsKey(DEVICE_ID) && CoreWindow.Actual.HostSwitchDict[DEVICE_ID].cookies.Length > i)
                     {
-                        tempObject.CookieVal = CoreWindow.Actual.HostSwitchDict[DEVICE_ID].cookies[i];
+                        hostInfo.CookieVal = CoreWindow.Actual.HostSwitchDict[DEVICE_ID].cookies[i];
                     }
                     else // Default value
-                    { tempObject.CookieVal = 0x1; }
+                    { hostInfo.CookieVal = 0x1; }
 
                     // Add the 1815 reponse
-                    tempObject.Hi1815 = CoreWindow.Actual.HostInfo1815Dict[DEVICE_ID].hostsinfos[i];
+                    hostInfo.Hi1815 = CoreWindow.Actual.HostInfo1815Dict[DEVICE_ID].hostsinfos[i];
 
-                    tempObject.DisplayHostName = tempObject.Hi1815.host_friendly_name;
+                    hostInfo.DisplayHostName = hostInfo.Hi1815.host_friendly_name;
                     // Only the host at current_host_index is active, and only while the caller
                     // reports the device active. With bIsActive false no host is marked active.
-                    tempObject.IsActive = (i == CoreWindow.Actual.HostInfo1815Dict[DEVICE_ID].current_host_index) && bIsActive;
+                    hostInfo.IsActive = (i == CoreWindow.Actual.HostInfo1815Dict[DEVICE_ID].current_host_index) && bIsActive;
 
                     // Mark the Host as Set - If the host is active it is set also if the Status flat in 1815 is set
-                    tempObject.IsSet = tempObject.IsActive || tempObject.Hi1815.status;
+                    hostInfo.IsSet = hostInfo.IsActive || hostInfo.Hi1815.status;
 
-                    tempObject.BusType = ((ConnectionType)CoreWindow.Actual.HostInfo1815Dict[DEVICE_ID].hostsinfos[i].bus_type).ToString();
+                    hostInfo.BusType = ((ConnectionType)CoreWindow.Actual.HostInfo1815Dict[DEVICE_ID].hostsinfos[i].bus_type).ToString();
 
                     // Determine Display OS Name For Active Device - May not be necessary but is good failover if the Device is connected, but doesn't send 4531 in a timely fashion
-                    if (tempObject.Hi1815.osType > 0)
+                    if (hostInfo.Hi1815.osType > 0)
                     {
-                        Feature1815Platforms os_type = (Feature1815Platforms)tempObject.Hi1815.osType;
+                        Feature1815Platforms os_type = (Feature1815Platforms)hostInfo.Hi1815.osType;
 
-                        tempObject.DisplayOsName = CoreWindow.Actual.TryFindResource("MPHostInfo:" + os_type.ToString()) as string;
+                        hostInfo.DisplayOsName = CoreWindow.Actual.TryFindResource("MPHostInfo:" + os_type.ToString()) as string;
 
                         // Version parts are appended only while each one is nonzero, and a part is
                         // skipped when the previous one was zero. For example, major 10, minor 0,
                         // patch 3 shows as " 10".
-                        if (tempObject.DisplayOsName != null && tempObject.Hi1815.OSMajorVersion > 0)
+                        if (hostInfo.DisplayOsName != null && hostInfo.Hi1815.OSMajorVersion > 0)
                         {
-                            tempObject.DisplayOsName += string.Format(" {0}", tempObject.Hi1815.OSMajorVersion);
+                            hostInfo.DisplayOsName += string.Format(" {0}", hostInfo.Hi1815.OSMajorVersion);
 
-                            if (tempObject.Hi1815.OSMinorVersion > 0)
+                            if (hostInfo.Hi1815.OSMinorVersion > 0)
                             {
-                                tempObject.DisplayOsName += string.Format(".{0}", tempObject.Hi1815.OSMinorVersion);
+                                hostInfo.DisplayOsName += string.Format(".{0}", hostInfo.Hi1815.OSMinorVersion);
 
-                                if (tempObject.Hi1815.OSPatchVersion > 0)
+                                if (hostInfo.Hi1815.OSPatchVersion > 0)
                                 {
-                                    tempObject.DisplayOsName += string.Format(".{0}", tempObject.Hi1815.OSPatchVersion);
+                                    hostInfo.DisplayOsName += string.Format(".{0}", hostInfo.Hi1815.OSPatchVersion);
                                 }
                             }
                         }
 
-                        if (tempObject.DisplayOsName == null)
+                        if (hostInfo.DisplayOsName == null)
                         {
-                            tempObject.DisplayOsName = string.Format("{0}", tempObject.DisplayId);
+                            hostInfo.DisplayOsName = string.Format("{0}", hostInfo.DisplayId);
                         }
                     }
-                    else if (tempObject.IsActive)
+                    else if (hostInfo.IsActive)
                     {
                         // Falls back to the local Windows version because an active host with no
                         // 1815 OS type is taken to be this computer.
-                        tempObject.DisplayOsName = string.Format("Windows {0}", OsVersionHelper.getDoubleOsVersion());
+                        hostInfo.DisplayOsName = string.Format("Windows {0}", OsVersionHelper.getDoubleOsVersion());
                     }
-                    else if (CoreWindow.Actual.HostInfo4531Dict != null && CoreWindow.Actual.HostInfo4531Dict.ContainsKey(Device6b353View.DEVICE_ID) && CoreWindow.Actual.HostInfo4531Dict[DEVICE_ID].hosts.Length > i && tempObject.IsSet)
+                    else if (CoreWindow.Actual.HostInfo4531Dict != null && CoreWindow.Actual.HostInfo4531Dict.ContainsKey(DEVICE_ID) && CoreWindow.Actual.HostInfo4531Dict[DEVICE_ID].hosts.Length > i && hostInfo.IsSet)
                     {
-                        tempObject.Hi4531 = CoreWindow.Actual.HostInfo4531Dict[DEVICE_ID].hosts[i];
+                        hostInfo.Hi4531 = CoreWindow.Actual.HostInfo4531Dict[DEVICE_ID].hosts[i];
 
-                        Feature4351Platforms os_type = (Feature4351Platforms)tempObject.Hi4531.os_type;
-                        tempObject.DisplayOsName = CoreWindow.Actual.TryFindResource("MPHostInfo:" + os_type.ToString()) as string;
+                        Feature4351Platforms os_type = (Feature4351Platforms)hostInfo.Hi4531.os_type;
+                        hostInfo.DisplayOsName = CoreWindow.Actual.TryFindResource("MPHostInfo:" + os_type.ToString()) as string;
 
-                        if (tempObject.DisplayOsName == null)
+                        if (hostInfo.DisplayOsName == null)
                         {
-                            tempObject.DisplayOsName = string.Format("{0}", tempObject.DisplayId);
+                            hostInfo.DisplayOsName = string.Format("{0}", hostInfo.DisplayId);
                         }
                     }
                     else
                     {
-                        tempObject.DisplayOsName = CoreWindow.Actual.TryFindResource("MPHostInfo:None") as string;
+                        hostInfo.DisplayOsName = CoreWindow.Actual.TryFindResource("MPHostInfo:None") as string;
                     }
 
                     // Add the object to the collection
-                    TempHostInfoList.Add(tempObject);
+                    hostInfoList.Add(hostInfo);
                 }
             }
 
             // Replacing the collection drops the instance that was just created or cleared above.
             // Anything bound to the old instance has to rebind through the property.
-            base.HostInfoCollection = TempHostInfoList;
+            base.HostInfoCollection = hostInfoList;
         }
 
         public override void DeviceConnectionFlowUpdate(uint deviceId, uint unitId, bool bIsActive)
         {
-            GarlanixTracer.TraceInformation(string.Format("Device1b342View.DeviceConnectionFlowUpdate() for device id {0:x} unit id {1:x}", deviceId, unitId), TraceCategories.TraceViewInfo);
+            GarlanixTracer.TraceInformation(string.Format("Device6b353View.DeviceConnectionFlowUpdate() for device id {0:x} unit id {1:x}", deviceId, unitId), TraceCategories.TraceViewInfo);
             //Send up NotifyDeviceHostInfo, force update of DeviceHostInfoUpdate
             base.DeviceConnectionFlowUpdate(deviceId, unitId, bIsActive);
 

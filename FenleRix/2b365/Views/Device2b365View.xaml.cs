@@ -22,7 +22,7 @@ namespace FenleRix.Views
     /// <summary>
     /// Interaction logic for Device2b365View.xaml
     /// </summary>
-    public partial class Device2b365View : FenleRix.Controls.DeviceBase
+    public partial class Device2b365View : DeviceBase
     {
         public const uint DEVICE_ID = 0x2b365;
 
@@ -35,7 +35,7 @@ namespace FenleRix.Views
         /// The devId argument is not passed on. The base class always receives DEVICE_ID and
         /// DeviceType.Unknown, so this view always presents itself as this one model.
         /// </summary>
-        public Device2b365View(Util.ICoreUI parent, uint devId, uint extId )
+        public Device2b365View(ICoreUI parent, uint devId, uint extId )
             //this is a hack to be able to use the constructor upstreams
             : base(parent, DEVICE_ID, DeviceType.Unknown, extId)
 
@@ -108,16 +108,16 @@ namespace FenleRix.Views
             PostToMgr.SendGetFnKeySupportedDevices();
 
             //Request the FnKeyState
-            PostToMgr.SendGetFnKeyState(Device2b365View.DEVICE_ID, UnitId);
+            PostToMgr.SendGetFnKeyState(DEVICE_ID, UnitId);
 
             //Request the current backlight state
-            PostToMgr.SendGetBacklightState(Device2b365View.DEVICE_ID, UnitId);
+            PostToMgr.SendGetBacklightState(DEVICE_ID, UnitId);
 
             //Request to see if this device supports a feature of 4531
-            PostToMgr.SendGet4531HostInfo(Device2b365View.DEVICE_ID);
+            PostToMgr.SendGet4531HostInfo(DEVICE_ID);
 
             //Request to see if this device supports a feature of 1815
-            PostToMgr.SendGet1815HostInfo(Device2b365View.DEVICE_ID);
+            PostToMgr.SendGet1815HostInfo(DEVICE_ID);
 
             // The requests are posted before the base handler runs, so their replies can arrive
             // while the base is still setting up.
@@ -282,7 +282,7 @@ namespace FenleRix.Views
             // Unlike DeviceHostInfoUpdate, this reads HostInfo1815Dict without a null or key
             // check.
             if (HostInfoCollection != null && HostInfoCollection.Count == 3 && CoreWindow.Actual.HostInfo1815Dict[DEVICE_ID].current_host_index != -1)
-                HostInfoCollection[CoreWindow.Actual.HostInfo1815Dict[Device2b365View.DEVICE_ID].current_host_index].IsActive = bIsActive;
+                HostInfoCollection[CoreWindow.Actual.HostInfo1815Dict[DEVICE_ID].current_host_index].IsActive = bIsActive;
 
 
         }

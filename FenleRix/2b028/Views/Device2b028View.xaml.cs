@@ -48,7 +48,7 @@ namespace FenleRix.Views
         /// <param name="parent">View's parent</param>
         /// <param name="devId">Device Id</param>
         public Device2b028View(ICoreUI parent, uint devId, uint extId)
-            : base(parent, DEVICE_ID, IPC.Types.DeviceType.MOUSE, extId)
+            : base(parent, DEVICE_ID, IPC.Types.DeviceType.Mouse, extId)
         {
             LogiTracer.TraceInformation(
                 String.Format(
@@ -62,7 +62,6 @@ namespace FenleRix.Views
 
             this.DataContext = this;
 
-            // 6916
             // 0x1B04 speciality features for controller plugins
             _customGestureFeatureId = 0x1B04;
 
@@ -110,7 +109,7 @@ namespace FenleRix.Views
             if (extId == _herzogMacExtId)
             {
                 // Turn off Herzog Plugin Onboarding Installer
-                HerzogPluginOnboardingInstaller.Visibility = System.Windows.Visibility.Collapsed;
+                HerzogPluginOnboardingInstaller.Visibility = Visibility.Collapsed;
 
                 // Do not display Guided Tour
                 IsFeatureTourButtonVisible = false;
@@ -125,7 +124,7 @@ namespace FenleRix.Views
 
             // A non-empty profile guid means the view opens inside an app profile; null or empty
             // means the global settings.
-            this.InAppProfile = String.IsNullOrEmpty(GetProfileGuid()) ? false : true;
+            this.InAppProfile = !String.IsNullOrEmpty(GetProfileGuid());
         }
 
         protected override void DeviceBase_Loaded(object sender, System.Windows.RoutedEventArgs e)
@@ -273,7 +272,7 @@ namespace FenleRix.Views
 
             if (restoreDefaults)
             {
-                Models.Device.Device pluginAppProf = (Models.Device.Device)this.DeviceModel.Device;
+                Models.Device.Device pluginAppProf = this.DeviceModel.Device;
 
                 // set hint profile guid to target type plugin in core.
                 string guid = "9ce6ef53-2501-4ecc-93fe-06a076b1695e";
@@ -286,7 +285,7 @@ namespace FenleRix.Views
                 if (IsAppProfilesEnabled && this.SelectedAppProfile != null && DeviceModel.AppProfileDict.ContainsKey(SelectedAppProfile.UniqueId) && DeviceModel.AppProfileDict[SelectedAppProfile.UniqueId] != null)
                 {
                     appId = this.SelectedAppProfile.UniqueId;
-                    pluginAppProf = (Models.Device.Device)this.DeviceModel.AppProfileDict[appId];
+                    pluginAppProf = this.DeviceModel.AppProfileDict[appId];
 
                     // Profiles of applications that no plugin supports keep the plain defaults.
                     if (this.CoreWindow.Actual.PluginManifestScanner.IsPluginSupportedApplicationForDevice(DeviceId, appId))

@@ -42,7 +42,7 @@ namespace FenleRix.Views
         }
 
         public Device2b02dView(ICoreUI parent, uint devId, uint extId)
-            : base(parent, DEVICE_ID, DeviceType.MOUSE, extId)
+            : base(parent, DEVICE_ID, DeviceType.Mouse, extId)
         {
             // Rebuilt here to the same contents as the field initializer; both copies must change
             // together.
@@ -289,7 +289,7 @@ namespace FenleRix.Views
                 }
                 GarlanixTracer.TraceInformation($"Reseting app profile: {guid} for device: {this.DeviceId} from plugin: {guid}");
                 //Get feature payload
-                Feature mouse1b04 = pluginDevice.Features.FirstOrDefault(f => f.FeatureId == (ushort)0x1b04);
+                Feature mouse1b04 = pluginDevice.Features.FirstOrDefault(f => f.FeatureId == 0x1b04);
                 if (mouse1b04 != null)
                 {
                     //Get Plugin that matches the GUID
@@ -309,7 +309,7 @@ namespace FenleRix.Views
                             DeviceFactory.SerializeDevice(pluginDevice, false);
                             if (changedSettings)
                             {
-                                PostToMgr.SendFeatureSettingsChange(DeviceId, (ushort)0x1b04, (ushort)0);
+                                PostToMgr.SendFeatureSettingsChange(DeviceId, 0x1b04, 0);
                             }
                         }
                         else
@@ -317,7 +317,7 @@ namespace FenleRix.Views
                             DeviceFactory.SerializeDevice(pluginDevice, guid);
                             if (changedSettings)
                             {
-                                PostToMgr.SendFeatureSettingsChange(DeviceId, (ushort)0x1b04, (ushort)0, guid);
+                                PostToMgr.SendFeatureSettingsChange(DeviceId, 0x1b04, 0, guid);
                             }
                         }
                     }

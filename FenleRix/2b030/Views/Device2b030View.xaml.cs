@@ -92,7 +92,7 @@ namespace FenleRix.Views
 
             // A non-empty profile guid means the view opened inside an application profile rather
             // than the global settings.
-            InAppProfile = (!string.IsNullOrEmpty(GetProfileGuid()));
+            InAppProfile = !string.IsNullOrEmpty(GetProfileGuid());
         }
 
         protected override void DeviceBase_Loaded(object sender, RoutedEventArgs e)
@@ -101,9 +101,9 @@ namespace FenleRix.Views
 
             // The first call only reads the flag. The second call, with true, records it, so the
             // plugin tutorial starts once per device and not on every load.
-            if (!LanbeTro.Helpers.RegistryHelper.HasSeenPluginTutorial(this.DeviceId, false))
+            if (!RegistryHelper.HasSeenPluginTutorial(this.DeviceId, false))
             {
-                LanbeTro.Helpers.RegistryHelper.HasSeenPluginTutorial(this.DeviceId, true);
+                RegistryHelper.HasSeenPluginTutorial(this.DeviceId, true);
                 BaseTutorialControl.StartOnboarding();
                 BaseTutorialControl.ShowOnboarding();
             }
@@ -275,7 +275,7 @@ namespace FenleRix.Views
                         MergePluginProfileSettings(pluginDevice, source); // Let's change the current application with the plugin defaults
                     }
                 }
-            };
+            }
         }
 
         /// <summary>
@@ -476,8 +476,8 @@ namespace FenleRix.Views
             // Removing before adding keeps a single subscription when the tutorial is opened
             // repeatedly. Delegates to the same instance method compare equal, so the new
             // EventHandler instance removes the old one.
-            CoreWindow.Actual.OnboardingCtl.OnboardingCommand -= new EventHandler(OnboardingCtl_OnboardingCommand);
-            CoreWindow.Actual.OnboardingCtl.OnboardingCommand += new EventHandler(OnboardingCtl_OnboardingCommand);
+            CoreWindow.Actual.OnboardingCtl.OnboardingCommand -= OnboardingCtl_OnboardingCommand;
+            CoreWindow.Actual.OnboardingCtl.OnboardingCommand += OnboardingCtl_OnboardingCommand;
             CoreWindow.MainWindow_ShowOnboarding(OnboardingTutorials.Plugin_FnEqualsG, DeviceId, ExtendedId);
         }
 
@@ -494,7 +494,7 @@ namespace FenleRix.Views
                 case OnboardingCommandEnum.Next:
                 case OnboardingCommandEnum.Back:
                     // Unsubscribe when close, next, or back buttons pressed
-                    CoreWindow.Actual.OnboardingCtl.OnboardingCommand -= new EventHandler(OnboardingCtl_OnboardingCommand);
+                    CoreWindow.Actual.OnboardingCtl.OnboardingCommand -= OnboardingCtl_OnboardingCommand;
                     break;
             }
         }

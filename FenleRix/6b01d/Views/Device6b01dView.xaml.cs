@@ -30,7 +30,7 @@ namespace FenleRix.Views
         /// <summary>
         /// The device ID.
         /// </summary>
-        public new const uint DEVICE_ID = 0x006B01D;
+        public const uint DEVICE_ID = 0x006B01D;
 
         /// <summary>
         /// This only loads the XAML. The base bindings, the DataContext and the device flags set by
@@ -47,7 +47,7 @@ namespace FenleRix.Views
         /// <param name="parent">The parent of the UI.</param>
         /// <param name="devId">The device ID.</param>
         /// <param name="extId">The extended ID.</param>
-        public Device6b01dView(Util.ICoreUI parent, uint devId, uint extId) : base(parent, DEVICE_ID, FenleRix.IPC.Types.DeviceType.Mouse, extId)
+        public Device6b01dView(ICoreUI parent, uint devId, uint extId) : base(parent, DEVICE_ID, FenleRix.IPC.Types.DeviceType.Mouse, extId)
         {
             GarlanixTracer.TraceInformation(string.Format("{0:x} : {1} ctor - Initialize", DEVICE_ID, extId));
 
@@ -282,7 +282,7 @@ namespace FenleRix.Views
             {
                 Device pluginDevice = DeviceModel.Device;
                 string guid = "9ce6ef53-2501-4ecc-93fe-06a076b1695e";
-                string appDisplayName = string.Empty;
+                string profileId = string.Empty;
                         
                 if (IsAppProfilesEnabled &&
                     SelectedAppProfile != null && 
@@ -291,12 +291,12 @@ namespace FenleRix.Views
                 {
                     // The profile's UniqueId serves both as the dictionary key and as the guid
                     // passed to the merge.
-                    appDisplayName = SelectedAppProfile.UniqueId;
-                    pluginDevice = DeviceModel.AppProfileDict[appDisplayName];
+                    profileId = SelectedAppProfile.UniqueId;
+                    pluginDevice = DeviceModel.AppProfileDict[profileId];
 
-                    if (CoreWindow.Actual.PluginManifestScanner.IsPluginSupportedApplicationForDevice(DeviceId, appDisplayName))
+                    if (CoreWindow.Actual.PluginManifestScanner.IsPluginSupportedApplicationForDevice(DeviceId, profileId))
                     {
-                        guid = appDisplayName;
+                        guid = profileId;
                         MergePluginProfileSettings(pluginDevice, guid);
                     }
                 }
@@ -468,7 +468,7 @@ namespace FenleRix.Views
 
             // Only close, timeout and cancel detach the handler. Any other command leaves it
             // listening for the rest of the same onboarding run.
-            switch ((((OnboardingCommandEventArgs)e).CommandArg))
+            switch (((OnboardingCommandEventArgs)e).CommandArg)
             {
                 case OnboardingCommandEnum.Close:
                 case OnboardingCommandEnum.TimeOUT:

@@ -25,7 +25,7 @@ namespace FenleRix.Views
 {
     public partial class Device6b025View : DeviceMouseBase
     {
-        public const uint DEVICE_ID = 438309;
+        public const uint DEVICE_ID = 0x6b025;
 
         private string _selected_highlightColor;
         public string Selected_highlightColor
@@ -53,7 +53,7 @@ namespace FenleRix.Views
         public Device6b025View()
         {
 
-            LanbeTro.GarlanixTracer.TraceInformation(string.Format("{0:x} : {1} ctor - Initialize", DEVICE_ID, this.ExtendedId));
+            GarlanixTracer.TraceInformation(string.Format("{0:x} : {1} ctor - Initialize", DEVICE_ID, this.ExtendedId));
             InitializeComponent();
             this.DataContext = this;
 
@@ -96,8 +96,8 @@ namespace FenleRix.Views
             this.InAppProfile = !string.IsNullOrEmpty(this.GetProfileGuid());
         }
 
-        public Device6b025View(FenleRix.Util.ICoreUI parent, uint devId, uint extId)
-            : base(parent, FenleRix.Views.Device6b025View.DEVICE_ID, FenleRix.IPC.Types.DeviceType.Mouse, extId)
+        public Device6b025View(ICoreUI parent, uint devId, uint extId)
+            : base(parent, DEVICE_ID, FenleRix.IPC.Types.DeviceType.Mouse, extId)
 
         {
             extId_highlight_color_codes = new Dictionary<uint, string>()
@@ -109,7 +109,7 @@ namespace FenleRix.Views
                 {(uint)ExtendedDevices.Rose, "#2f3132" },
             };
 
-            LanbeTro.GarlanixTracer.TraceInformation(string.Format("{0:x} : {1} ctor - Initialize", DEVICE_ID, extId));
+            GarlanixTracer.TraceInformation(string.Format("{0:x} : {1} ctor - Initialize", DEVICE_ID, extId));
             InitializeComponent();
             this.DataContext = this;
 
@@ -158,9 +158,9 @@ namespace FenleRix.Views
 
              // The tutorial is marked as seen before it is shown, so it opens only on the first
              // load for each device id.
-             if (!LanbeTro.Helpers.RegistryHelper.HasSeenPluginTutorial(this.DeviceId))
+             if (!RegistryHelper.HasSeenPluginTutorial(this.DeviceId))
             {
-                LanbeTro.Helpers.RegistryHelper.HasSeenPluginTutorial(this.DeviceId, true);
+                RegistryHelper.HasSeenPluginTutorial(this.DeviceId, true);
                 this.BaseTutorialControl.StartOnboarding();
                 this.BaseTutorialControl.ShowOnboarding(); 
                
@@ -208,7 +208,7 @@ namespace FenleRix.Views
 
             // The Flow tab is recognised by comparing its header with the shared resource, not by
             // its Tag. Entering it refreshes host info and clears the selected app profile.
-            if (e.AddedItems.Count == 1 && ((TabItem)e.AddedItems[0]).Header.Equals((CoreWindow.Actual as Window).TryFindResource("DeviceSettings:Flow")))
+            if (e.AddedItems.Count == 1 && ((TabItem)e.AddedItems[0]).Header.Equals(CoreWindow.Actual.TryFindResource("DeviceSettings:Flow")))
             {
                 PostToMgr.SendGetFlowHostInfo(DEVICE_ID);
                 this.SetAppProfile(null);
@@ -453,17 +453,17 @@ namespace FenleRix.Views
                     {
                         GarlanixTracer.TraceInformation(string.Format("Found supported plugin: {0} for device: {1}", guid, this.DeviceId));
 
-                        bool updateDeviceFix1 = false;
-                        bool updateDeviceFix2 = false;
+                        bool updatedControlIds = false;
+                        bool updatedThumbwheel = false;
 
                         // - Set supported controls
-                        updateDeviceFix1 = CopyAllSupportedControlIds(feature1b04, device);
+                        updatedControlIds = CopyAllSupportedControlIds(feature1b04, device);
 
                         // - Thumbwheel
                         Feature feature2150 = pluginDevice.Features.FirstOrDefault(f => f.FeatureId == 0x2150);
                         if (feature2150 != null)
                         {
-                            updateDeviceFix2 = CopyThumbwheelTask(feature2150, device);
+                            updatedThumbwheel = CopyThumbwheelTask(feature2150, device);
                         }
 
                         // An empty or whitespace guid means the base device. It is serialized
@@ -473,30 +473,30 @@ namespace FenleRix.Views
                         {
                             DeviceFactory.SerializeDevice(pluginDevice, false);
 
-                            if (updateDeviceFix1)
+                            if (updatedControlIds)
                             {
                                 // Each feature change is sent only when at least one assignment
                                 // for that feature was actually replaced.
-                                PostToMgr.SendFeatureSettingsChange(this.DeviceId, (ushort)0x1b04, 0);
+                                PostToMgr.SendFeatureSettingsChange(this.DeviceId, 0x1b04, 0);
                             }
 
-                            if (updateDeviceFix2)
+                            if (updatedThumbwheel)
                             {
-                                PostToMgr.SendFeatureSettingsChange(this.DeviceId, (ushort)0x2150, 0);
+                                PostToMgr.SendFeatureSettingsChange(this.DeviceId, 0x2150, 0);
                             }
                         }
                         else
                         {
                             DeviceFactory.SerializeDevice(pluginDevice, guid);
 
-                            if (updateDeviceFix1)
+                            if (updatedControlIds)
                             {
-                                PostToMgr.SendFeatureSettingsChange(this.DeviceId, (ushort)0x1b04, 0, guid);
+                                PostToMgr.SendFeatureSettingsChange(this.DeviceId, 0x1b04, 0, guid);
                             }
 
-                            if (updateDeviceFix2)
+                            if (updatedThumbwheel)
                             {
-                                PostToMgr.SendFeatureSettingsChange(this.DeviceId, (ushort)0x2150, 0, guid);
+                                PostToMgr.SendFeatureSettingsChange(this.DeviceId, 0x2150, 0, guid);
                             }
                         }
                     }

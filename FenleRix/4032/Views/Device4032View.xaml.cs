@@ -1211,7 +1211,7 @@ namespace FenleRix.Views
 				// MediaDuration is also in 100-nanosecond ticks and is divided back to seconds. If
 				// the player reports no positive duration yet, 7.44 s is used.
 				_lastMediaDuration = (VideoPlayerActual.MediaDuration > 0)
-					? TimeSpan.FromSeconds(VideoPlayerActual.MediaDuration / 10000000.0)
+					? TimeSpan.FromSeconds(VideoPlayerActual.MediaDuration / (Double)TimeSpan.TicksPerSecond)
 					: TimeSpan.FromSeconds(7.44);
 			}
 
@@ -1221,7 +1221,7 @@ namespace FenleRix.Views
 
 			// MediaPosition is in 100-nanosecond ticks, so seconds are multiplied by 10,000,000.
 			// For example, a clip start of 2.5 s becomes 25,000,000 ticks.
-			Int64 ticks = (Int64)(_lastMediaPosition.TotalSeconds * 10000000);
+			Int64 ticks = (Int64)(_lastMediaPosition.TotalSeconds * TimeSpan.TicksPerSecond);
 			VideoPlayerActual.MediaPosition = ticks;
 			VideoPlayerActual.Play();
 
@@ -1282,7 +1282,7 @@ namespace FenleRix.Views
 			}
 			else
 			{
-				Int64 ticks = (Int64)(_lastMediaPosition.TotalSeconds * 10000000);
+				Int64 ticks = (Int64)(_lastMediaPosition.TotalSeconds * TimeSpan.TicksPerSecond);
 				VideoPlayerActual.MediaPosition = ticks;
 				VideoPlayerActual.Play();
 			}

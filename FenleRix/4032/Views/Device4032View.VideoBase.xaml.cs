@@ -18,7 +18,7 @@ namespace FenleRix.Views
         /// devId and extId are accepted but not used here.
         /// </summary>
         public Device4032View(ICoreUI parent, uint devId, uint extId)
-            : base(parent, 16434, DeviceType.Mouse)
+            : base(parent, 0x4032, DeviceType.Mouse)
         {
             // DataContext is set before InitializeComponent so bindings in the XAML resolve
             // against this view as soon as they are created.

@@ -19,7 +19,7 @@ namespace FenleRix.Views
             InitializeComponent();
         }
 
-        public Device4032View(ICoreUI parent, uint devId) : base(parent, 16434u, DeviceType.Mouse)
+        public Device4032View(ICoreUI parent, uint devId) : base(parent, 0x4032, DeviceType.Mouse)
         {
             // Setting DataContext for bindings
             DataContext = this;

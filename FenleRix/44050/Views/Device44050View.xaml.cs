@@ -260,7 +260,7 @@ namespace FenleRix.Views
         private TimeSpan _lastMediaDuration = TimeSpan.Zero;
         private TimeSpan _lastMediaPosition = TimeSpan.Zero;
 
-        private ushort _reprogFeatureId = 6916; //0x1B04
+        private ushort _reprogFeatureId = 0x1B04;
 
         #endregion IDeviceUI Members
 
@@ -380,7 +380,7 @@ namespace FenleRix.Views
             // than inside the Loaded event.
             Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new MainWindow.SimpleBooleanDelegate(FadeIn), _wasFromDeviceSelect);
 
-            this.MoreSettingsCtl.SetDeviceType(FenleRix.IPC.Types.DeviceType.DT_MOUSE);
+            this.MoreSettingsCtl.SetDeviceType(FenleRix.IPC.Types.DeviceType.Mouse);
         }
 
         /// <summary>
@@ -396,11 +396,11 @@ namespace FenleRix.Views
             #region ImgData-based Loading
             // The per-user product data folder is checked first, so a file there takes precedence
             // over the same file in Support_Files.
-            string keybdPathData = string.Format(@"{0}\{1:x4}", pathCommon, DeviceId);
-            string keybdPathSupport = string.Format(@"{0}\..\..\..\..\..\Support_Files\devices\{1:x4}", pathUI, DeviceId);
+            string devicePathData = string.Format(@"{0}\{1:x4}", pathCommon, DeviceId);
+            string devicePathSupport = string.Format(@"{0}\..\..\..\..\..\Support_Files\devices\{1:x4}", pathUI, DeviceId);
 
-            ImgData iData = FenleRix.Models.ModelFactory<ImgData>.CreateModel("imgdata",
-                                                                                 keybdPathData, keybdPathSupport);
+            ImgData iData = ModelFactory<ImgData>.CreateModel("imgdata",
+                                                                                 devicePathData, devicePathSupport);
             if (null != iData)
             {
                 // Out-of-range scales fall back. For example, ImgScale 0.3 gives defaultScale 1.0,
@@ -428,8 +428,8 @@ namespace FenleRix.Views
                     }
                     else  // has not been processed yet, so process it
                     {
-                        string imgPath = System.IO.File.Exists(keybdPathData + @"\" + imgRef.Filename) ? keybdPathData + @"\" + imgRef.Filename :
-                                        System.IO.File.Exists(keybdPathSupport + @"\" + imgRef.Filename) ? keybdPathSupport + @"\" + imgRef.Filename : null;
+                        string imgPath = System.IO.File.Exists(devicePathData + @"\" + imgRef.Filename) ? devicePathData + @"\" + imgRef.Filename :
+                                        System.IO.File.Exists(devicePathSupport + @"\" + imgRef.Filename) ? devicePathSupport + @"\" + imgRef.Filename : null;
 
                         isOK = (null != imgPath);
                         if (isOK)
@@ -576,7 +576,7 @@ namespace FenleRix.Views
             {
                 // Each matching feature adds its own slider. Only "sensor" parameters are passed
                 // on, in a condensed form.
-                if (8705 == feature.FeatureId) // 0x2201
+                if (0x2201 == feature.FeatureId)
                 {
                     List<Parameter> pxParams = new List<Parameter>();
                     Parameter pxParam;
@@ -628,9 +628,9 @@ namespace FenleRix.Views
             }
             foreach (Feature feature in DeviceModel.Device.Features)
             {
-                if (8709 == feature.FeatureId) // 0x2205
+                if (0x2205 == feature.FeatureId)
                 {
-                    // Feature 8709 passes its parameters to the slider unchanged. Its "cur" value
+                    // Feature 0x2205 passes its parameters to the slider unchanged. Its "cur" value
                     // is written back by _timer_Tick.
                     ParamOptionSlider slider = new ParamOptionSlider(this, feature.FeatureId, GetResString("MouseFeatures:PointerSpeed"), feature.Parameters)
                     {
@@ -643,9 +643,9 @@ namespace FenleRix.Views
 
             foreach (Feature feature in DeviceModel.Device.Features)
             {
-                // 8481 and 8496 are handled the same way. A device reporting both gets each scroll
+                // 0x2121 and 0x2130 are handled the same way. A device reporting both gets each scroll
                 // option twice.
-                if (8481 == feature.FeatureId) // 0x2121
+                if (0x2121 == feature.FeatureId)
                 {
                     foreach (Parameter param in feature.Parameters)
                     {
@@ -672,7 +672,7 @@ namespace FenleRix.Views
 
             foreach (Feature feature in DeviceModel.Device.Features)
             {
-                if (8496 == feature.FeatureId) // 0x2130
+                if (0x2130 == feature.FeatureId)
                 {
                     foreach (Parameter param in feature.Parameters)
                     {
@@ -771,7 +771,7 @@ namespace FenleRix.Views
             if (null == _pointerSpeedChangeTimer)
             {
                 _pointerSpeedChangeTimer = new DispatcherTimer();
-                _pointerSpeedChangeTimer.Tick += new EventHandler(_timer_Tick);
+                _pointerSpeedChangeTimer.Tick += _timer_Tick;
                 _pointerSpeedChangeTimer.Interval = TimeSpan.FromMilliseconds(300);
             }
 
@@ -784,15 +784,15 @@ namespace FenleRix.Views
         }
 
         /// <summary>
-        /// Copies PS_CurValue into the "cur" parameter of the first 8709 feature, saves the device
-        /// and tells the manager. The device is saved and the message sent even when no 8709
+        /// Copies PS_CurValue into the "cur" parameter of the first 0x2205 feature, saves the device
+        /// and tells the manager. The device is saved and the message sent even when no 0x2205
         /// feature exists.
         /// </summary>
         private void _timer_Tick(object sender, EventArgs e)
         {
             foreach (Feature feature in DeviceModel.Device.Features)
             {
-                if (8709 == feature.FeatureId) // 0x2205
+                if (0x2205 == feature.FeatureId)
                 {
                     foreach (Parameter param in feature.Parameters)
                     {
@@ -806,8 +806,8 @@ namespace FenleRix.Views
                 }
             }
 
-            FenleRix.Models.Device.DeviceFactory.SerializeDevice(DeviceModel.Device);
-            FenleRix.Util.PostToMgr.SendFeatureSettingsChange(DeviceId, 8709, 0);
+            DeviceFactory.SerializeDevice(DeviceModel.Device);
+            PostToMgr.SendFeatureSettingsChange(DeviceId, 0x2205, 0);
 
             // The timer is one-shot. It is started again only by ResetPointerSpeedChangeTimer.
             _pointerSpeedChangeTimer.Stop();
@@ -920,7 +920,7 @@ namespace FenleRix.Views
             {
                 if (button == ButtonTypes.Primary)
                 {
-                    FenleRix.Util.PostToMgr.SendInstallPendingUpdates();
+                    PostToMgr.SendInstallPendingUpdates();
                 }
                 else
                 {
@@ -939,7 +939,7 @@ namespace FenleRix.Views
             
             DeviceFactory.SerializeDevice(DeviceModel.Device);
 
-            FenleRix.Util.PostToMgr.SendRestoreDefaults(DeviceId);
+            PostToMgr.SendRestoreDefaults(DeviceId);
 
             ResetFeatureOptions();
 
@@ -1129,11 +1129,11 @@ namespace FenleRix.Views
 
             if (_customGestureDict.ContainsKey(gestureId))
             {
-                _gestureControl = new GestureHandlerControl(this, sender as FrameworkElement, this._reprogFeatureId, 6916, _customGestureDict[gestureId]);
+                _gestureControl = new GestureHandlerControl(this, sender as FrameworkElement, this._reprogFeatureId, 0x1B04, _customGestureDict[gestureId]);
             }
             else
             {
-                _gestureControl = new GestureHandlerControl(this, sender as FrameworkElement, this._reprogFeatureId, 6916);
+                _gestureControl = new GestureHandlerControl(this, sender as FrameworkElement, this._reprogFeatureId, 0x1B04);
             }
 
             // On error, the button is unchecked and no editor remains open.
@@ -1327,7 +1327,7 @@ namespace FenleRix.Views
 
 
         /// <summary>
-        /// The CheckBox Tag names the 8496 parameter to set. IsChecked.Value throws if the box is
+        /// The CheckBox Tag names the 0x2130 parameter to set. IsChecked.Value throws if the box is
         /// three-state and indeterminate.
         /// </summary>
         private void ScrollOption_Changed(object sender, RoutedEventArgs e)
@@ -1340,17 +1340,17 @@ namespace FenleRix.Views
 
                 foreach (Feature feature in DeviceModel.Device.Features)
                 {
-                    if (8496 == feature.FeatureId) // 0x2130
+                    if (0x2130 == feature.FeatureId)
                     {
                         foreach (Parameter param in feature.Parameters)
                         {
                             if (param.Name.Equals(name))
                             {
                                 param.Value = value;
-                                FenleRix.Models.Device.DeviceFactory.SerializeDevice(DeviceModel.Device);
+                                DeviceFactory.SerializeDevice(DeviceModel.Device);
                                 // Every parameter whose name matches saves the device and sends
                                 // the change, with 1 for checked and 0 for unchecked.
-                                FenleRix.Util.PostToMgr.SendFeatureSettingsChange(DeviceId, (ushort)feature.FeatureId, (ushort)(cb.IsChecked.Value ? 1 : 0));
+                                PostToMgr.SendFeatureSettingsChange(DeviceId, (ushort)feature.FeatureId, (ushort)(cb.IsChecked.Value ? 1 : 0));
                             }
                         }
                     }
@@ -1437,7 +1437,7 @@ namespace FenleRix.Views
         {
             if (MoreSettingsCtl.IsMoreSettingsOpen) // query for fw, in case it just resolved itself (for always connected devs)
             {
-                FenleRix.Util.PostToMgr.SendDeviceFirmwareVersionQuery(DeviceId);
+                PostToMgr.SendDeviceFirmwareVersionQuery(DeviceId);
             }
 
             AddDevButton.CheckDeviceButtonState();
@@ -1540,7 +1540,7 @@ namespace FenleRix.Views
         }
 
         /// <summary>
-        /// Updates only the first 8705 slider. It returns without change if the device has no
+        /// Updates only the first 0x2201 slider. It returns without change if the device has no
         /// DPI-shift entry or that entry belongs to another feature.
         /// </summary>
         public void UpdatePointerSpeed(uint devId)
@@ -1548,13 +1548,13 @@ namespace FenleRix.Views
             foreach (IGestureOption option in PointClickOptions)
             {
                 ParamOptionSlider slider = option as ParamOptionSlider;
-                if (slider != null && 8705 == slider.FeatureId)
+                if (slider != null && 0x2201 == slider.FeatureId)
                 {
                     if (!CoreWindow.Actual.DpiShiftDict.ContainsKey(devId)) // device unplugged
                         break;
 
                     FenleRix.Models.DpiShiftTracking dst = CoreWindow.Actual.DpiShiftDict[devId];
-                    if (dst.FeatureId != 8705)
+                    if (dst.FeatureId != 0x2201)
                         break;
 
                     slider.UpdateValue(dst.Value, false);

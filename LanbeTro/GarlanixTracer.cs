@@ -14,7 +14,7 @@ namespace LanbeTro
 
     /// <summary>
     /// The program's tracer: writes through System.Diagnostics.Trace, prefixed with the calling
-    /// member. LogiTracer and ValdeZa are the same tracer under the names some callers use.
+    /// member. LogiTracer is the same tracer under the name some callers use.
     /// </summary>
     public class GarlanixTracer
     {
@@ -57,6 +57,4 @@ namespace LanbeTro
     }
 
     public class LogiTracer : GarlanixTracer { }
-
-    public class ValdeZa : GarlanixTracer { }
 }

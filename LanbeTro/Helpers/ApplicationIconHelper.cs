@@ -30,13 +30,13 @@ namespace LanbeTro.Helpers
             }
             try
             {
-                IntPtr salargeIconHandle, asmallIconHandle;
-                ExtractIconEx(iconPath, iconIndex, out salargeIconHandle, out asmallIconHandle, 1);
-                DestroyIcon(asmallIconHandle);
-                if (salargeIconHandle != IntPtr.Zero)
+                IntPtr largeIconHandle, smallIconHandle;
+                ExtractIconEx(iconPath, iconIndex, out largeIconHandle, out smallIconHandle, 1);
+                DestroyIcon(smallIconHandle);
+                if (largeIconHandle != IntPtr.Zero)
                 {
-                    var returnBitmap = Imaging.CreateBitmapSourceFromHIcon(salargeIconHandle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-                    DestroyIcon(salargeIconHandle);
+                    var returnBitmap = Imaging.CreateBitmapSourceFromHIcon(largeIconHandle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                    DestroyIcon(largeIconHandle);
                     return returnBitmap;
                 }
             }

@@ -49,7 +49,7 @@ namespace LanbeTro.Helpers
             }
             pathsToHelpPage.Add($@"{basePath}\Web\{cultureObject.FullNameCode}\{filename}.html");
             pathsToHelpPage.Add($@"{basePath}\Web\{cultureObject.LanguageCode}\{filename}.html");
-            pathsToHelpPage.Add($@"{basePath}\Web\{"en"}\{filename}.html");
+            pathsToHelpPage.Add($@"{basePath}\Web\en\{filename}.html");
             foreach (var path in pathsToHelpPage)
             {
                 if (File.Exists(path))

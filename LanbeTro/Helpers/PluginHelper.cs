@@ -565,7 +565,7 @@ namespace LanbeTro.Helpers
             {
                 StartInfo =
                 {
-                    FileName = @"" + global::Calbelia.SpecialFolder.GetFolderPath(global::Calbelia.SpecialFolder.SpecialFolderId.InstallLocation) +
+                    FileName = global::Calbelia.SpecialFolder.GetFolderPath(global::Calbelia.SpecialFolder.SpecialFolderId.InstallLocation) +
                                                                                       @"\PlugInInstallerUtility2.exe",
                     Arguments = "/k"
                 },
@@ -601,7 +601,7 @@ namespace LanbeTro.Helpers
             {
                 StartInfo =
                 {
-                    FileName = @"" + global::Calbelia.SpecialFolder.GetFolderPath(global::Calbelia.SpecialFolder.SpecialFolderId.InstallLocation) +
+                    FileName = global::Calbelia.SpecialFolder.GetFolderPath(global::Calbelia.SpecialFolder.SpecialFolderId.InstallLocation) +
                                                                                     @"\PlugInInstallerUtility.exe",
                     Arguments = "/k"
                 }

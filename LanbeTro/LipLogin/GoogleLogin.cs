@@ -35,7 +35,7 @@ namespace LanbeTro.LipLogin
             // Raise the event by using the () operator.
             if (OnGoogleLoginStatusChanged != null)
             {
-                ValdeZa.TraceInformation("Notify listeners");
+                GarlanixTracer.TraceInformation("Notify listeners");
                 var eventArgs = new GoogleLoginStatusChangedEventArgs(idToken, accessToken);
                 OnGoogleLoginStatusChanged(this, eventArgs);
             }
@@ -84,7 +84,7 @@ namespace LanbeTro.LipLogin
         {
             foreach(var httpListenerEntry in _httpListenerPorts)
             {
-                ValdeZa.TraceWarning($"Closing Google login listener (URI:{httpListenerEntry.RedirectUri}) thread");
+                GarlanixTracer.TraceWarning($"Closing Google login listener (URI:{httpListenerEntry.RedirectUri}) thread");
                 httpListenerEntry.Listener.Close();
                 httpListenerEntry.ListenerThread.Abort();
             }
@@ -123,7 +123,7 @@ namespace LanbeTro.LipLogin
         /// </summary>
         private void Login(HttpListener httpListener, string redirectUri)
         {
-            ValdeZa.TraceInformation($"Start");
+            GarlanixTracer.TraceInformation($"Start");
 
             //Create a random state.
             var state = RandomDataBase64Url(32);
@@ -140,7 +140,7 @@ namespace LanbeTro.LipLogin
             {
                 //Add the redirect URL. This URL expects to recieve a login response.
                 httpListener.Prefixes.Add(redirectUri);
-                ValdeZa.TraceInformation($"Listening on URI: {redirectUri}");
+                GarlanixTracer.TraceInformation($"Listening on URI: {redirectUri}");
 
                 // Started before the browser opens, so the redirect cannot arrive before anything
                 // is listening.
@@ -150,7 +150,7 @@ namespace LanbeTro.LipLogin
                 var authorizationRequest =
                                 $"{AuthorizationEndpoint}?response_type=code&scope=email%20profile&redirect_uri={Uri.EscapeDataString(redirectUri)}&client_id={ClientId}&state={state}&code_challenge={codeChallenge}&code_challenge_method={codeChallengeMethod}";
                                 
-                ValdeZa.TraceInformation($"Launching the browser with url: {authorizationRequest}");
+                GarlanixTracer.TraceInformation($"Launching the browser with url: {authorizationRequest}");
                 //Call the Google Login Page.
                 Process.Start(authorizationRequest);
 
@@ -160,7 +160,7 @@ namespace LanbeTro.LipLogin
                 //Once the user has made a selection the login server (Google) will call back with a response that 
                 //we need to check for a state match and pull out the code and id token.
 
-                ValdeZa.TraceInformation($"Got a HTTP request: {context.Request}");
+                GarlanixTracer.TraceInformation($"Got a HTTP request: {context.Request}");
 
                 // Sends the HTTP output to the browser.
                 var response = context.Response;
@@ -176,7 +176,7 @@ namespace LanbeTro.LipLogin
                     responseString = File.ReadAllText(page);
                 }
 
-                ValdeZa.TraceInformation("Google response page is : " + responseString);
+                GarlanixTracer.TraceInformation("Google response page is : " + responseString);
                 var buffer = System.Text.Encoding.UTF8.GetBytes(responseString);
                 // This is the UTF-8 byte count, not the character count. It must be set before the
                 // body is written.
@@ -187,21 +187,21 @@ namespace LanbeTro.LipLogin
                 // Stopped after the first request, whatever that request holds. Only one redirect
                 // is taken per attempt.
                 httpListener.Stop();
-                ValdeZa.TraceInformation($"HTTP server stopped for URI: {redirectUri}");
+                GarlanixTracer.TraceInformation($"HTTP server stopped for URI: {redirectUri}");
 
                 //Check for the expected response.
                 //The expected response is the three essential tokens in the request.
                 //code, state, error
                 if (context.Request.QueryString.Get("error") != null)
                 {
-                    ValdeZa.TraceInformation($"OAuth authorization error: {context.Request.QueryString.Get("error")}.");
+                    GarlanixTracer.TraceInformation($"OAuth authorization error: {context.Request.QueryString.Get("error")}.");
                     return;
                 }
                 // Both code and state must be present. The absence of an error alone does not make
                 // the reply usable.
                 if (context.Request.QueryString.Get("code") == null || context.Request.QueryString.Get("state") == null)
                 {
-                    ValdeZa.TraceInformation("Malformed authorization response. " + context.Request.QueryString);
+                    GarlanixTracer.TraceInformation("Malformed authorization response. " + context.Request.QueryString);
                     return;
                 }
                           
@@ -215,11 +215,11 @@ namespace LanbeTro.LipLogin
                 // the code is never exchanged.
                 if (incomingState != state)
                 {
-                    ValdeZa.TraceInformation($"Received request with invalid state ({incomingState})");
+                    GarlanixTracer.TraceInformation($"Received request with invalid state ({incomingState})");
                     return;
                 }
 
-                ValdeZa.TraceInformation("Authorization code received.");
+                GarlanixTracer.TraceInformation("Authorization code received.");
 
                 // Brings the app back to the front after the browser had focus. WPF windows may
                 // only be touched on the dispatcher thread, hence Invoke from this thread.
@@ -239,15 +239,15 @@ namespace LanbeTro.LipLogin
             }
             catch (HttpListenerException)
             {
-                ValdeZa.TraceWarning($"Google login listener failed with access denied we will try the TCP version.");
+                GarlanixTracer.TraceWarning($"Google login listener failed with access denied we will try the TCP version.");
                 //If we get an acccess denied error we can bypass the restriction and listen for the correct URI using TCP.
                 LoginWithTcp(redirectUri);                
             }
             catch (Exception ex)
             {
                 httpListener.Close();
-                ValdeZa.TraceWarning($"Google login listener (URI:{redirectUri}) aborted with exception");
-                ValdeZa.TraceException(ex);
+                GarlanixTracer.TraceWarning($"Google login listener (URI:{redirectUri}) aborted with exception");
+                GarlanixTracer.TraceException(ex);
             }
         }
 
@@ -258,12 +258,12 @@ namespace LanbeTro.LipLogin
         /// </summary>
         private async void PerformCodeExchange(string code, string codeVerifier, string redirectUri)
         {
-            ValdeZa.TraceInformation($"Exchanging code for tokens, redirectUrl:{redirectUri}");
+            GarlanixTracer.TraceInformation($"Exchanging code for tokens, redirectUrl:{redirectUri}");
 
             //Send the request back to Google inlcuding the new code verifier.
             var tokenRequestBody = $"code={code}&redirect_uri={Uri.EscapeDataString(redirectUri)}&client_id={ClientId}&code_verifier={codeVerifier}&client_secret={ClientSecret}&scope=&grant_type=authorization_code";
 
-            ValdeZa.TraceInformation($"Token request:{TokenEndpoint}");
+            GarlanixTracer.TraceInformation($"Token request:{TokenEndpoint}");
 
             try
             {
@@ -272,20 +272,20 @@ namespace LanbeTro.LipLogin
                 tokenRequest.Method = "POST";
                 tokenRequest.ContentType = "application/x-www-form-urlencoded";
                 tokenRequest.Accept = "Accept=text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8";
-                byte[] _byteVersion = Encoding.ASCII.GetBytes(tokenRequestBody);
+                byte[] requestBytes = Encoding.ASCII.GetBytes(tokenRequestBody);
                 // ContentLength has to be set before GetRequestStream opens the stream.
-                tokenRequest.ContentLength = _byteVersion.Length;
+                tokenRequest.ContentLength = requestBytes.Length;
                 Stream stream = tokenRequest.GetRequestStream();
-                await stream.WriteAsync(_byteVersion, 0, _byteVersion.Length);
+                await stream.WriteAsync(requestBytes, 0, requestBytes.Length);
                 stream.Close();
 
                 //Get the response from Google.
-                using (WebResponse tresponse = await tokenRequest.GetResponseAsync())
+                using (WebResponse tokenResponse = await tokenRequest.GetResponseAsync())
                 {
-                    using (var reader = new StreamReader(tresponse.GetResponseStream()))
+                    using (var reader = new StreamReader(tokenResponse.GetResponseStream()))
                     {
                         var responseText = await reader.ReadToEndAsync();
-                        ValdeZa.TraceInformation("Web response length: " + responseText.Length);
+                        GarlanixTracer.TraceInformation("Web response length: " + responseText.Length);
 
                         //Json that contains:
                         //{
@@ -314,15 +314,15 @@ namespace LanbeTro.LipLogin
                     var httpResponse = wex.Response as HttpWebResponse;
                     if (httpResponse != null)
                     {
-                        ValdeZa.TraceError("HTTP: " + httpResponse.StatusCode);
+                        GarlanixTracer.TraceError("HTTP: " + httpResponse.StatusCode);
                         using (StreamReader reader = new StreamReader(httpResponse.GetResponseStream()))
                         {
                             string responseText = await reader.ReadToEndAsync();
-                            ValdeZa.TraceError("Error response:" + responseText);
+                            GarlanixTracer.TraceError("Error response:" + responseText);
                         }
                     }
                 }
-                ValdeZa.TraceException(wex);
+                GarlanixTracer.TraceException(wex);
             }
         }
 
@@ -343,9 +343,9 @@ namespace LanbeTro.LipLogin
         /// The hash is taken over the verifier's base64url characters, not over the random bytes.
         /// ASCII covers every character they can contain.
         /// </summary>
-        private static byte[] Sha256(string inputStirng)
+        private static byte[] Sha256(string inputString)
         {
-            var bytes = Encoding.ASCII.GetBytes(inputStirng);
+            var bytes = Encoding.ASCII.GetBytes(inputString);
             using (var sha256 = new System.Security.Cryptography.SHA256Managed())
             {
                 return sha256.ComputeHash(bytes);
@@ -373,7 +373,7 @@ namespace LanbeTro.LipLogin
         /// </summary>
         private void LoginWithTcp(string redirectUri)
         {
-            ValdeZa.TraceInformation($"Start");
+            GarlanixTracer.TraceInformation($"Start");
 
             //Create a random state.
             var state = RandomDataBase64Url(32);
@@ -399,7 +399,7 @@ namespace LanbeTro.LipLogin
                     var authorizationRequest =
                                     $"{AuthorizationEndpoint}?response_type=code&scope=email%20profile&redirect_uri={Uri.EscapeDataString(redirectUri)}&client_id={ClientId}&state={state}&code_challenge={codeChallenge}&code_challenge_method={codeChallengeMethod}";
 
-                    ValdeZa.TraceInformation("Launching the browser with url: " + authorizationRequest);
+                    GarlanixTracer.TraceInformation("Launching the browser with url: " + authorizationRequest);
 
                     //Call the Google Login Page.
                     Process.Start(authorizationRequest);
@@ -422,12 +422,12 @@ namespace LanbeTro.LipLogin
                         //we reset it as a new request is coming in
                         incomingContext = "";
 
-                        ValdeZa.TraceInformation("Server is listening on " + listener.LocalEndpoint);
+                        GarlanixTracer.TraceInformation("Server is listening on " + listener.LocalEndpoint);
                         //Waiting for connection
                         var socket = listener.AcceptSocket();
 
                         //receive response
-                        ValdeZa.TraceInformation("Reading data...");
+                        GarlanixTracer.TraceInformation("Reading data...");
                         // Only the first Receive, at most 400 bytes, is examined, so code and
                         // state must appear within it.
                         var buffer = new byte[400];
@@ -438,13 +438,13 @@ namespace LanbeTro.LipLogin
                         {
                             //the response comes in a byte size format so we conver this to characters for easier looking.
                             incomingContext += Convert.ToChar(buffer[i]);
-                        };
+                        }
 
-                        ValdeZa.TraceInformation($"Data received: {dataReceived} bytes");
+                        GarlanixTracer.TraceInformation($"Data received: {dataReceived} bytes");
 
                         // Closed without sending any HTTP response.
                         socket.Close();
-                        ValdeZa.TraceInformation($"HTTP server stopped for URI: {redirectUri}");
+                        GarlanixTracer.TraceInformation($"HTTP server stopped for URI: {redirectUri}");
 
                         //Check for the expected response.
                         //The expected response is the three essential tokens in the request.
@@ -452,13 +452,13 @@ namespace LanbeTro.LipLogin
 
                         if (incomingContext.Contains("error"))
                         {
-                            ValdeZa.TraceInformation($"OAuth authorization error: {incomingContext}.");
+                            GarlanixTracer.TraceInformation($"OAuth authorization error: {incomingContext}.");
                             listener.Stop();
                             return;
                         }
                         else if (!incomingContext.Contains("code") || !incomingContext.Contains("state"))
                         {
-                            ValdeZa.TraceInformation("Malformed authorization response. " + incomingContext);
+                            GarlanixTracer.TraceInformation("Malformed authorization response. " + incomingContext);
                             listener.Stop();
                             return;
                         }
@@ -472,7 +472,7 @@ namespace LanbeTro.LipLogin
                         incomingState = ExtractGoogleUrlInfo("?", incomingContext, "state");
                         if (incomingState != state)
                         {
-                            ValdeZa.TraceInformation($"Received request with invalid state ({incomingState})");
+                            GarlanixTracer.TraceInformation($"Received request with invalid state ({incomingState})");
                             listener.Stop();
                             return;
                         }
@@ -487,7 +487,7 @@ namespace LanbeTro.LipLogin
                     }
                     listener.Stop();
 
-                    ValdeZa.TraceInformation("Authorization code received.");
+                    GarlanixTracer.TraceInformation("Authorization code received.");
 
                     Application.Current.Dispatcher.Invoke(() => {
                         if (Application.Current.MainWindow != null)
@@ -501,14 +501,14 @@ namespace LanbeTro.LipLogin
                 catch (Exception e)
                 {
                     listener?.Stop();
-                    ValdeZa.TraceWarning($"Google login TCP listener (URI:{redirectUri}) aborted with exception");
-                    ValdeZa.TraceException(e);
+                    GarlanixTracer.TraceWarning($"Google login TCP listener (URI:{redirectUri}) aborted with exception");
+                    GarlanixTracer.TraceException(e);
                 }
             }
             catch (Exception ex)
             {
-                ValdeZa.TraceWarning($"Google login listener (URI:{redirectUri}) aborted with exception");
-                ValdeZa.TraceException(ex);
+                GarlanixTracer.TraceWarning($"Google login listener (URI:{redirectUri}) aborted with exception");
+                GarlanixTracer.TraceException(ex);
             }
         }
 
@@ -520,14 +520,14 @@ namespace LanbeTro.LipLogin
         /// </summary>
         private static string ExtractGoogleUrlInfo(string inpTrimChar, string urlInfo, string tokenName)
         {
-            ValdeZa.TraceInformation($"Start");
+            GarlanixTracer.TraceInformation($"Start");
             foreach (var keyValuePair in urlInfo.Substring(urlInfo.IndexOf(char.Parse(inpTrimChar)) + 1)
-                                                .Split(char.Parse("&")))
+                                                .Split('&'))
             {
-                var pair = keyValuePair.Split(char.Parse("="));
+                var pair = keyValuePair.Split('=');
                 if (pair[0] == tokenName)
                 {
-                    return pair[1].Split(char.Parse(" "))[0];
+                    return pair[1].Split(' ')[0];
                 }
             }
             return "";

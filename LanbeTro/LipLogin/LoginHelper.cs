@@ -17,10 +17,10 @@ namespace LanbeTro.LipLogin
         /// </summary>
         public static bool IsServerRunning(string server)
         {
-            ValdeZa.TraceInformation("Start");
+            GarlanixTracer.TraceInformation("Start");
 
             Uri uri = new Uri(server);
-            string hostname = $"{uri.Host}";
+            string hostname = uri.Host;
             bool pingStatus = false;
 
             try
@@ -68,7 +68,7 @@ namespace LanbeTro.LipLogin
             {
 
             }
-            ValdeZa.TraceInformation($"Is email ({email}) valid: {isEmail}");
+            GarlanixTracer.TraceInformation($"Is email ({email}) valid: {isEmail}");
             return isEmail;
         }
 
@@ -101,7 +101,7 @@ namespace LanbeTro.LipLogin
             }
             catch (Exception ex)
             {
-                ValdeZa.TraceError($"Exception: {ex}");
+                GarlanixTracer.TraceError($"Exception: {ex}");
             }
         }
 
@@ -128,7 +128,7 @@ namespace LanbeTro.LipLogin
             }
             catch (Exception ex)
             {
-                ValdeZa.TraceError($"Exception: {ex}");
+                GarlanixTracer.TraceError($"Exception: {ex}");
             }
             return false;
         }

@@ -41,8 +41,6 @@ namespace LDeviceInstallerNoUI
 
             RegistryKey key;
 
-            analyticsKey = @"SOFTWARE\Calbelia\FenleRix\Analytics";
-            enabledValueName = "Enabled";
             string hideAnalyticsKeyName = "HideAnalytics";
             // Opens the key if it exists, otherwise creates it. Values are stored as strings, not
             // DWORDs.
@@ -68,12 +66,12 @@ namespace LDeviceInstallerNoUI
             {
                 string baseKey = "";
                 string staticRegistryPath = "";
-                string against = GetCurrentUserSID();
+                string userSid = GetCurrentUserSID();
                 // An empty SID means the WMI lookup threw; the path then falls back to the hive of
                 // the account running this process.
-                if (against.CompareTo("") != 0)
+                if (userSid.CompareTo("") != 0)
                 {
-                    baseKey = "HKEY_USERS\\" + against;
+                    baseKey = "HKEY_USERS\\" + userSid;
                     staticRegistryPath = baseKey + "\\SOFTWARE\\Calbelia\\FenleRix";
                 }
                 else

@@ -126,7 +126,6 @@ namespace GarvoNor
                 
                 _processRunning = _analyticsProcess.Start();
                 oldStdStream = stdOut;
-                StreamWriter sr = _analyticsProcess.StandardInput;
                 stdOut = _analyticsProcess.StandardInput;
             }
             catch (Exception ex)
@@ -209,7 +208,7 @@ namespace GarvoNor
             else
             {
                 major = "0";
-                minor = "0"; ;
+                minor = "0";
                 build = "0";
             }
         }

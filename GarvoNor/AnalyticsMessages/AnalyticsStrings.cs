@@ -42,7 +42,7 @@ namespace GarvoNor.AnalyticsMessages
         public AnalyticsMessageBase(String _app, String _major, String _minor, String _build, String _evcat, String _evname = "", String _evdata = "", String _evdata2 = "", String _evstatus = "", String _evgroup = "", Object _evextra = null)
         {
             // build and the event detail fields are not checked, so they may be null in the JSON.
-            if ((_app == null) || (_evcat == null) || (_evname == null) || (_major) == null || (_minor == null))
+            if ((_app == null) || (_evcat == null) || (_evname == null) || (_major == null) || (_minor == null))
             {
                 throw new ArgumentException("[Analytics] app, evcat, evname, major and minor are all required and cannot be null");
             }

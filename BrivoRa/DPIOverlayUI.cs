@@ -112,8 +112,8 @@ namespace BrivoRa
                 }
                 else
                 {
-                    OptionHeight = 112;
-                    OptionWidth = 160;
+                    OptionHeight = DefaultOverlayHeight;
+                    OptionWidth = DefaultOverlayWidth;
                 }
                 _isHintMode = value;
                 // An int argument is stored as a DWORD, and the key is created if missing.

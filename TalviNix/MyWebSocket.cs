@@ -560,14 +560,14 @@ namespace TalviNix
                         // an empty batch.
                         if (delta != 0)
                         {
-                            ThisAddIn.chageFontSizeInSelectionByDelta(delta);
+                            ThisAddIn.changeFontSizeInSelectionByDelta(delta);
                         }
                         break;
                     case "textSizeUp":
-                        ThisAddIn.chageFontSizeInSelectionByDelta(1);
+                        ThisAddIn.changeFontSizeInSelectionByDelta(1);
                         break;
                     case "textSizeDown":
-                        ThisAddIn.chageFontSizeInSelectionByDelta(-1);
+                        ThisAddIn.changeFontSizeInSelectionByDelta(-1);
                         break;
                     case "zoom2":
                         if (delta != 0)

@@ -936,7 +936,7 @@ namespace TalviNix
         /// Adds delta points to the selection's font size, clamped to 1..1638. For example, 12 with
         /// delta -20 gives 1, and 1630 with delta 20 gives 1638.
         /// </summary>
-        public static void chageFontSizeInSelectionByDelta(int delta)
+        public static void changeFontSizeInSelectionByDelta(int delta)
         {
             try
             {

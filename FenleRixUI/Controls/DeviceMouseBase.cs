@@ -333,7 +333,7 @@ namespace FenleRix.Controls
             if (clipId == 0)
             {
                 _clipStart = TimeSpan.Zero;
-                _clipLength = TimeSpan.FromSeconds(_player.MediaDuration > 0 ? _player.MediaDuration / 10000000.0 : 7.44);
+                _clipLength = TimeSpan.FromSeconds(_player.MediaDuration > 0 ? _player.MediaDuration / (double)TimeSpan.TicksPerSecond : 7.44);
             }
             else if (marker != null)
             {
@@ -349,7 +349,7 @@ namespace FenleRix.Controls
 
             _videoLoopCount = 0;
             _player.Stop();
-            _player.MediaPosition = (long)(_clipStart.TotalSeconds * 10000000);
+            _player.MediaPosition = (long)(_clipStart.TotalSeconds * TimeSpan.TicksPerSecond);
             _player.Play();
             _timer.Stop();
             _timer.Interval = _clipLength;
@@ -380,7 +380,7 @@ namespace FenleRix.Controls
             }
             else
             {
-                _player.MediaPosition = (long)(_clipStart.TotalSeconds * 10000000);
+                _player.MediaPosition = (long)(_clipStart.TotalSeconds * TimeSpan.TicksPerSecond);
                 _player.Play();
             }
         }

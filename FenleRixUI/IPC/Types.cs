@@ -4,18 +4,13 @@ using Newtonsoft.Json;
 namespace FenleRix.IPC.Types
 {
     /// <summary>
-    /// The kind of a device, under every name the pages use for it.
+    /// The kind of a device.
     /// </summary>
     public enum DeviceType
     {
         Unknown = 0,
-        DEVICE_TYPE_UNIDENTIFIED = Unknown,
         Mouse = 1,
-        MOUSE = Mouse,
-        Mice = Mouse,
-        DT_MOUSE = Mouse,
-        Keyboard = 2,
-        kRegular = Keyboard
+        Keyboard = 2
     }
 
     /// <summary>

@@ -581,10 +581,10 @@ namespace IxvoLio
                 // Registers only when this process runs in the session attached to the physical
                 // console. Otherwise the socket stays open but unregistered, and because the 30 s
                 // check finds it alive, no retry happens.
-                var test = WTSGetActiveConsoleSessionId();
+                int sessionIDActiveConsole = WTSGetActiveConsoleSessionId();
 
-                int ppptSessionid = System.Diagnostics.Process.GetCurrentProcess().SessionId;
-                if (ppptSessionid == test)
+                int sessionIDCurrentProcess = System.Diagnostics.Process.GetCurrentProcess().SessionId;
+                if (sessionIDCurrentProcess == sessionIDActiveConsole)
                 {
                     client.Send(jsonConvert);
                 }

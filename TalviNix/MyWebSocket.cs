@@ -575,14 +575,14 @@ namespace TalviNix
                             // Thumbwheel deltas are scaled down by 30 and rounded away from zero,
                             // so any non-zero movement gives at least one zoom step. For example,
                             // 45 gives Ceiling(1.5) = 2, and -5 gives Floor(-0.17) = -1.
-                            double devisor = 30;
+                            double divisor = 30;
                             if (delta < 0)
                             {
-                                deltaI = (int)Math.Floor(delta / devisor);
+                                deltaI = (int)Math.Floor(delta / divisor);
                             }
                             if (0 < delta)
                             {
-                                deltaI = (int)Math.Ceiling(delta / devisor);
+                                deltaI = (int)Math.Ceiling(delta / divisor);
                             }
 
                             if (deltaI != 0)
